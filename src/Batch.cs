@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Xml.Serialization;
 using clientPlatform;
-using clientPlatform.Requests;
+using static clientPlatform.Requests;
 
 
 public class Batch : MonoBehaviour{ 

@@ -149,7 +149,7 @@ public class Boss07Script : BossScript
 	public void PoppedBallColor(BallScript.BallColor color)
 	{
 		// Pops of any other colour, and yellow pops during invulnerability, are ignored.
-		if (color == BallScript.BallColor.YELLOW && !isInvulnerable) 
+		if (color == BallScript.BallColor.EYE_YELLOW && !isInvulnerable) 
 		{
 			hurt(20);
 		}

@@ -45,7 +45,7 @@ public class EyeScript : MonoBehaviour {
 		color == BallScript.BallColor.EYE_GREEN ||
 		color == BallScript.BallColor.EYE_PURPLE ||
 		color == BallScript.BallColor.EYE_RED ||
-		color == BallScript.BallColor.NONE) {
+		color == BallScript.BallColor.BALL_NONE) {
 			renderer.material.SetTextureOffset("_MainTex", new Vector2(0, 0));
 		} else {
 			renderer.material.SetTextureOffset("_MainTex", new Vector2(.5F, 0) ); 

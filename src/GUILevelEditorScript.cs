@@ -56,7 +56,7 @@ public class GUILevelEditorScript : MonoBehaviour {
 	public void saveLevel() {
 		string xmlString = string.Empty;
 		
-		string path = GameManagerScript.CreateFolder("Data/Levels");
+		string path = DataBase.CreateFolder("Data/Levels");
 		
 		// FileMode.Create truncates the file to zero length. The second stream below uses
 		// OpenOrCreate, which does not truncate, so without this an older, longer file would keep

@@ -64,7 +64,7 @@ public class GUILevelPreviewScript : MonoBehaviour{
 			ballPool[ballIndex].transform.localScale = new Vector3(ballSize,ballSize,ballSize);
 			ballPool[ballIndex].transform.localPosition = new Vector3(x,-y,-.5f);
 			
-			if(bi.type==BallInfo.BallType.NORMAL){
+			if(bi.type==BallScript.BallType.REGULAR_BALL){
 				// Normal balls take their texture from the colour number, special balls from the
 				// type number.
 				ballPool[ballIndex].renderer.material.SetTexture("_MainTex",Resources.Load("Textures/Balls/Editor/ball_"+(int)bi.color) as Texture);	

@@ -21,7 +21,7 @@ public class MatrixManagerScript : MonoBehaviour
 	public string  writeXMLMatrixData(string filename, int matrixWidth, List<GameObject> ballList)
 	{
 		string encodedResult = string.Empty;
-		string dataPath = GameManagerScript.CreateFolder("Data");
+		string dataPath = DataBase.CreateFolder("Data");
 
 		StringWriter textWriter = new StringWriter (); //string to save the xml file
 
@@ -87,12 +87,12 @@ public class MatrixManagerScript : MonoBehaviour
 		// These settings are never passed to XmlReader.Create.
 		settings.ConformanceLevel = ConformanceLevel.Fragment;
 		
-		string path = GameManagerScript.CreateFolder("Data");
-		if (GameManagerScript.CheckFile (filename+".xml"))
+		string path = DataBase.CreateFolder("Data");
+		if (DataBase.CheckFile (filename+".xml"))
 		{
 			using(FileStream fileStream = new FileStream(path + "/" + filename+ ".xml", FileMode.OpenOrCreate))
 			{
-				using (XmlTextReader reader = XmlReader.Create(fileStream) as XmlTextReader)
+				using (XmlReader reader = XmlReader.Create(fileStream))
 				{
 					xmlDoc.Load(reader);
 

@@ -53,7 +53,7 @@ public class MinionTrompetaScript : MonoBehaviour {
 
 		BallScript ball = poolManager.getBall();
 		// The colour is drawn only from colours the game state lists.
-		BallScript.BallColor color = GameManagerScript.GetRandomList<BallScript.BallColor>(gameState.getBallColorList());
+		BallScript.BallColor color = GameManagerScript.GetRandomList<BallScript.BallColor>(gameState.getBallColorList(null));
 
 		ball.initBall(color, BallScript.BallType.REGULAR_BALL, 1, false, 0);
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System;
 using UnityEngine;
 using clientPlatform;
-using clientPlatform.Responses;
+using static clientPlatform.Responses;
 using JsonFx;
 using JsonFx.Json;
 using System.Text.RegularExpressions;

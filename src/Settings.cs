@@ -266,7 +266,7 @@ public class Settings : MonoBehaviour
 		// document.
 		using (FileStream fs = new FileStream(fileName, FileMode.OpenOrCreate))
 		{
-			using (XmlTextReader reader = XmlReader.Create(fs) as XmlTextReader)
+			using (XmlReader reader = XmlReader.Create(fs))
 			{
 				xmlDocument.Load(reader);
 

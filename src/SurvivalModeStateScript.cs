@@ -428,10 +428,10 @@ public class SurvivalModeStateScript : GameStateScript {
             AudioManager.SetAudioPlay(AudioManager.SoundType.SFX, Resources.Load("Audio/SFX/580_animacionMiedo") as AudioClip, false);
             AudioManager.SetAudioPlay(AudioManager.SoundType.SFX, Resources.Load("Audio/SFX/270_barraRoja") as AudioClip, false);
             
-			alien.playAnimation("Affraid");
+			alien.playAnimation("Affraid", "Affraid");
 			defeatLine.Play("IdleRed",false,false,0);
 		}else{
-			alien.playAnimation("Idle");
+			alien.playAnimation("Idle", "Idle");
 			defeatLine.Play("IdleBlue",false,false,0);
 		}
 
@@ -494,7 +494,7 @@ public class SurvivalModeStateScript : GameStateScript {
     //*******Corutines***********//
     private IEnumerator PlayTimeAnimation() {
         yield return new WaitForSeconds(1);
-        alien.playAnimation("Time");
+        alien.playAnimation("Time", "Idle");
         AudioManager.SetAudioPlay(AudioManager.SoundType.SFX, Resources.Load("Audio/SFX/560_animacionReloj") as AudioClip, false);
     }
 

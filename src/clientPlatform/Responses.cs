@@ -14,6 +14,10 @@ namespace clientPlatform
 		public Responses ()
 		{
 		}
+		// Codes that Scripts sets or checks itself, named for it; each is a code of Errors.
+		public enum errorCode { COULDNT_CONNECT = Errors.CONNECTION_FAILED, UNKNOW_ERROR = Errors.SERVER_FAILED, NO_USER_KEY = Errors.USER_KEY_REQUIRED,
+			PASSWORD_MISMATCH = Errors.USER_LOGIN_FAILED, BOT_NO_TYPE = Errors.BOT_TYPE_REQUIRED, MATCH_NOT_FOUND = Errors.MATCH_NOT_FOUND,
+			GOAL_NOT_FOUND = Errors.GOAL_NOT_FOUND, LEADERBOARD_NOT_FOUND = Errors.LEADERBOARD_NOT_FOUND }
 		public class SDKResponse
 		{
 			/// <summary>
