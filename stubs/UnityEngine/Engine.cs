@@ -39,7 +39,7 @@ namespace UnityEngine {
 			objects.Clear(); routines.Clear(); toDestroy.Clear(); scenesAsked.Clear(); errors.Clear();
 			pendingScene = null; inFrame = false;
 			Time.time = 0; Time.deltaTime = 0; Time.timeScale = 1;
-			Input.Reset(); Debug.logs.Clear();
+			Input.Reset(); Debug.logs.Clear(); Application.urlsOpened.Clear();
 		}
 
 		internal static void Register(GameObject go) { objects.Add(go); }

@@ -1,0 +1,63 @@
+using UnityEngine;
+using Xunit;
+
+public class StartTests : GameTest {
+
+	// Splash -> BubbleSplashScreen -> (tap) LoadingScene -> the scene that Settings.isCalibrated picks.
+	string[] RunStart(bool calibrated) {
+		GameSetup setup = NewGameSetup();
+		new GameObject("Splash").AddComponent<SplashScreenScript>();
+		string first = NextScene();
+		NewCamera();
+		BubbleSplashScreenScript screen = new GameObject("BubbleSplashScreen").AddComponent<BubbleSplashScreenScript>();
+		screen.tapButton = NewButton("TapButton", 0, -2);
+		screen.G4M3Button = NewButton("G4M3Button", 0, -6);
+		Frames(2);
+		setup.GetComponent<Settings>().isCalibrated = calibrated;
+		Click(screen.tapButton);
+		string second = NextScene();
+		new GameObject("Loading").AddComponent<LoadingSceneScript>().loadingSprite = new GameObject("Sprite").AddComponent<Sprite>();
+		string third = NextScene();
+		NoErrors();
+		Assert.Equal(third, setup.sceneToLoadName);
+		return new[] { first, second, third };
+	}
+
+	[Fact]
+	public void StartGoesFromSplashThroughLoadingToTheMainMenu() {
+		Assert.Equal(new[] { "BubbleSplashScreen", "LoadingScene", "MainSceneFrontEnd" }, RunStart(true));
+		Assert.True(DataBase.CheckFile("settings.data"));
+	}
+
+	[Fact]
+	public void StartGoesToCalibrationWhenNotCalibrated() {
+		Assert.Equal(new[] { "BubbleSplashScreen", "LoadingScene", "CalibrateScene" }, RunStart(false));
+	}
+
+	[Fact]
+	public void SecondStartReadsTheSettingsBack() {
+		NewGameSetup().GetComponent<Settings>().MusicOn = false;
+		Frames(1);
+		Settings.SaveSettings();
+		Engine.Reset();
+		Settings settings = NewGameSetup().GetComponent<Settings>();
+		Frames(1);
+		NoErrors();
+		Assert.False(settings.MusicOn);
+		Assert.Equal(11, settings.StatList.Count);
+	}
+
+	[Fact]
+	public void ClickOutsideTheTapButtonDoesNotStart() {
+		GameSetup setup = NewGameSetup();
+		NewCamera();
+		BubbleSplashScreenScript screen = new GameObject("BubbleSplashScreen").AddComponent<BubbleSplashScreenScript>();
+		screen.tapButton = NewButton("TapButton", 0, -2);
+		screen.G4M3Button = NewButton("G4M3Button", 0, -6);
+		Frames(2);
+		Click(screen.G4M3Button);
+		Frames(2);
+		Assert.Null(Engine.pendingScene);
+		Assert.Contains("http://g4m3studios.example/en/", Application.urlsOpened);
+	}
+}
