@@ -545,6 +545,20 @@ public class MainMenuFrontEndScript : MonoBehaviour {
 			false);
 		}
 		
+		// Online play uses the same mode panel with the online scene names; tug of war is local only.
+		if(MPOnlineButton.Pressed)
+		{
+			isLocal = false;
+			
+			target = MPLocalTarget;
+			
+			MPTugOfWarButton.gameObject.SetActiveRecursively(false);
+			
+			AudioManager.SetAudioPlay(AudioManager.SoundType.SFX, 
+			Resources.Load("Audio/SFX/330_movimientoPantalla") as AudioClip,
+			false);
+		}
+		
 		// Returns to the panel saved when the custom level screen was opened.
 		if(CustomLevelBackButton.Pressed)
 		{
