@@ -36,6 +36,7 @@ namespace UnityEngine {
 
 		/// <summary>Forgets every object and all state: a fresh start for a test.</summary>
 		public static void Reset() {
+			foreach(GameObject go in objects.ToArray()) if(go.transform.parent == null) DestroyNow(go);
 			objects.Clear(); routines.Clear(); toDestroy.Clear(); scenesAsked.Clear(); errors.Clear();
 			pendingScene = null; inFrame = false;
 			Time.time = 0; Time.deltaTime = 0; Time.timeScale = 1;
@@ -210,6 +211,7 @@ namespace UnityEngine {
 			if(obj is Component) {
 				Component c = (Component) obj;
 				if(c is Transform) return;
+				if(c.awoken && Runs(c)) Call(c, "OnDisable");
 				StopCoroutines(c);
 				c.owner.components.Remove(c);
 				c.destroyed = true;
@@ -217,7 +219,7 @@ namespace UnityEngine {
 			}
 			GameObject go = (GameObject) obj;
 			foreach(Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-			foreach(Component c in go.components) { StopCoroutines(c); c.destroyed = true; }
+			foreach(Component c in go.components) { if(c.awoken && Runs(c)) Call(c, "OnDisable"); StopCoroutines(c); c.destroyed = true; }
 			if(go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 			go.destroyed = true;
 			objects.Remove(go);
