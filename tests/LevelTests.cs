@@ -1,0 +1,254 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static BallScript.BallColor;
+
+public class LevelTests : GameTest {
+	LevelScene.Level lv;
+	SinglePlayerModeStateScript state => (SinglePlayerModeStateScript) lv.state;
+	MatrixScript matrix => lv.Matrix();
+
+	// The level scene, run past the 2.5 s goal banner.
+	void Play() {
+		lv = LevelScene.Build<SinglePlayerModeStateScript>("level_11");
+		Frames(80);
+	}
+
+	BallScript Cell(int ix, int iy) { GameObject b = matrix.getMatrixBall(ix, iy); return b == null ? null : b.GetComponent<BallScript>(); }
+
+	// A press of Fire1 (the mouse) at a world point.
+	static void Fire(Vector3 p) {
+		Input.buttonsDown.Add("Fire1");
+		float unit = 2f * Camera.main.orthographicSize / Screen.height;
+		Input.Click(p.x / unit + Screen.width / 2f, p.y / unit + Screen.height / 2f);
+		Engine.Frame(0.01f);
+	}
+
+	// Loads the cannon with a colour, fires at the target ball and reports the contact when the shot reaches it.
+	BallScript Shoot(BallScript.BallColor color, BallScript target) {
+		lv.cannon.createBall(color, BallScript.BallType.REGULAR_BALL, 1, false, 0);
+		BallScript shot = lv.cannon.ball.GetComponent<BallScript>();
+		Fire(target.transform.position);
+		for(int i = 0; i < 300 && Vector3.Distance(shot.transform.position, target.transform.position) > 0.35f; i++) Engine.Frame(0.01f);
+		shot.SendMessage("OnTriggerEnter", target.collider);
+		return shot;
+	}
+
+	// Two shots clear level_11: yellow pops the yellows and drops the blue, red pops the reds.
+	GUILevelCompleteScript ClearLevel() {
+		Shoot(EYE_YELLOW, Cell(3, 0));
+		Frames(30);
+		Shoot(EYE_RED, Cell(6, 0));
+		Frames(100);
+		return lv.Get<GUILevelCompleteScript>("guiLevelComplete");
+	}
+
+	// Also issue 2: the matrix text is read into the balls and the width it holds as the level loads it.
+	[Fact]
+	public void LevelLoadsTheMatrixFileAndLoadsTheCannonAfterTheGoalBanner() {
+		lv = LevelScene.Build<SinglePlayerModeStateScript>("level_11");
+		Frames(30);
+		Assert.False(lv.cannon.GetComponent<CannonControlScript>().enabled);
+		Assert.Equal("Clear all the balls", lv.Get<TextMesh>("guiLevelGoals").text);
+		Assert.Equal(10, matrix.matrixWidth);
+		Assert.Equal(9, matrix.getMatrixBallCount());
+		Assert.Equal(EYE_YELLOW, Cell(3, 0).color);
+		Assert.Equal(EYE_RED, Cell(9, 0).color);
+		Assert.Equal(EYE_BLUE, Cell(0, 1).color);
+		Assert.True(Cell(0, 0).isFinal && !Cell(0, 1).isFinal);
+		Frames(50);
+		Assert.True(lv.cannon.GetComponent<CannonControlScript>().enabled);
+		Assert.False(lv.parts["guiLevelGoals"].active);
+		Assert.Contains(lv.cannon.ballColor, new[] { EYE_YELLOW, EYE_RED, EYE_BLUE });
+		Assert.Contains(lv.preview.ballColor, new[] { EYE_YELLOW, EYE_RED, EYE_BLUE });
+		NoErrors();
+	}
+
+	[Fact]
+	public void ClickOnTheCannonFiresTheLoadedBallTowardTheClick() {
+		Play();
+		BallScript ball = lv.cannon.ball.GetComponent<BallScript>();
+		Vector3 at = new Vector3(3, 5, 0);
+		Vector2 aim = (at - lv.cannon.ballPoint.position).normalized;
+		Fire(at);
+		Assert.True(ball.isMoving && !lv.cannon.canShoot);
+		Assert.True((ball.direction - aim).magnitude < 1e-4f);
+		Assert.True(((Vector2) lv.cannon.GetComponent<CannonControlScript>().cannon.up - aim).magnitude < 1e-4f);
+		Frames(10);
+		Assert.True(ball.transform.position.x > 0.5f && ball.transform.position.y > -6f);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheTimerFiresTheLoadedBallAlongTheBarrelAfterItsCount() {
+		Play();
+		BallScript ball = lv.cannon.ball.GetComponent<BallScript>();
+		Frames(140);
+		Assert.False(ball.isMoving);
+		Frames(15);
+		Assert.True(ball.isMoving);
+		Assert.Equal(new Vector2(0, 1), ball.direction);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AShotAttachesWhereItTouchesAndAMatchPopsScoresWithTheComboAndDropsTheHangingBalls() {
+		Play();
+		BallScript shot = Shoot(EYE_YELLOW, Cell(3, 0));
+		Assert.Equal(shot.gameObject, matrix.getMatrixBall(shot.ix, shot.iy));
+		Assert.Contains(Cell(3, 0).gameObject, matrix.getAdjacentBallsArray(shot.ix, shot.iy));
+		Frames(30);
+		Assert.Equal(4, matrix.getMatrixBallCount());
+		Assert.Null(Cell(0, 1));
+		Assert.Equal(2, lv.Get<ComboScript>("combo").multiplier);
+		Frames(30);
+		// 5 popped x 10 at combo 1, then the combo goes to 2 and the hanging blue drops for 10 x 2.
+		Assert.Equal("70", lv.Get<TextMesh>("score").text);
+		NoErrors();
+	}
+
+	[Fact]
+	public void HoldTakesTheLoadedBallAndGivesItBackAfterAShotAndThePreviewOffersOnlyColoursLeft() {
+		Play();
+		lv.cannon.createBall(EYE_BLUE, BallScript.BallType.REGULAR_BALL, 1, false, 0);
+		BallScript.BallColor next = lv.preview.ballColor;
+		Fire(lv.hold.transform.position);
+		Assert.Equal(EYE_BLUE, lv.hold.color);
+		Assert.Equal(next, lv.cannon.ballColor);
+		lv.cannon.createBall(EYE_RED, BallScript.BallType.REGULAR_BALL, 1, false, 0);
+		Fire(lv.hold.transform.position);
+		Assert.Equal(EYE_RED, lv.cannon.ballColor);
+		Shoot(EYE_RED, Cell(6, 0));
+		Frames(30);
+		Assert.Equal(new[] { EYE_YELLOW, EYE_BLUE }, state.ballColorList.OrderBy(c => c));
+		for(int i = 0; i < 20; i++) {
+			lv.preview.setRandomPreviewColorAndType();
+			Assert.Contains(lv.preview.ballColor, state.ballColorList);
+		}
+		Fire(lv.hold.transform.position);
+		Assert.Equal(EYE_BLUE, lv.cannon.ballColor);
+		NoErrors();
+	}
+
+	[Fact]
+	public void ShotsLowerTheCeilingAndABallSettledOnTheDefeatLineLosesTheLevel() {
+		Play();
+		Transform ceil = state.attachPointList[0].transform.FindChild("CeilObject");
+		float y = ceil.position.y;
+		Shoot(EYE_BLUE, Cell(3, 0));
+		Frames(30);
+		Assert.Equal(y, ceil.position.y);
+		Shoot(EYE_BLUE, Cell(6, 0));
+		Frames(30);
+		Assert.Equal(11, matrix.getMatrixBallCount());
+		Assert.Equal("0", lv.Get<TextMesh>("score").text);
+		Assert.Equal(y - lv.setup.ballSize, ceil.position.y, 4);
+		for(int i = 0; i < 12; i++) state.MatrixFall(matrix.gameObject);
+		Frames(30);
+		Collider line = state.defeatLine.collider;
+		foreach(GameObject b in matrix.getMatrixBallList())
+			if(Mathf.Abs(b.transform.position.y - line.transform.position.y) < 0.3f) b.SendMessage("OnTriggerStay", line);
+		Frames(80);
+		GUILevelCompleteScript complete = lv.Get<GUILevelCompleteScript>("guiLevelComplete");
+		Assert.True(complete.gameObject.active && !complete.hasWonLevel);
+		Assert.True(complete.exitCrossButton.gameObject.active && !complete.exitTickButton.gameObject.active);
+		Assert.False(lv.cannon.GetComponent<CannonControlScript>().enabled);
+		Click(complete.retryButton);
+		Assert.Equal("LoadingScene", NextScene());
+		Assert.Equal("SinglePlayerModeScene", lv.setup.sceneToLoadName);
+		NoErrors();
+	}
+
+	[Fact]
+	public void ClearingTheMatrixWinsWithStarsSavesTheBestScoreAndExitsToTheWorld() {
+		Play();
+		GUILevelCompleteScript complete = ClearLevel();
+		Assert.True(complete.gameObject.active && complete.hasWonLevel && complete.exitTickButton.gameObject.active);
+		int score = lv.setup.levelInfo[0, 0].score;
+		Assert.Equal(complete.totalScore.time, score);
+		Assert.True(score >= 600);
+		Assert.Equal(3, lv.setup.levelInfo[0, 0].stars);
+		Assert.True(lv.setup.hasToUnlockLevels);
+		lv.setup.levelInfo[0, 0].score = 0;
+		Assert.True(lv.setup.GetComponent<SaveAndLoad>().Load());
+		Assert.Equal(score, lv.setup.levelInfo[0, 0].score);
+		Click(complete.exitTickButton);
+		Assert.Equal("LoadingScene", NextScene());
+		Assert.Equal("World1", lv.setup.sceneToLoadName);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AClearBelowTheBestScoreKeepsTheRecordAndShowsTheStarsOfTheThresholds() {
+		Play();
+		LevelInfo best = lv.setup.levelInfo[0, 0];
+		best.score = 100000;
+		best.stars = 3;
+		lv.setup.levelScore[0, 0].score2stars = lv.setup.levelScore[0, 0].score3stars = 100000;
+		GUILevelCompleteScript complete = ClearLevel();
+		Assert.True(complete.hasWonLevel && complete.totalScore.time < 100000);
+		Assert.True(best.score == 100000 && best.stars == 3 && !lv.setup.hasToUnlockLevels);
+		Assert.Equal("estrella_blanca", complete.stars[0].renderer.material.mainTexture.name);
+		Assert.Null(complete.stars[1].renderer.material.mainTexture);
+		Assert.False(lv.setup.GetComponent<SaveAndLoad>().Load());
+		NoErrors();
+	}
+
+	[Fact]
+	public void PauseStopsTheClockUntilResumedAndExitLeavesThroughLoading() {
+		Play();
+		GUIPauseScript pause = lv.Get<GUIPauseScript>("guiPause");
+		Click(lv.Get<Button3D>("P1PauseButton"));
+		Frames(2);
+		Assert.True(pause.gameObject.active && Time.timeScale == 0);
+		Assert.False(lv.cannon.GetComponent<CannonControlScript>().enabled);
+		Text3D clock = lv.Get<Text3D>("hudTime");
+		int t = clock.time;
+		Frames(60);
+		Assert.Equal(t, clock.time);
+		Click(pause.resumeButton);
+		Frames(60);
+		Assert.True(!pause.gameObject.active && Time.timeScale == 1 && clock.time > t);
+		Click(lv.Get<Button3D>("P1PauseButton"));
+		Frames(2);
+		Click(pause.exitButton);
+		Assert.Equal("LoadingScene", NextScene());
+		Assert.Equal("World1", lv.setup.sceneToLoadName);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AReplayLoadsTheRecordedBallsAndFiresTheRecordedShot() {
+		lv = LevelScene.Build<SinglePlayerModeStateScript>("level_11");
+		state.isDataDriven = true;
+		state.XmlGameData = Resources.Load("Data/Replays/SinglePlayer_level_11") as TextAsset;
+		Frames(80);
+		Assert.Equal(EYE_YELLOW, lv.cannon.ballColor);
+		Assert.Equal(EYE_RED, lv.preview.ballColor);
+		BallScript ball = lv.cannon.ball.GetComponent<BallScript>();
+		Frames(15);
+		Assert.True(ball.isMoving);
+		Assert.Equal(new Vector2(0.6f, 0.8f), ball.direction);
+		NoErrors();
+	}
+
+	// Issue 3: a level with two Page elements opens the tutorial first.
+	[Fact]
+	public void TutorialPagesHoldTheLevelUntilTheirButtonClosesThemThenTheGoalBannerRuns() {
+		lv = LevelScene.Build<SinglePlayerModeStateScript>("level_12", 1, 2);
+		Frames(100);
+		GUITutorialScript tutorial = lv.Get<GUITutorialScript>("guiTutorial");
+		CannonControlScript control = lv.cannon.GetComponent<CannonControlScript>();
+		Assert.True(tutorial.gameObject.active && !lv.parts["guiLevelGoals"].active && !control.enabled);
+		Assert.Equal("tuto_level_01", tutorial.page.material.mainTexture.name);
+		Click(tutorial.nextButton);
+		Frames(10);
+		Assert.Equal("tuto_level_02", tutorial.page.material.mainTexture.name);
+		Click(tutorial.nextButton);
+		Frames(2);
+		Assert.True(!tutorial.gameObject.active && lv.parts["guiLevelGoals"].active && !control.enabled);
+		Frames(80);
+		Assert.True(control.enabled && lv.cannon.ball != null);
+		NoErrors();
+	}
+}
