@@ -3,16 +3,21 @@ using Xunit;
 
 public class StartTests : GameTest {
 
-	// Splash -> BubbleSplashScreen -> (tap) LoadingScene -> the scene that Settings.isCalibrated picks.
-	string[] RunStart(bool calibrated) {
-		GameSetup setup = NewGameSetup();
-		new GameObject("Splash").AddComponent<SplashScreenScript>();
-		string first = NextScene();
+	static BubbleSplashScreenScript TapScreen() {
 		NewCamera();
 		BubbleSplashScreenScript screen = new GameObject("BubbleSplashScreen").AddComponent<BubbleSplashScreenScript>();
 		screen.tapButton = NewButton("TapButton", 0, -2);
 		screen.G4M3Button = NewButton("G4M3Button", 0, -6);
 		Frames(2);
+		return screen;
+	}
+
+	// Splash -> BubbleSplashScreen -> (tap) LoadingScene -> the scene that Settings.isCalibrated picks.
+	string[] RunStart(bool calibrated) {
+		GameSetup setup = NewGameSetup();
+		new GameObject("Splash").AddComponent<SplashScreenScript>();
+		string first = NextScene();
+		BubbleSplashScreenScript screen = TapScreen();
 		setup.GetComponent<Settings>().isCalibrated = calibrated;
 		Click(screen.tapButton);
 		string second = NextScene();
@@ -49,12 +54,8 @@ public class StartTests : GameTest {
 
 	[Fact]
 	public void ClickOutsideTheTapButtonDoesNotStart() {
-		GameSetup setup = NewGameSetup();
-		NewCamera();
-		BubbleSplashScreenScript screen = new GameObject("BubbleSplashScreen").AddComponent<BubbleSplashScreenScript>();
-		screen.tapButton = NewButton("TapButton", 0, -2);
-		screen.G4M3Button = NewButton("G4M3Button", 0, -6);
-		Frames(2);
+		NewGameSetup();
+		BubbleSplashScreenScript screen = TapScreen();
 		Click(screen.G4M3Button);
 		Frames(2);
 		Assert.Null(Engine.pendingScene);
