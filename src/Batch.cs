@@ -49,7 +49,8 @@ public class Batch : MonoBehaviour{
 	private void load(){
 		string loaded=this.fileManager.load();
 		if(loaded!=null){
-			lista=JsonFx.Json.JsonReader.Deserialize<List<SDKRequest>>(loaded);
+			// Each request is kept as its own JSON text, so it comes back as its own type.
+			lista=JsonFx.Json.JsonReader.Deserialize<List<string>>(loaded).ConvertAll(r => SDKRequest.Deserialize(r));
 		}else{
 			lista=new List<SDKRequest>();
 		}
@@ -58,7 +59,7 @@ public class Batch : MonoBehaviour{
 	}
 	
 	private void save(){
-		string aux=JsonFx.Json.JsonWriter.Serialize(lista);
+		string aux=JsonFx.Json.JsonWriter.Serialize(lista.ConvertAll(r => JsonFx.Json.JsonWriter.Serialize(r)));
 		fileManager.save(aux);
 		this.changed=false;
 	}

@@ -28,9 +28,9 @@ public class BossDefeatedSceneScript : MonoBehaviour {
 		parameters.Add("enterScene", "true");
 		FlurryAndroid.logEvent("BossDefeatedScene", parameters);
 
-		// World and level are joined with no separator: world 5 level 11 gives "511", world 10
-		// level 9 gives "1009".
-		string boss = "" + gameSetup.currentWorld + gameSetup.currentLevel;
+		// World and two-digit level are joined with no separator: world 5 level 11 gives "511",
+		// world 10 level 9 gives "1009".
+		string boss = "" + gameSetup.currentWorld + gameSetup.currentLevel.ToString("00");
 
 		switch(boss) {
 			case "511": boss511.renderer.enabled = true; break;
@@ -53,7 +53,7 @@ public class BossDefeatedSceneScript : MonoBehaviour {
 		
 		if(Input.GetMouseButtonDown(0)) {
 			
-			string boss = "" + gameSetup.currentWorld + gameSetup.currentLevel;
+			string boss = "" + gameSetup.currentWorld + gameSetup.currentLevel.ToString("00");
 			bool isCurrentWorldCleared = gameSetup.levelInfo[gameSetup.currentWorld - 1, gameSetup.currentLevel - 1].score != 0;
 			
 			// The final boss leads to the congrats screen until the game is marked beaten; after

@@ -47,9 +47,9 @@ public class GUILevelCompleteScript : MonoBehaviour {
 				gameSetup.sceneToLoadName = exitSceneName;
 				Application.LoadLevel("LoadingScene");
 			} else {
-				// World and level are joined with no separator. For example, world 2 level 11
+				// World and two-digit level are joined with no separator. For example, world 2 level 11
 				// gives "211" and world 10 level 9 gives "1009".
-				string currentLevel = string.Empty+gameSetup.currentWorld+gameSetup.currentLevel;
+				string currentLevel = string.Empty+gameSetup.currentWorld+gameSetup.currentLevel.ToString("00");
 				// This check comes first, so with the game locked "211" goes to the purchase
 				// screen even when it is a won boss level.
 				if(currentLevel == "211" && !gameSetup.GetComponent<Settings>().isGameUnlocked) {

@@ -464,7 +464,7 @@ public class MP3GClassicModeStateScript : GameStateScript {
 			P2Alien.playAnimation("Lose","Idle", 0);
 			
 			int totalScore = P1PoppedBallsScore + P1DroppedBallsScore;
-			GetComponent<SerializeGameScript>().saveClassicGameData(platformGUI, "SinglePlayer"+gameSetup.currentLevelName, totalScore);
+			GetComponent<SerializeGameScript>().saveClassicGameData(platformGUI, "SinglePlayer_"+gameSetup.currentLevelName, totalScore);
 		}
 		else
 		{

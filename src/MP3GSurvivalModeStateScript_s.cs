@@ -424,6 +424,22 @@ public class MP3GSurvivalModeStateScript_s : GameStateScript
                 }
         }
 
+        // MatrixScript sends AddPoppedScore and AddDroppedScore: both show on the HUD through addScore, and P1's
+        // count for its results.
+        public void AddPoppedScore(MatrixScore matrixScore)
+        {
+            if (matrixScore.matrix == P1Matrix)
+                P1PoppedBallsScore += matrixScore.score;
+            addScore(matrixScore);
+        }
+
+        public void AddDroppedScore(MatrixScore matrixScore)
+        {
+            if (matrixScore.matrix == P1Matrix)
+                P1DroppedBallsScore += matrixScore.score;
+            addScore(matrixScore);
+        }
+
         public void AddComboMultiplier(MatrixScore matrixScore)
         {
             if (matrixScore.matrix == P1Matrix)

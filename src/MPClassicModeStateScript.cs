@@ -374,7 +374,7 @@ public class MPClassicModeStateScript : GameStateScript
     //--------------------------------------------------
     public void AddComboMultiplier(MatrixScore matrixScore)
     {
-        if (matrixScore.matrix == P1Matrix)
+        if (P1MatrixList.Contains(matrixScore.matrix.GetComponent<MatrixScript>()))
         {
             P1Combo.GetComponent<ComboScript>().addMultiplier(matrixScore.score);
         }

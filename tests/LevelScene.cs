@@ -132,7 +132,7 @@ public static class LevelScene {
 		lv.parts[p + "PauseButton"] = Button(p + "PauseButton", dx + 5.2f, 9.3f, null).gameObject;
 	}
 
-	static void Hud(Level lv) {
+	public static void Hud(Level lv) {
 		lv.parts["score"] = Obj("score", -4, 9.3f);
 		lv.parts["score"].AddComponent<DynamicScore>();
 		lv.parts["hudTime"] = Obj("hudTime", -2, 9.3f);
@@ -157,7 +157,7 @@ public static class LevelScene {
 	}
 
 	/// <summary>The panels, inactive: level complete, pause (normal and full game alike), level goals, tutorial.</summary>
-	static void Panels(Level lv) {
+	public static void Panels(Level lv) {
 		GameObject done = lv.parts["guiLevelComplete"] = Obj("guiLevelComplete", 0, 0, -3);
 		GUILevelCompleteScript complete = done.AddComponent<GUILevelCompleteScript>();
 		complete.retryButton = Button("Retry", -2, -3, done);

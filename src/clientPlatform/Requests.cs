@@ -325,6 +325,10 @@ namespace clientPlatform
 			public string leaderboardKey;
 			public long value;
 			
+			public ScoreCreateRequest()
+			{
+			}
+			
 			public ScoreCreateRequest(string leaderboardKey, long value, Authentication auth)
 				:base(SCORE_CREATE, auth)
 			{

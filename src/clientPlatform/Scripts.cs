@@ -27,6 +27,7 @@ namespace clientPlatform{
 		
 
 		private Batch batch;
+		private bool batchInFlight=false;
         private AccountManager accountManager;
        
 		/// <summary>
@@ -43,7 +44,7 @@ namespace clientPlatform{
 		private status statusLogin;
 		
 		private static EncrypterAES encAES = null;
-		private static EncrypterRSA encRSA= new EncrypterRSA(true);
+		private static EncrypterRSA encRSA= null;
 		private static EncrypterNone encNone= new EncrypterNone(true);
 
 
@@ -285,7 +286,7 @@ namespace clientPlatform{
         private IEnumerator processBatch(Batch batch){
             // The list read here is the snapshot whose entries are deleted after the reply.
             // Requests added while the post is in flight are not in it and stay queued.
-            List<Requests.SDKRequest> lista = batch.getRequests();
+            List<Requests.SDKRequest> lista = new List<Requests.SDKRequest>(batch.getRequests());
 
             Debug.Log("processBatch lista==null???" + (lista==null?"true":"false")+"\n");
 
@@ -298,7 +299,7 @@ namespace clientPlatform{
             else
             {
                 
-                if(statusLogin==status.CONUSER){
+                if(statusLogin==status.CONUSER && !batchInFlight){
                     //se prepara algo auxiliar para enviar unica y exclusivamente la parte de las request que interesa
                     Requests.BatchRequest request=new Requests.BatchRequest(lista);
 
@@ -319,8 +320,10 @@ namespace clientPlatform{
             
                     request2 = new WWW(url, aux);
                     
-                    
+                    // One batch post at a time, so another answer meanwhile does not send the same queue again.
+                    batchInFlight=true;
                     yield return request2;
+                    batchInFlight=false;
 
 
                     if (request2.error != null)
@@ -494,6 +497,8 @@ namespace clientPlatform{
         public T contructResponse<T>(int[] errors) where T:Responses.SDKResponse{
                 if(typeof(T) == typeof(Responses.AchievementCreateResponse))
                     return (new Responses.AchievementCreateResponse(errors) as T);
+                if(typeof(T) == typeof(Responses.AdGetResponse))
+                    return (new Responses.AdGetResponse(errors) as T);
                 if(typeof(T) == typeof(Responses.AchievementGetAllResponse))
                     return (new Responses.AchievementGetAllResponse(errors) as T);
                 if(typeof(T) == typeof(Responses.BotCreateResponse))
@@ -1035,6 +1040,8 @@ namespace clientPlatform{
 				statusLogin = status.CONUSER;
 				Debug.Log("auth seteado user :"+auth.userKey) ;
 				accountManager.setUser(response.key, response.password);
+				// Requests queued before there was a user are sent under the new one.
+				batch.AddUserToPending(auth);
             }
 			else{
 				statusLogin = status.SINUSER;

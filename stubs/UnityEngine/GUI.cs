@@ -64,8 +64,9 @@ namespace UnityEngine
 		public static void BeginVertical(params GUILayoutOption[] options) { }
 		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
 		public static void EndVertical() { }
-		public static Vector2 BeginScrollView(Vector2 pos, params GUILayoutOption[] options) => pos;
-		public static Vector2 BeginScrollView(Vector2 pos, GUIStyle style, params GUILayoutOption[] options) => pos;
+		// The position comes back clamped to the content; with no layout here only its lower bound, 0, is known.
+		public static Vector2 BeginScrollView(Vector2 pos, params GUILayoutOption[] options) => new Vector2(System.Math.Max(pos.x, 0), System.Math.Max(pos.y, 0));
+		public static Vector2 BeginScrollView(Vector2 pos, GUIStyle style, params GUILayoutOption[] options) => BeginScrollView(pos);
 		public static void EndScrollView() { }
 		public static void Space(float pixels) { }
 		public static void FlexibleSpace() { }

@@ -1,0 +1,255 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using clientPlatform;
+using PlatformStandIn;
+using UnityEngine;
+using Xunit;
+
+public class PlatformTests : PlatformScene {
+
+	// Logged in, with the user, the leaderboard names and the ad in; a second user fetch that the names may ask
+	// for is let land too.
+	PlatformGUI LoggedIn() {
+		PlatformGUI gui = NewPlatformGUI();
+		Until(() => gui.getted_User && gui.typeButton != "" && gui.gettedAd);
+		Wait(10);
+		return gui;
+	}
+
+	// The screen as the main menu opens it, expanded by the G4M3 button.
+	static void OpenScreen(PlatformGUI gui) {
+		gui.currentGUIMethod = gui.MainScreen;
+		Press("button_bellavo");
+	}
+
+	static T Field<T>(object o, string name) {
+		return (T) o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+	}
+
+	// ---- issue 4 ----
+
+	[Fact]
+	public void FirstStartCreatesAUserAndTheNextReadsItBack() {
+		PlatformGUI gui = LoggedIn();
+		Assert.Single(server.users);
+		Assert.Equal(server.users[0].nick, gui.nick);
+		NewRun();
+		gui = LoggedIn();
+		NoErrors();
+		Assert.Single(server.users);
+	}
+
+	[Fact]
+	public void ProfileRefusesATakenNickAndStoresAFreeOne() {
+		server.users.Add(new PlatformServer.User { key = "k", password = "p", nick = "Taken" });
+		PlatformGUI gui = LoggedIn();
+		gui.currentGUIMethod = gui.UpdateProfileScreen;
+		Frames(2);
+		Type("Taken");
+		Press("Update");
+		Until(() => PopUp() == "That nick is taken.");
+		Assert.True(Field<bool>(gui, "errorNick"));
+		Type("Ana");
+		Press("Update");
+		Until(() => gui.nick == "Ana");
+		NoErrors();
+		Assert.Equal("Ana", server.users[1].nick);
+	}
+
+	[Fact]
+	public void CountryAndRegionPickedFromTheListsAreStored() {
+		PlatformGUI gui = LoggedIn();
+		OpenScreen(gui);
+		Press("Global");
+		Until(() => TextBox.layout["listBox"] is string[] l && l.Contains("France"));
+		Press("France");
+		Until(() => TextBox.layout["listBox"] is string[] l && l.Contains("Normandy"));
+		Assert.Equal(new[] { "Brittany", "Normandy" }, (string[]) TextBox.layout["listBox"]);
+		Press("Normandy");
+		Until(() => gui.region == "Normandy");
+		NoErrors();
+		Assert.Equal("France", gui.country);
+		Assert.Equal("Normandy", server.users[0].region);
+	}
+
+	[Fact]
+	public void ConnectionErrorOkGoesToTheMainMenuThroughLoading() {
+		GameSetup setup = NewGameSetup();
+		NewCamera();
+		ConnectionErrorScript screen = new GameObject("ConnectionError").AddComponent<ConnectionErrorScript>();
+		screen.OKButton = NewButton("OK", 0, -2);
+		screen.text = new GameObject("Text").AddComponent<TextMesh>();
+		Frames(2);
+		Click(screen.OKButton);
+		Assert.Equal("LoadingScene", NextScene());
+		new GameObject("Loading").AddComponent<LoadingSceneScript>().loadingSprite = new GameObject("Sprite").AddComponent<Sprite>();
+		Assert.Equal("MainSceneFrontEnd", NextScene());
+		NoErrors();
+	}
+
+	[Fact]
+	public void WithoutTheServerTheScreenShowsConnectionFailed() {
+		server.Dispose();
+		PlatformGUI gui = NewPlatformGUI();
+		Until(() => PopUp() == "Could not connect to the server.");
+		NoErrors();
+		Assert.False(gui.getted_User);
+	}
+
+	// ---- issue 5 ----
+
+	[Fact]
+	public void ScoreGoesToTheLevelsLeaderboard() {
+		GameSetup setup = NewGameSetup();
+		PlatformGUI gui = LoggedIn();
+		gui.StartCoroutine(gui.SetScore(setup.SPLeaderBoardIDs[0, 0], 500));
+		Until(() => server.scores.Count == 1);
+		NoErrors();
+		Assert.Equal(("sp_1_1", 500L, server.users[0].key), (server.scores[0].leaderboard, server.scores[0].value, server.scores[0].player));
+	}
+
+	[Fact]
+	public void AnEmptyLeaderboardKeyIsRefusedWithoutARequest() {
+		PlatformGUI gui = LoggedIn();
+		int asked = server.operations.Count;
+		gui.StartCoroutine(gui.SetScore("", 500));
+		Until(() => PopUp() == "Unknown leaderboard.");
+		Assert.Equal(asked, server.operations.Count);
+	}
+
+	[Fact]
+	public void LeaderboardShowsPagesOf30InScoreOrderWithTheOwnPosition() {
+		for(int i = 0; i < 35; i++) {
+			server.users.Add(new PlatformServer.User { key = "u" + i, nick = "P" + i });
+			server.scores.Add(new PlatformServer.Score { key = "s" + i, leaderboard = "sp_1_1", player = "u" + i, value = 100 * i });
+		}
+		PlatformGUI gui = LoggedIn();
+		gui.StartCoroutine(gui.SetScore("sp_1_1", 1650));
+		Until(() => server.scores.Count == 36);
+		OpenScreen(gui);
+		Until(() => gui.GASresponse.rankingScores.Count == 30);
+		long[] shown = gui.GASresponse.rankingScores.Select(s => s.value).ToArray();
+		Assert.Equal(shown.OrderByDescending(v => v), shown);
+		Assert.Equal(3400, shown[0]);
+		Assert.Equal(1650, gui.GASresponse.bestPlayerScoreValue);
+		Assert.Equal(50, gui.GASresponse.bestPlayerScoreRelativePosition);
+		// The down arrow and the header's settings button both have empty text: the settings screen opens
+		// too, and Cancel comes back to the next page.
+		Press("");
+		Press("Cancel");
+		Until(() => gui.GASresponse.rankingScores.Count == 6);
+		NoErrors();
+		Assert.Equal(new long[] { 500, 400, 300, 200, 100, 0 }, gui.GASresponse.rankingScores.Select(s => s.value));
+	}
+
+	[Fact]
+	public void WeeklyRankingLeavesOutOlderScores() {
+		server.users.Add(new PlatformServer.User { key = "old", nick = "Old" });
+		server.scores.Add(new PlatformServer.Score { key = "s", leaderboard = "sp_1_1", player = "old", value = 900, time = DateTime.Now.AddDays(-8) });
+		PlatformGUI gui = LoggedIn();
+		gui.StartCoroutine(gui.SetScore("sp_1_1", 10));
+		Until(() => server.scores.Count == 2);
+		OpenScreen(gui);
+		Until(() => gui.GASresponse.rankingScores.Count == 2);
+		Press("All time");
+		Press("Weekly");
+		Until(() => gui.GASresponse.rankingScores.Count == 1);
+		NoErrors();
+		Assert.Equal(10, gui.GASresponse.rankingScores[0].value);
+	}
+
+	[Fact]
+	public void AchievementFromTheTrackerIsSubmittedAndListed() {
+		PlatformGUI gui = NewPlatformGUI();
+		Settings settings = NewGameSetup().GetComponent<Settings>();
+		Until(() => gui.getted_User && settings.StatList.Count > 0);
+		settings.StatList[0].Value = 1;
+		Until(() => settings.AchivementList[0].Done);
+		gui.StartCoroutine(gui.SubmitAchievements());
+		Until(() => server.achieved.Count == 1);
+		Assert.Equal("goal_world01", server.achieved[0].goal);
+		OpenScreen(gui);
+		Press("challenges_n");
+		Until(() => Field<Responses.AchievementGetAllResponse>(gui, "achieveResponse").total == 2);
+		NoErrors();
+		Responses.AchievementGetAllResponse shown = Field<Responses.AchievementGetAllResponse>(gui, "achieveResponse");
+		Assert.Equal(1, shown.myAchievements);
+		Assert.True(shown.achievements[0].achieved);
+	}
+
+	[Fact]
+	public void ScoreMadeOfflineIsQueuedAndSentByTheNextRun() {
+		Offline();
+		PlatformGUI gui = NewPlatformGUI();
+		Until(() => gui.logged);
+		gui.StartCoroutine(gui.SetScore("sp_1_1", 700));
+		Until(() => gui.GetComponent<Batch>().lista.Count == 1);
+		NewRun();
+		WWW.hostMap["platform.example"] = server.address;
+		gui = NewPlatformGUI();
+		Until(() => server.scores.Count > 0 && gui.GetComponent<Batch>().lista.Count == 0);
+		NoErrors();
+		Assert.Equal((700L, server.users[0].key), (server.scores.Single().value, server.scores[0].player));
+	}
+
+	[Fact]
+	public void ScoresQueuedWhileOfflineAreAllSentAfterTheNextAnswer() {
+		PlatformGUI gui = LoggedIn();
+		Offline();
+		gui.StartCoroutine(gui.SetScore("sp_1_1", 100));
+		gui.StartCoroutine(gui.SetScore("sp_1_1", 200));
+		Until(() => gui.GetComponent<Batch>().lista.Count == 2);
+		WWW.hostMap["platform.example"] = server.address;
+		gui.StartCoroutine(gui.SetScore("sp_1_1", 300));
+		Until(() => gui.GetComponent<Batch>().lista.Count == 0);
+		NoErrors();
+		Assert.Equal(new long[] { 100, 200, 300 }, server.scores.Select(s => s.value).OrderBy(v => v));
+	}
+
+	[Fact]
+	public void RecordedGameIsUploadedAndFetchedForAnOnlineMatch() {
+		PlatformGUI gui = LoggedIn();
+		SerializeGameScript recorder = new GameObject("Game").AddComponent<SerializeGameScript>();
+		recorder.addNewAction(new ActionNode(ActionNodeType.CANNON_SHOT) { time = 1.5f, direction = new Vector2(0.5f, 1) });
+		recorder.saveClassicGameData(gui, "SinglePlayer_1-1", 42);
+		Until(() => server.bots.Count == 1);
+		gui.GetBot("SinglePlayer_1-1", 40);
+		Until(() => gui.lastMatch != "");
+		NoErrors();
+		ActionNode shot = recorder.loadActionList(gui.lastMatch).Single();
+		Assert.Equal((1.5f, 0.5f), (shot.time, shot.direction.x));
+	}
+
+	[Fact]
+	public void PlatformAdIsShownInTheMenusCrossAdWindow() {
+		GameSetup setup = NewGameSetup();
+		NewCamera();
+		PlatformGUI gui = LoggedIn();
+		MainMenuFrontEndScript menu = new GameObject("Menu").AddComponent<MainMenuFrontEndScript>();
+		foreach(FieldInfo f in typeof(MainMenuFrontEndScript).GetFields()) {
+			if(f.FieldType == typeof(Button3D)) f.SetValue(menu, NewButton(f.Name, 0, 20));
+			if(f.FieldType == typeof(GameObject)) f.SetValue(menu, new GameObject(f.Name));
+			if(f.FieldType == typeof(TextMesh)) f.SetValue(menu, new GameObject(f.Name).AddComponent<TextMesh>());
+		}
+		menu.adLinkButton.transform.position = new Vector3(0, -2, 0);
+		Frames(2);
+		Assert.True(menu.crossAdWindow.active);
+		Click(menu.adLinkButton);
+		Frames(1);
+		NoErrors();
+		Assert.Contains("https://store.example/ad", Application.urlsOpened);
+	}
+
+	[Fact]
+	public void WithoutAnAdAnOutdatedVersionGetsTheUpdateLink() {
+		server.ad = null;
+		server.minimalVersion = "1.0";
+		server.getterAndroid = "https://store.example/game";
+		PlatformGUI gui = NewPlatformGUI();
+		Until(() => TextBox.layout != null && TextBox.layout.ContainsKey("linkText") && TextBox.endCreatingBox);
+		Press("Get the new version");
+		NoErrors();
+		Assert.Contains("https://store.example/game", Application.urlsOpened);
+	}
+}
