@@ -394,4 +394,19 @@ public class OnlineArcadeTests : PlatformScene {
 		Play<MP3GTimeAttackModeStateScript>("", typeof(CeilTimeAttackScript));
 		Assert.Equal("ConnectionErrorScene", NextScene());
 	}
+
+	[Fact]
+	public void SurvivalOverSubmitsTheScoreToTheLeaderboardOfItsBallsAndColours() {
+		server.leaderboards["survival_10_6"] = "LB_SURVIVAL_10_6";
+		LogIn();
+		lv = ArcadeScene.Single<SurvivalModeStateScript>(typeof(CeilDiscreteSurvivalScript), "ceil");
+		Frames(80);
+		MatrixScript m = lv.Get<MatrixScript>("matrix");
+		for(int i = 0; i < 8; i++) ArcadeTests.Shot(lv.cannon, m.getMatrixBall(i, 4).GetComponent<BallScript>(), ArcadeTests.Odd(i));
+		Frames(30);
+		ArcadeTests.TouchDefeatLine(m, lv.parts["defeatLine"]);
+		Until(() => server.scores.Count == 1);
+		Assert.Equal("survival_10_6", server.scores[0].leaderboard);
+		NoErrors();
+	}
 }

@@ -179,18 +179,21 @@ public class PlatformTests : PlatformScene {
 	}
 
 	[Fact]
-	public void ScoreMadeOfflineIsQueuedAndSentByTheNextRun() {
+	public void ScoreAndAchievementMadeOfflineAreQueuedAndSentByTheNextRun() {
 		Offline();
 		PlatformGUI gui = NewPlatformGUI();
 		Until(() => gui.logged);
 		gui.StartCoroutine(gui.SetScore("sp_1_1", 700));
-		Until(() => gui.GetComponent<Batch>().lista.Count == 1);
+		gui.StartCoroutine(gui.SetAchievement("goal_world01"));
+		gui.StartCoroutine(gui.SubmitAchievements());
+		Until(() => gui.GetComponent<Batch>().lista.Count == 2);
 		NewRun();
 		WWW.hostMap["platform.example"] = server.address;
 		gui = NewPlatformGUI();
-		Until(() => server.scores.Count > 0 && gui.GetComponent<Batch>().lista.Count == 0);
+		Until(() => server.scores.Count > 0 && server.achieved.Count > 0 && gui.GetComponent<Batch>().lista.Count == 0);
 		NoErrors();
 		Assert.Equal((700L, server.users[0].key), (server.scores.Single().value, server.scores[0].player));
+		Assert.Equal("goal_world01", server.achieved.Single().goal);
 	}
 
 	[Fact]

@@ -469,6 +469,10 @@ namespace clientPlatform
 			
 			public string goalKey;
 
+			public AchievementCreateRequest()
+			{
+			}
+			
 			public AchievementCreateRequest(string goalKey, Authentication auth)
 				:base(ACHIEVEMENT_CREATE, auth)
 			{
