@@ -57,7 +57,6 @@ static class Program {
 	}
 
 	static void Print() {
-		for(; logged < Debug.logs.Count; logged++)
-			if(!Debug.logs[logged].StartsWith("Survival: ")) Console.WriteLine("  log: " + Debug.logs[logged]);
+		for(; logged < Debug.logs.Count; logged++) Console.WriteLine("  log: " + Debug.logs[logged]);
 	}
 }
