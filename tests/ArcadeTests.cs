@@ -406,7 +406,7 @@ public class OnlineArcadeTests : PlatformScene {
 		Frames(30);
 		ArcadeTests.TouchDefeatLine(m, lv.parts["defeatLine"]);
 		Until(() => server.scores.Count == 1);
-		Assert.Equal("survival_10_6", server.scores[0].leaderboard);
+		Assert.Equal(("survival_10_6", server.users[0].key), (server.scores[0].leaderboard, server.scores[0].player));
 		NoErrors();
 	}
 }

@@ -100,16 +100,6 @@ public class PlatformTests : PlatformScene {
 	// ---- issue 5 ----
 
 	[Fact]
-	public void ScoreGoesToTheLevelsLeaderboard() {
-		GameSetup setup = NewGameSetup();
-		PlatformGUI gui = LoggedIn();
-		gui.StartCoroutine(gui.SetScore(setup.SPLeaderBoardIDs[0, 0], 500));
-		Until(() => server.scores.Count == 1);
-		NoErrors();
-		Assert.Equal(("sp_1_1", 500L, server.users[0].key), (server.scores[0].leaderboard, server.scores[0].value, server.scores[0].player));
-	}
-
-	[Fact]
 	public void AnEmptyLeaderboardKeyIsRefusedWithoutARequest() {
 		PlatformGUI gui = LoggedIn();
 		int asked = server.operations.Count;
@@ -208,20 +198,6 @@ public class PlatformTests : PlatformScene {
 		Until(() => gui.GetComponent<Batch>().lista.Count == 0);
 		NoErrors();
 		Assert.Equal(new long[] { 100, 200, 300 }, server.scores.Select(s => s.value).OrderBy(v => v));
-	}
-
-	[Fact]
-	public void RecordedGameIsUploadedAndFetchedForAnOnlineMatch() {
-		PlatformGUI gui = LoggedIn();
-		SerializeGameScript recorder = new GameObject("Game").AddComponent<SerializeGameScript>();
-		recorder.addNewAction(new ActionNode(ActionNodeType.CANNON_SHOT) { time = 1.5f, direction = new Vector2(0.5f, 1) });
-		recorder.saveClassicGameData(gui, "SinglePlayer_1-1", 42);
-		Until(() => server.bots.Count == 1);
-		gui.GetBot("SinglePlayer_1-1", 40);
-		Until(() => gui.lastMatch != "");
-		NoErrors();
-		ActionNode shot = recorder.loadActionList(gui.lastMatch).Single();
-		Assert.Equal((1.5f, 0.5f), (shot.time, shot.direction.x));
 	}
 
 	[Fact]

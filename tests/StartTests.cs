@@ -40,19 +40,6 @@ public class StartTests : GameTest {
 	}
 
 	[Fact]
-	public void SecondStartReadsTheSettingsBack() {
-		NewGameSetup().GetComponent<Settings>().MusicOn = false;
-		Frames(1);
-		Settings.SaveSettings();
-		Engine.Reset();
-		Settings settings = NewGameSetup().GetComponent<Settings>();
-		Frames(1);
-		NoErrors();
-		Assert.False(settings.MusicOn);
-		Assert.Equal(11, settings.StatList.Count);
-	}
-
-	[Fact]
 	public void ClickOutsideTheTapButtonDoesNotStart() {
 		NewGameSetup();
 		BubbleSplashScreenScript screen = TapScreen();

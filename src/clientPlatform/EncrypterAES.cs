@@ -75,12 +75,7 @@ public class EncrypterAES : EncrypterAbstract{
 		CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
 		
 		byte[] dataDec=new Byte[dataEnc.Length];
-		int decryptedByteCount=0;
-		int readedBytes;
-		// A CryptoStream may return fewer bytes than asked, so it is read until it ends.
-		while((readedBytes=csDecrypt.Read(dataDec, decryptedByteCount, dataDec.Length-decryptedByteCount))>0){
-			decryptedByteCount=decryptedByteCount+readedBytes;
-		}
+		int decryptedByteCount=csDecrypt.ReadAtLeast(dataDec, dataDec.Length, false);
 		msDecrypt.Close();
 		csDecrypt.Close();
 		byte[] toRet=(usesCompression())?decompress(dataDec):dataDec;
