@@ -51,7 +51,7 @@ namespace UnityEngine {
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
+		public GameObject() : this("GameObject") { }
 		public GameObject(string name) {
 			this.name = name;
 			AddComponent(typeof(Transform));
@@ -84,7 +84,7 @@ namespace UnityEngine {
 		public T AddComponent<T>() where T : Component { return (T) AddComponent(typeof(T)); }
 		public Component AddComponent(Type type) {
 			foreach(RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				if(req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
+				if(GetComponent(req.requiredType) == null) AddComponent(req.requiredType);
 			Component c = (Component) Activator.CreateInstance(type);
 			c.owner = this;
 			components.Add(c);
@@ -134,16 +134,13 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
 		public Renderer renderer { get { return owner.renderer; } }
-		public AudioSource audio { get { return owner.audio; } }
 		public Collider collider { get { return owner.collider; } }
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : class { return owner.GetComponentsInChildren<T>(); }
-		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
@@ -172,17 +169,13 @@ namespace UnityEngine {
 			return Engine.StartCoroutine(this, routine, methodName);
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 	}
 
-	public class Transform : Component, IEnumerable {
+	public class Transform : Component {
 		internal List<Transform> children = new List<Transform>();
 		Transform parentTransform;
 		Vector3 local, scale = new Vector3(1, 1, 1);
-		System.Numerics.Quaternion rot = System.Numerics.Quaternion.Identity;
-
-		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-		public int childCount { get { return children.Count; } }
+		internal System.Numerics.Quaternion rot = System.Numerics.Quaternion.Identity;
 
 		internal Transform Root() { return parentTransform == null ? this : parentTransform.Root(); }
 
@@ -216,9 +209,10 @@ namespace UnityEngine {
 			get { return rotation.eulerAngles; }
 			set {
 				const float d = (float) Math.PI / 180f;
-				rot = System.Numerics.Quaternion.CreateFromAxisAngle(System.Numerics.Vector3.UnitY, value.y * d)
+				System.Numerics.Quaternion q = System.Numerics.Quaternion.CreateFromAxisAngle(System.Numerics.Vector3.UnitY, value.y * d)
 					* System.Numerics.Quaternion.CreateFromAxisAngle(System.Numerics.Vector3.UnitX, value.x * d)
 					* System.Numerics.Quaternion.CreateFromAxisAngle(System.Numerics.Vector3.UnitZ, value.z * d);
+				rot = parentTransform == null ? q : System.Numerics.Quaternion.Inverse(parentTransform.worldRot) * q;
 			}
 		}
 		Vector3 Apply(Vector3 v) {
@@ -227,12 +221,11 @@ namespace UnityEngine {
 		}
 		public Vector3 up { get { return Apply(new Vector3(0, 1, 0)); } }
 		public Vector3 right { get { return Apply(new Vector3(1, 0, 0)); } }
-		public Vector3 forward { get { return Apply(new Vector3(0, 0, 1)); } }
 
 		static System.Numerics.Quaternion AxisAngle(Vector3 axis, float angle) {
 			return System.Numerics.Quaternion.CreateFromAxisAngle(System.Numerics.Vector3.Normalize(new System.Numerics.Vector3(axis.x, axis.y, axis.z)), angle * (float) Math.PI / 180f);
 		}
-		public void Rotate(float x, float y, float z) { eulerAngles = eulerAngles; rot = rot * AxisAngle(new Vector3(0, 0, 1), z) * AxisAngle(new Vector3(1, 0, 0), x) * AxisAngle(new Vector3(0, 1, 0), y); }
+		public void Rotate(float x, float y, float z) { rot = rot * AxisAngle(new Vector3(0, 0, 1), z) * AxisAngle(new Vector3(1, 0, 0), x) * AxisAngle(new Vector3(0, 1, 0), y); }
 		public void Rotate(Vector3 axis, float angle) { rot = rot * AxisAngle(axis, angle); }
 		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
 			System.Numerics.Quaternion q = AxisAngle(axis, angle);
@@ -261,8 +254,8 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute {
-		public Type m_Type0;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public Type requiredType;
+		public RequireComponent(Type requiredComponent) { requiredType = requiredComponent; }
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -355,7 +348,5 @@ namespace UnityEngine {
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public class AsyncOperation {
-		public bool isDone { get { return true; } }
-	}
+	public class AsyncOperation { }
 }

@@ -32,7 +32,9 @@ namespace UnityEngine {
 			public object wait;
 			public float until;
 			public Coroutine handle = new Coroutine();
+			public int frame;
 		}
+		static int frameCount;
 
 		/// <summary>Forgets every object and all state: a fresh start for a test.</summary>
 		public static void Reset() {
@@ -56,6 +58,7 @@ namespace UnityEngine {
 		/// <summary>Runs one frame: pending Awake and Start, FixedUpdate, Update, coroutines, OnGUI, then Destroy and LoadLevel.</summary>
 		public static void Frame(float dt) {
 			inFrame = true;
+			frameCount++;
 			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
 			foreach(Component c in Live()) Wake(c);
@@ -68,7 +71,8 @@ namespace UnityEngine {
 			}
 			foreach(Component c in Live()) if(c.started && Runs(c)) Call(c, "FixedUpdate");
 			foreach(Component c in Live()) if(c.started && Runs(c)) Call(c, "Update");
-			foreach(Routine r in routines.ToArray()) if(routines.Contains(r) && Runs(r.owner)) Step(r);
+			// A routine stepped already in this frame (just started) goes on in the next one.
+			foreach(Routine r in routines.ToArray()) if(routines.Contains(r) && Runs(r.owner) && r.frame != frameCount) Step(r);
 			GUIInput.BeginPass();
 			foreach(Component c in Live()) if(c.started && Runs(c)) Call(c, "OnGUI");
 			Input.EndFrame();
@@ -159,7 +163,7 @@ namespace UnityEngine {
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name) {
-			Routine r = new Routine { owner = owner, name = name };
+			Routine r = new Routine { owner = owner, name = name, frame = frameCount };
 			r.stack.Push(routine);
 			routines.Add(r);
 			Step(r);
@@ -252,7 +256,7 @@ namespace UnityEngine {
 			map[original.transform] = go.transform;
 			go.transform.localPosition = original.transform.localPosition;
 			go.transform.localScale = original.transform.localScale;
-			go.transform.eulerAngles = original.transform.eulerAngles;
+			go.transform.rot = original.transform.rot;
 			if(parent != null) { go.transform.parent = parent; go.transform.localPosition = original.transform.localPosition; }
 			foreach(Component c in original.components) {
 				if(c is Transform) continue;
@@ -269,7 +273,16 @@ namespace UnityEngine {
 		static IEnumerable<FieldInfo> Fields(Type type) {
 			for(Type t = type; t != typeof(MonoBehaviour) && t != typeof(Component) && t != null; t = t.BaseType)
 				foreach(FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
-					if(f.IsPublic || f.IsDefined(typeof(SerializableAttribute), true)) yield return f;
+					if(f.IsPublic && Serialized(f.FieldType)) yield return f;
+		}
+
+		// What the engine's serializer copies: plain values, strings, engine objects, one-dimensional arrays and lists
+		// of those, and the game's own [Serializable] classes; other fields keep the copy's initial value.
+		static bool Serialized(Type t) {
+			if(t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if(t.IsArray) return t.GetArrayRank() == 1 && Serialized(t.GetElementType());
+			if(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serialized(t.GetGenericArguments()[0]);
+			return t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
 		}
 
 		static object CopyValue(object v, Dictionary<Object, Object> map) {
@@ -284,12 +297,15 @@ namespace UnityEngine {
 				foreach(object e in (IList) v) l.Add(CopyValue(e, map));
 				return l;
 			}
-			return v;
+			if(v == null || v is string || v.GetType().IsValueType) return v;
+			object c = typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(v, null);
+			foreach(FieldInfo f in v.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) f.SetValue(c, CopyValue(f.GetValue(v), map));
+			return c;
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android }
-	public enum SystemLanguage { English, Spanish }
+	public enum RuntimePlatform { OSXEditor, WindowsEditor, IPhonePlayer, Android }
+	public enum SystemLanguage { English }
 
 	public static class Application {
 		public static string dataPath = Path.Combine(Path.GetTempPath(), "game-data");
@@ -321,11 +337,10 @@ namespace UnityEngine {
 		public static string deviceUniqueIdentifier = "stand-in-device";
 	}
 
-	public enum KeyCode { None, Escape }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum KeyCode { Escape }
+	public enum TouchPhase { Moved }
 
 	public struct Touch {
-		public Vector2 position;
 		public Vector2 deltaPosition;
 		public TouchPhase phase;
 	}
@@ -378,7 +393,7 @@ namespace UnityEngine {
 				if(!Slab(ray.origin.z, ray.direction.z, c.z, Math.Abs(h.z), ref near, ref far)) continue;
 				best = near;
 				hit = true;
-				hitInfo = new RaycastHit { collider = box, point = ray.origin + ray.direction * near, distance = near };
+				hitInfo = new RaycastHit { collider = box };
 			}
 			return hit;
 		}

@@ -17,8 +17,8 @@ namespace UnityEngine
 
 		static int fields;
 
-		// The host calls this before each OnGUI pass.
-		public static void BeginPass() { fields = 0; }
+		// The loop calls this before each OnGUI pass.
+		internal static void BeginPass() { fields = 0; }
 
 		internal static bool Clicked(string text) => text != null && text == click;
 

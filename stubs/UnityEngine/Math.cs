@@ -29,7 +29,6 @@ namespace UnityEngine
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
 		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator *(float d, Vector2 a) => a * d;
 		// Approximate, as Unity's: equal when the difference is tiny.
 		public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
 		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
@@ -78,7 +77,6 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator *(float d, Vector3 a) => a * d;
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -155,8 +153,8 @@ namespace UnityEngine
 		public static float Round(float f) => MathF.Round(f);
 		public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
 		public static int FloorToInt(float f) => (int)MathF.Floor(f);
-		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
+		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 
 		// Shortest signed difference from current to target, in degrees.
 		public static float DeltaAngle(float current, float target)
@@ -204,7 +202,6 @@ namespace UnityEngine
 		static System.Random rng = new System.Random();
 
 		// Reseeds the generator so a run repeats.
-		public static void InitState(int seed) { rng = new System.Random(seed); }
 
 		// max is excluded; when min > max the result lies in (max, min].
 		public static int Range(int min, int max) => min < max ? rng.Next(min, max) : min - rng.Next(min - max);
@@ -224,8 +221,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
 	}
 
 	public struct LayerMask

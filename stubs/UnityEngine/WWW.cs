@@ -20,7 +20,6 @@ namespace UnityEngine {
 		Task<string> task;
 		string failure;
 
-		public WWW(string url) : this(url, null) { }
 		public WWW(string url, WWWForm form) {
 			UriBuilder uri = new UriBuilder(url);
 			string mapped;
