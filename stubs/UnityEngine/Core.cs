@@ -70,9 +70,11 @@ namespace UnityEngine {
 				if(isActive == value) return;
 				isActive = value;
 				foreach(Component c in components.ToArray()) {
+					// A component woken here gets its OnEnable from Wake.
+					bool awoken = c.awoken;
 					if(value) Engine.Wake(c);
 					else Engine.StopCoroutines(c);
-					if(c is Behaviour && ((Behaviour) c).enabled && c.awoken) Engine.Call(c, value ? "OnEnable" : "OnDisable");
+					if(c is Behaviour && ((Behaviour) c).enabled && awoken) Engine.Call(c, value ? "OnEnable" : "OnDisable");
 				}
 			}
 		}
@@ -208,10 +210,7 @@ namespace UnityEngine {
 		public Vector3 eulerAngles {
 			get { return rotation.eulerAngles; }
 			set {
-				const float d = (float) Math.PI / 180f;
-				System.Numerics.Quaternion q = System.Numerics.Quaternion.CreateFromAxisAngle(System.Numerics.Vector3.UnitY, value.y * d)
-					* System.Numerics.Quaternion.CreateFromAxisAngle(System.Numerics.Vector3.UnitX, value.x * d)
-					* System.Numerics.Quaternion.CreateFromAxisAngle(System.Numerics.Vector3.UnitZ, value.z * d);
+				System.Numerics.Quaternion q = Euler(value.x, value.y, value.z);
 				rot = parentTransform == null ? q : System.Numerics.Quaternion.Inverse(parentTransform.worldRot) * q;
 			}
 		}
@@ -225,7 +224,11 @@ namespace UnityEngine {
 		static System.Numerics.Quaternion AxisAngle(Vector3 axis, float angle) {
 			return System.Numerics.Quaternion.CreateFromAxisAngle(System.Numerics.Vector3.Normalize(new System.Numerics.Vector3(axis.x, axis.y, axis.z)), angle * (float) Math.PI / 180f);
 		}
-		public void Rotate(float x, float y, float z) { rot = rot * AxisAngle(new Vector3(0, 0, 1), z) * AxisAngle(new Vector3(1, 0, 0), x) * AxisAngle(new Vector3(0, 1, 0), y); }
+		// Rotated about z, then x, then y.
+		static System.Numerics.Quaternion Euler(float x, float y, float z) {
+			return AxisAngle(new Vector3(0, 1, 0), y) * AxisAngle(new Vector3(1, 0, 0), x) * AxisAngle(new Vector3(0, 0, 1), z);
+		}
+		public void Rotate(float x, float y, float z) { rot = rot * Euler(x, y, z); }
 		public void Rotate(Vector3 axis, float angle) { rot = rot * AxisAngle(axis, angle); }
 		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
 			System.Numerics.Quaternion q = AxisAngle(axis, angle);

@@ -46,7 +46,7 @@ namespace UnityEngine {
 		}
 
 		internal static void Register(GameObject go) { objects.Add(go); }
-		internal static IEnumerable<GameObject> Scene() { return objects.Where(g => !g.destroyed && !g.prefab).ToList(); }
+		internal static IEnumerable<GameObject> Scene() { return objects.Where(g => !g.destroyed && !g.prefab); }
 
 		/// <summary>Takes an object and its children out of the scene, to be used as a prefab for Instantiate.</summary>
 		public static GameObject AsPrefab(GameObject go) {
@@ -82,7 +82,7 @@ namespace UnityEngine {
 				DestroyNow(d.Key);
 			}
 			if(pendingScene != null) {
-				foreach(GameObject go in objects.ToArray()) if(go.transform.parent == null && !go.transform.Root().gameObject.keep && !go.prefab) DestroyNow(go);
+				foreach(GameObject go in objects.ToArray()) if(go.transform.parent == null && !go.keep && !go.prefab) DestroyNow(go);
 			}
 			inFrame = false;
 		}
@@ -215,18 +215,22 @@ namespace UnityEngine {
 			if(obj is Component) {
 				Component c = (Component) obj;
 				if(c is Transform) return;
-				if(c.awoken && Runs(c)) Call(c, "OnDisable");
-				StopCoroutines(c);
+				Retire(c);
 				c.owner.components.Remove(c);
-				c.destroyed = true;
 				return;
 			}
 			GameObject go = (GameObject) obj;
 			foreach(Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-			foreach(Component c in go.components) { if(c.awoken && Runs(c)) Call(c, "OnDisable"); StopCoroutines(c); c.destroyed = true; }
+			foreach(Component c in go.components) Retire(c);
 			if(go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 			go.destroyed = true;
 			objects.Remove(go);
+		}
+
+		static void Retire(Component c) {
+			if(c.awoken && Runs(c)) Call(c, "OnDisable");
+			StopCoroutines(c);
+			c.destroyed = true;
 		}
 
 		/// <summary>Instantiate: copies an object with its children and components; references into the copied
@@ -248,16 +252,13 @@ namespace UnityEngine {
 		}
 
 		static GameObject CloneTree(GameObject original, Transform parent, Dictionary<Object, Object> map) {
-			bool was = inFrame;
-			inFrame = false;
 			GameObject go = new GameObject(original.name) { tag = original.tag, layer = original.layer, isActive = original.isActive };
-			inFrame = was;
 			map[original] = go;
 			map[original.transform] = go.transform;
+			go.transform.parent = parent;
 			go.transform.localPosition = original.transform.localPosition;
 			go.transform.localScale = original.transform.localScale;
 			go.transform.rot = original.transform.rot;
-			if(parent != null) { go.transform.parent = parent; go.transform.localPosition = original.transform.localPosition; }
 			foreach(Component c in original.components) {
 				if(c is Transform) continue;
 				Component n = (Component) Activator.CreateInstance(c.GetType());
@@ -272,8 +273,8 @@ namespace UnityEngine {
 
 		static IEnumerable<FieldInfo> Fields(Type type) {
 			for(Type t = type; t != typeof(MonoBehaviour) && t != typeof(Component) && t != null; t = t.BaseType)
-				foreach(FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
-					if(f.IsPublic && Serialized(f.FieldType)) yield return f;
+				foreach(FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+					if(Serialized(f.FieldType)) yield return f;
 		}
 
 		// What the engine's serializer copies: plain values, strings, engine objects, one-dimensional arrays and lists
