@@ -21,7 +21,8 @@ public class GameManagerScript : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Reads the text MatrixManagerScript.writeXMLMatrixData writes and sets matrixWidth from its root.
+	/// Reads the text MatrixManagerScript.writeXMLMatrixData writes and sets matrixWidth from its root;
+	/// MatrixManagerScript.readXMLMatrixData reads the saved file with it.
 	/// </summary>
 	public static List<BallInfo> readXMLMatrixDataByData(string xml, ref int matrixWidth) {
 		List<BallInfo> ballList = new List<BallInfo>();

@@ -82,33 +82,13 @@ public class MatrixManagerScript : MonoBehaviour
 	public List<BallInfo> readXMLMatrixData(string filename)
 	{
 		List<BallInfo> ballList = new List<BallInfo>();
-		XmlDocument xmlDoc = new XmlDocument();
-		XmlReaderSettings settings = new XmlReaderSettings();
-		// These settings are never passed to XmlReader.Create.
-		settings.ConformanceLevel = ConformanceLevel.Fragment;
 		
 		string path = DataBase.CreateFolder("Data");
 		if (DataBase.CheckFile (filename+".xml"))
 		{
-			using(FileStream fileStream = new FileStream(path + "/" + filename+ ".xml", FileMode.OpenOrCreate))
-			{
-				using (XmlReader reader = XmlReader.Create(fileStream))
-				{
-					xmlDoc.Load(reader);
-
-					XmlNodeList localNodes = xmlDoc.GetElementsByTagName("Ball");
-
-					foreach(XmlElement localNode in localNodes)
-					{
-						BallInfo bi = new BallInfo();
-						bi.color = (BallScript.BallColor)(int.Parse(localNode.GetAttribute("color")));
-						bi.type = (BallScript.BallType)(int.Parse(localNode.GetAttribute("type")));
-						bi.ix = int.Parse(localNode.GetAttribute("ix"));
-						bi.iy = int.Parse(localNode.GetAttribute("iy"));
-						ballList.Add(bi);
-					}
-				}
-			}
+			// The game's reader of the matrix text reads the file too.
+			int matrixWidth = 0;
+			ballList = GameManagerScript.readXMLMatrixDataByData(File.ReadAllText(path + "/" + filename + ".xml"), ref matrixWidth);
 		}
 	
 		return ballList;
