@@ -63,9 +63,14 @@ public class PlatformTests : PlatformScene {
 		OpenScreen(gui);
 		Press("Global");
 		Until(() => TextBox.layout["listBox"] is string[] l && l.Contains("France"));
+		// Every row of the country list is a country of its own, and each one gives the regions to pick from.
+		string[] countries = (string[]) TextBox.layout["listBox"];
+		Assert.DoesNotContain(countries, string.IsNullOrEmpty);
+		Assert.Equal(countries.Length, countries.Distinct().Count());
+		Assert.All(countries, c => Assert.True(gui.sc.getRegions(c)?.Length > 0, c));
 		Press("France");
 		Until(() => TextBox.layout["listBox"] is string[] l && l.Contains("Normandy"));
-		Assert.Equal(new[] { "Brittany", "Normandy" }, (string[]) TextBox.layout["listBox"]);
+		Assert.Equal(gui.sc.getRegions("France"), (string[]) TextBox.layout["listBox"]);
 		Press("Normandy");
 		Until(() => gui.region == "Normandy");
 		NoErrors();
@@ -166,6 +171,26 @@ public class PlatformTests : PlatformScene {
 		Responses.AchievementGetAllResponse shown = Field<Responses.AchievementGetAllResponse>(gui, "achieveResponse");
 		Assert.Equal(1, shown.myAchievements);
 		Assert.True(shown.achievements[0].achieved);
+	}
+
+	[Fact]
+	public void EachLeaderboardIsPickedByItsEnglishNameAndTheAchievementNoticeNamesTheAchievement() {
+		GameSetup setup = NewGameSetup();
+		Frames(1);
+		// The game's server holds every leaderboard the game reads in, named by its label; the time attack ones
+		// come first in the list, so the one picked below is among the rows on screen.
+		foreach(string id in setup.SPLeaderBoardIDs.Cast<string>().Concat(setup.SurvivalLeaderBoardIDs.Values.Cast<string>())
+			.Concat(setup.TimeAttackLeaderBoardIDs.Values.Cast<string>()).Where(id => id != null).OrderByDescending(id => id))
+			server.leaderboards[id] = "LB_" + id.ToUpper();
+		PlatformGUI gui = LoggedIn();
+		OpenScreen(gui);
+		Press("World 1 - Level 1");
+		Until(() => TextBox.layout["listBox"] is string[] l && l.Length == 71);
+		Press("Time attack 14 balls, 12 colours");
+		Until(() => gui.typeButton == "Time attack 14 balls, 12 colours");
+		gui.StartCoroutine(gui.SetAchievement("goal_25stars"));
+		Until(() => PopUp() == "Get 25 stars done!!");
+		NoErrors();
 	}
 
 	[Fact]
