@@ -48,6 +48,9 @@ public class MP3GSurvivalModeStateScript_s : GameStateScript
         bool drawGUILevelGoalInfo;
         float closeInfoTime;
         bool hasReceivedMatch = false;
+        // True while P2's recorded actions replay: P2's cannon, preview and hold report them to this GameState too,
+        // and only P1's are recorded.
+        bool isP2Acting;
     
         public GameObject matchMaking;
         float elapsedTime;
@@ -115,6 +118,7 @@ public class MP3GSurvivalModeStateScript_s : GameStateScript
     		// arrives.
     		BallInfo[,] P1MatrixInfo = P1Matrix.GetComponent<MatrixScript>().getRandomMatrixArray(5);
     		P1Matrix.GetComponent<MatrixScript>().generateMatrixFromArray(P1MatrixInfo);
+    		GetComponent<SerializeGameScript>().addInitialMatrix(P1MatrixInfo);
             P1Matrix.GetComponent<MatrixScript>().isInitialized = true;
 
 
@@ -262,6 +266,7 @@ public class MP3GSurvivalModeStateScript_s : GameStateScript
 
 
 // RECEIVED ATTACKS FROM THE OTHER PLAYER
+		isP2Acting = true;
 		if(actionList.Count > 0)
 		{
 			ActionNode actionNode = actionList[0];
@@ -300,6 +305,7 @@ public class MP3GSurvivalModeStateScript_s : GameStateScript
 				}
 			}
 		}
+		isP2Acting = false;
 		
 		// END OF RECEIVED ATTACK FROM THE OTHER PLAYER
 
@@ -354,7 +360,7 @@ public class MP3GSurvivalModeStateScript_s : GameStateScript
 					time = 500;
 				}
 
-				GetComponent<SerializeGameScript>().saveClassicGameData(platformGUI, "Survival" + gameSetup.matrixWidth + "_" + gameSetup.numBallColors, (int) time);
+				GetComponent<SerializeGameScript>().saveData(platformGUI, "Survival" + gameSetup.matrixWidth + "_" + gameSetup.numBallColors, (int) time);
             }            
 
 
@@ -501,6 +507,52 @@ public class MP3GSurvivalModeStateScript_s : GameStateScript
             }
 
         }
+
+		// P1's game, recorded as the single-player survival records it, to be played back as another player's P2.
+		public void ShootBall(Vector2 direction)
+		{
+			ActionNode action = new ActionNode(ActionNodeType.CANNON_SHOT);
+			action.direction = direction;
+			recordAction(action);
+		}
+
+		public void CannonBall(BallScript.BallColor color)
+		{
+			ActionNode action = new ActionNode(ActionNodeType.CANNON_BALL);
+			action.color = color;
+			recordAction(action);
+		}
+
+		public void PreviewBall(BallScript.BallColor color)
+		{
+			ActionNode action = new ActionNode(ActionNodeType.PREVIEW_BALL);
+			action.color = color;
+			recordAction(action);
+		}
+
+		public void HoldBall(BallScript.BallColor color)
+		{
+			ActionNode action = new ActionNode(ActionNodeType.HOLD_BALL);
+			action.color = color;
+			recordAction(action);
+		}
+
+		public void NewLine(BallInfo[] matrixInfo)
+		{
+			ActionNode action = new ActionNode(ActionNodeType.NEW_LINE);
+			action.matrixInfo = matrixInfo;
+			recordAction(action);
+		}
+
+		void recordAction(ActionNode action)
+		{
+			if(!isP2Acting)
+			{
+				// Stamped with the clock that the replay compares against.
+				action.time = time;
+				GetComponent<SerializeGameScript>().addNewAction(action);
+			}
+		}
 
     #endregion
 

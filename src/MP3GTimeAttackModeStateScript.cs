@@ -52,10 +52,12 @@ public class MP3GTimeAttackModeStateScript : GameStateScript
 		private float P1Time;
 		private float P2Time;
 
-		private float P1AcumTime;
 		private float P2AcumTime;
 
         bool hasReceivedMatch = false;
+        // True while P2 acts (its recorded actions, its ceiling's lines): P2's cannon, preview, hold and matrix report
+        // to this GameState too, and only P1's are recorded.
+        bool isP2Acting;
 
         public GameObject matchMaking;
         float elapsedTime;
@@ -119,6 +121,7 @@ public class MP3GTimeAttackModeStateScript : GameStateScript
     		// Starts with six rows here, one more than in survival.
     		BallInfo[,] P1MatrixInfo = P1Matrix.GetComponent<MatrixScript>().getRandomMatrixArray(6);
     		P1Matrix.GetComponent<MatrixScript>().generateMatrixFromArray(P1MatrixInfo);
+    		GetComponent<SerializeGameScript>().addInitialMatrix(P1MatrixInfo);
             P1Matrix.GetComponent<MatrixScript>().isInitialized = true;
 
             // P2 matrix
@@ -243,6 +246,7 @@ public class MP3GTimeAttackModeStateScript : GameStateScript
         }
 
 		// RECEIVED ATTACKS FROM THE OTHER PLAYER
+		isP2Acting = true;
 		if(actionList.Count > 0)
 		{
 			ActionNode actionNode = actionList[0];
@@ -278,13 +282,14 @@ public class MP3GTimeAttackModeStateScript : GameStateScript
 				}
 			}
 		}
+		isP2Acting = false;
 		
 		// END OF RECEIVED ATTACK FROM THE OTHER PLAYER
 
 		P1Time -= Time.deltaTime;
 		P2Time -= Time.deltaTime;
 
-		P1AcumTime += Time.deltaTime;
+		time += Time.deltaTime;
 		P2AcumTime += Time.deltaTime;
 
 		P1HUDTime.setValue((int) P1Time);
@@ -351,7 +356,7 @@ public class MP3GTimeAttackModeStateScript : GameStateScript
 				}
 
 				// Saved only when P1 wins.
-				GetComponent<SerializeGameScript>().saveClassicGameData(platformGUI, "TimeAttack" + gameSetup.matrixWidth + "_" + gameSetup.numBallColors, (int) time);
+				GetComponent<SerializeGameScript>().saveData(platformGUI, "TimeAttack" + gameSetup.matrixWidth + "_" + gameSetup.numBallColors, (int) time);
             }            
 
 			 
@@ -402,7 +407,9 @@ public class MP3GTimeAttackModeStateScript : GameStateScript
             }
             else if (matrix == P2Matrix)
             {
+                isP2Acting = true;
                 P2Ceil.SendMessage("incNumShot");
+                isP2Acting = false;
             }
 
             clearBallLayers();
@@ -515,6 +522,52 @@ public class MP3GTimeAttackModeStateScript : GameStateScript
                 t.layer = LayerMask.NameToLayer("InactiveBall");
             }
         }
+
+		// P1's game, recorded as the single-player time attack records it, to be played back as another player's P2.
+		public void ShootBall(Vector2 direction)
+		{
+			ActionNode action = new ActionNode(ActionNodeType.CANNON_SHOT);
+			action.direction = direction;
+			recordAction(action);
+		}
+
+		public void CannonBall(BallScript.BallColor color)
+		{
+			ActionNode action = new ActionNode(ActionNodeType.CANNON_BALL);
+			action.color = color;
+			recordAction(action);
+		}
+
+		public void PreviewBall(BallScript.BallColor color)
+		{
+			ActionNode action = new ActionNode(ActionNodeType.PREVIEW_BALL);
+			action.color = color;
+			recordAction(action);
+		}
+
+		public void HoldBall(BallScript.BallColor color)
+		{
+			ActionNode action = new ActionNode(ActionNodeType.HOLD_BALL);
+			action.color = color;
+			recordAction(action);
+		}
+
+		public void NewLine(BallInfo[] matrixInfo)
+		{
+			ActionNode action = new ActionNode(ActionNodeType.NEW_LINE);
+			action.matrixInfo = matrixInfo;
+			recordAction(action);
+		}
+
+		void recordAction(ActionNode action)
+		{
+			if(!isP2Acting)
+			{
+				// Stamped with the time played, which the replay compares with P2AcumTime.
+				action.time = time;
+				GetComponent<SerializeGameScript>().addNewAction(action);
+			}
+		}
     #endregion
 
 

@@ -22,7 +22,7 @@ public static class ArcadeScene {
 		return lv;
 	}
 
-	/// <summary>Two players on the level, or with a ceiling script on random boards, P1's at x 0 and P2's at x 20 (parts P1Matrix, P1Ceil, P1DefeatLine, ...).</summary>
+	/// <summary>Two players on the level (its boards at x -7.75 and 7.75, no walls), or with a ceiling script on random boards, P1's at x 0 and P2's at x 20 within their walls (parts P1Matrix, P1Ceil, P1DefeatLine, ...).</summary>
 	public static LevelScene.Level Duel<T>(string level, System.Type ceil = null) where T : GameStateScript {
 		LevelScene.Level lv = Arcade<T>(level);
 		LevelScene.Level p2 = new LevelScene.Level();
@@ -41,6 +41,7 @@ public static class ArcadeScene {
 			lv.parts[side.Item1 + "DroppedBallList"] = new GameObject(side.Item1 + "DroppedBallList");
 			if(ceil != null) Board(lv, side.Item1, ceil, side.Item1 + "Ceil", side.Item1 == "P1" ? 0 : 20);
 		}
+		if(ceil != null) LevelScene.Walls(20);
 		lv.parts["matchMaking"] = new GameObject("matchMaking");
 		lv.parts["tugBar"] = new GameObject("tugBar");
 		LevelScene.Wire(lv.state, lv.parts);
@@ -48,7 +49,7 @@ public static class ArcadeScene {
 	}
 
 	static LevelScene.Level Arcade<T>(string level) where T : GameStateScript {
-		LevelScene.Level lv = LevelScene.Build<T>(level);
+		LevelScene.Level lv = LevelScene.Build<T>(level, walls: level == "");
 		lv.setup.isStoryMode = false;
 		lv.setup.numBallColors = 6;
 		return lv;
@@ -78,7 +79,7 @@ public static class ArcadeScene {
 		GameObject line = new GameObject(p + "DefeatLine") { tag = "DefeatLine" };
 		line.transform.position = new Vector3(x, 8 - (0.5f + 7 * 0.875f) * GameManagerScript.minBallSize * 0.675f, 0);
 		line.AddComponent<Sprite>();
-		line.AddComponent<BoxCollider>().size = new Vector3(12, 0.2f, 1);
+		line.AddComponent<BoxCollider>().size = new Vector3(12, 0.02f, 1);
 		lv.parts[N(p, "matrix")] = m;
 		lv.parts[ceilPart] = ap;
 		lv.parts[N(p, "defeatLine")] = line;

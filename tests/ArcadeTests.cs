@@ -14,26 +14,19 @@ public class ArcadeTests : GameTest {
 	// The n-th of the six colours that no random board holds.
 	internal static BallScript.BallColor Odd(int n) { return (BallScript.BallColor) (6 + n % 6); }
 
-	// Loads the cannon with a ball of the colour (worth tValue seconds), fires it at the target and reports the contact there.
+	// Loads the cannon with a ball of the colour (worth tValue seconds) and fires it at the target ball.
 	internal static BallScript Shot(CannonScript cannon, BallScript target, BallScript.BallColor color, int tValue = 0) {
 		cannon.createBall(color, BallScript.BallType.REGULAR_BALL, 1, false, tValue);
 		BallScript ball = cannon.ball.GetComponent<BallScript>();
 		cannon.shootBall((target.transform.position - cannon.ballPoint.position).normalized);
-		return Hit(ball, target);
+		return Hit(ball);
 	}
 
-	// A flying ball: the contact with the target reported when it gets there, then the time to settle.
-	internal static BallScript Hit(BallScript ball, BallScript target) {
-		for(int i = 0; i < 400 && ((Vector2) (ball.transform.position - target.transform.position)).magnitude > 0.35f; i++) Engine.Frame(0.01f);
-		ball.SendMessage("OnTriggerEnter", target.collider);
+	// A flying ball: it flies until it touches the matrix, then the time to settle.
+	internal static BallScript Hit(BallScript ball) {
+		for(int i = 0; i < 400 && ball.isMoving && !ball.isInstanceDead; i++) Engine.Frame(0.01f);
 		Frames(30);
 		return ball;
-	}
-
-	// What the engine reports for each ball of the matrix lying on its defeat line.
-	internal static void TouchDefeatLine(MatrixScript m, GameObject line) {
-		foreach(GameObject b in m.getMatrixBallList())
-			if(Mathf.Abs(b.transform.position.y - line.transform.position.y) < 0.2f) b.SendMessage("OnTriggerStay", line.collider);
 	}
 
 	[Fact]
@@ -81,9 +74,7 @@ public class ArcadeTests : GameTest {
 		Assert.Equal(0, top.iy);
 		Shot(lv.cannon, m.getMatrixBall(7, 4).GetComponent<BallScript>(), Odd(7));
 		Assert.Equal(2, top.iy);
-		Frames(30);
-		TouchDefeatLine(m, lv.parts["defeatLine"]);
-		Frames(1);
+		Frames(31);
 		int time = lv.Get<Text3D>("hudTime").time;
 		Assert.True(time > 3);
 		Assert.Equal(time, (int) lv.setup.survivalInfo["10_6"]);
@@ -152,8 +143,6 @@ public class ArcadeTests : GameTest {
 		for(int i = 0; i < 400 && m2.getMatrixNumLines() < 8; i++) Frames(1);
 		Assert.True(m1.getMatrixNumLines() == 8 && lv.Get<Text3D>("P2HUDTime").time == 10);
 		Frames(30);
-		TouchDefeatLine(m1, lv.parts["P1DefeatLine"]);
-		TouchDefeatLine(m2, lv.parts["P2DefeatLine"]);
 		Assert.Equal("P1Wins", lv.parts["P1GameEndText"].renderer.material.mainTexture.name);
 		Assert.Equal("youLose", lv.parts["P2GameEndText"].renderer.material.mainTexture.name);
 		Frames(160);
@@ -165,11 +154,8 @@ public class ArcadeTests : GameTest {
 		NoErrors();
 	}
 
-	[Theory]
-	[InlineData(true, "MPClassicModeScene")]
-	[InlineData(false, "MP3GClassicModeScene")]
-	public void LevelSelectPreviewsTheMatrixWrapsTheListAndPlaysTheLevelLocallyOrOnline(bool local, string scene) {
-		GameSetup setup = NewGameSetup();
+	// The menu's level select for local or online play, on its first entry.
+	static LevelSelectScript LevelSelect(bool local) {
 		NewCamera();
 		LevelSelectScript select = new GameObject("LevelSelect").AddComponent<LevelSelectScript>();
 		select.LeftButton = NewButton("Left", -3, 0);
@@ -182,6 +168,15 @@ public class ArcadeTests : GameTest {
 		select.mainMenu = new GameObject("MainMenu") { active = false }.AddComponent<MainMenuFrontEndScript>();
 		select.mainMenu.isLocal = local;
 		Frames(1);
+		return select;
+	}
+
+	[Theory]
+	[InlineData(true, "MPClassicModeScene")]
+	[InlineData(false, "MP3GClassicModeScene")]
+	public void LevelSelectPreviewsTheMatrixWrapsTheListAndPlaysTheLevelLocallyOrOnline(bool local, string scene) {
+		GameSetup setup = NewGameSetup();
+		LevelSelectScript select = LevelSelect(local);
 		Assert.Equal("1-01", select.levelText.text);
 		Assert.Equal(5, select.levelPreview.ballPool.Count(b => b.active));
 		Tap(select.LeftButton);
@@ -195,6 +190,37 @@ public class ArcadeTests : GameTest {
 		Assert.Equal("level_1008", setup.currentLevelName);
 		Assert.Equal(scene, setup.sceneToLoadName);
 		NoErrors();
+	}
+
+	[Fact]
+	public void EveryLevelOfTheSelectShowsItsPreviewAndPlayStartsItInTheClassicDuelOnBothBoards() {
+		NewGameSetup();
+		LevelSelectScript select = LevelSelect(true);
+		var seen = new System.Collections.Generic.List<string>();
+		do {
+			Assert.True(select.levelPreview.ballPool.Any(b => b.active), select.levelText.text);
+			seen.Add(select.levelText.text);
+			Tap(select.RightButton);
+		} while(select.levelText.text != "1-01" && seen.Count < 60);
+		NoErrors();
+		Assert.Equal(56, seen.Distinct().Count());
+		// The first, a middle and the last entry: Play, then the scene asked for, built on the level Play chose.
+		foreach(string entry in new[] { "1-01", "5-05", "10-08" }) {
+			Engine.Reset();
+			GameSetup setup = NewGameSetup();
+			select = LevelSelect(true);
+			for(int n = 0; n < 56 && select.levelText.text != entry; n++) Tap(entry == "10-08" ? select.LeftButton : select.RightButton);
+			Click(select.PlayButton);
+			Assert.Equal("LoadingScene", NextScene());
+			Assert.Equal("MPClassicModeScene", setup.sceneToLoadName);
+			lv = ArcadeScene.Duel<MPClassicModeStateScript>(setup.currentLevelName);
+			MPClassicModeStateScript duel = (MPClassicModeStateScript) lv.state;
+			Frames(80);
+			MatrixScript m1 = duel.P1MatrixList.Single(), m2 = duel.P2MatrixList.Single();
+			Assert.True(m1.getMatrixBallCount() > 0 && m2.getMatrixBallCount() == m1.getMatrixBallCount(), entry);
+			Assert.Contains(lv.cannon.ball.GetComponent<BallScript>().color, m1.getMatrixBallColorList());
+			NoErrors();
+		}
 	}
 
 	[Fact]
@@ -236,12 +262,10 @@ public class ArcadeTests : GameTest {
 		for(int i = 0; i < 8; i++) Shot(lv.cannon, m1.getMatrixBall(i, 4).GetComponent<BallScript>(), Odd(i));
 		Assert.True(top1.iy == 2 && top2.iy == 0);
 		Frames(30);
-		TouchDefeatLine(m1, lv.parts["P1DefeatLine"]);
-		TouchDefeatLine(m2, lv.parts["P2DefeatLine"]);
 		Assert.Equal("youLose", lv.parts["P1GameEndText"].renderer.material.mainTexture.name);
 		Assert.Equal("P2Wins", lv.parts["P2GameEndText"].renderer.material.mainTexture.name);
-		Frames(160);
 		GUILevelCompleteScript done = lv.Get<GUILevelCompleteScript>("P2GuiLevelComplete");
+		for(int i = 0; i < 160 && !done.gameObject.active; i++) Frames(1);
 		Assert.True(done.gameObject.active && lv.parts["P1GuiLevelComplete"].active);
 		Assert.Equal("x" + lv.Get<Text3D>("P2HUDTime").time, done.timeBonus.text.text);
 		Click(lv.Get<GUILevelCompleteScript>("P1GuiLevelComplete").exitCrossButton);
@@ -335,6 +359,18 @@ public class OnlineArcadeTests : PlatformScene {
 		Until(() => server.bots.Count == 1);
 	}
 
+	// The colours of a board's first five rows, cell by cell.
+	static string Board(MatrixScript m) {
+		return string.Join(",", Enumerable.Range(0, 50).Select(i => m.getMatrixBall(i % 10, i / 10)?.GetComponent<BallScript>().color));
+	}
+
+	// The next ball flying on P2's side.
+	BallScript P2Shot() {
+		BallScript shot = null;
+		Until(() => (shot = GameObject.FindGameObjectsWithTag("Ball").Select(b => b.GetComponent<BallScript>()).FirstOrDefault(b => b.isMoving && b.transform.position.x > 10)) != null);
+		return shot;
+	}
+
 	[Fact]
 	public void SurvivalPlaysTheRecordedBoardAndShotsAsP2BothScoresCountAndTheWinnerUploadsTheirGame() {
 		LogIn();
@@ -348,24 +384,39 @@ public class OnlineArcadeTests : PlatformScene {
 		CannonScript p2 = lv.Get<CannonScript>("P2Cannon");
 		Until(() => p2.ball != null);
 		Assert.Equal(10, m2.getMatrixBallCount());
+		string board = Board(m1);
 		BallScript shot = p2.ball.GetComponent<BallScript>();
 		Until(() => shot.isMoving);
-		ArcadeTests.Hit(shot, m2.getMatrixBall(5, 0).GetComponent<BallScript>());
+		ArcadeTests.Hit(shot);
 		Assert.Equal(6, m2.getMatrixBallCount());
-		for(int i = 0; i < 5; i++) ArcadeTests.Shot(lv.cannon, m1.getMatrixBall(i, 4).GetComponent<BallScript>(), ArcadeTests.Odd(0));
+		Vector2[] aims = Enumerable.Range(0, 5).Select(i => ArcadeTests.Shot(lv.cannon, m1.getMatrixBall(4 - i, 4).GetComponent<BallScript>(), ArcadeTests.Odd(0)).direction).ToArray();
 		Assert.Equal(48, m1.getMatrixBallCount());
 		Frames(30);
 		Assert.Equal("50", lv.Get<TextMesh>("P1Score").text);
 		Assert.Equal("50", lv.Get<TextMesh>("P2Score").text);
 		Until(() => m2.getMatrixNumLines() == 9);
 		Frames(30);
-		ArcadeTests.TouchDefeatLine(m1, lv.parts["P1DefeatLine"]);
-		ArcadeTests.TouchDefeatLine(m2, lv.parts["P2DefeatLine"]);
 		Assert.Equal("P1Wins", lv.parts["P1GameEndText"].renderer.material.mainTexture.name);
 		Until(() => server.bots.Count == 2);
 		Assert.Equal("Survival10_6", server.bots[1].type);
 		Frames(160);
 		Assert.Equal(50, lv.Get<GUILevelCompleteScript>("P1GuiLevelComplete").poppedBalls.time);
+		NoErrors();
+		// The next online survival game gets P1's upload: P1's starting board and shots, not the rival's, as its P2.
+		server.bots.RemoveAt(0);
+		NewRun();
+		LogIn();
+		Play<MP3GSurvivalModeStateScript_s>("", typeof(CeilDiscreteSurvivalScript));
+		m2 = lv.Get<MatrixScript>("P2Matrix");
+		// P1 holds its ball meanwhile.
+		lv.Get<CannonTimerScript>("P1Cannon").timerMaxValue = 60;
+		Until(() => lv.Get<CannonScript>("P2Cannon").ball != null);
+		Assert.Equal(board, Board(m2));
+		foreach(Vector2 aim in aims) {
+			shot = P2Shot();
+			Assert.Equal((ArcadeTests.Odd(0), aim), (shot.color, shot.direction));
+			ArcadeTests.Hit(shot);
+		}
 		NoErrors();
 	}
 
@@ -377,7 +428,8 @@ public class OnlineArcadeTests : PlatformScene {
 		Until(() => lv.cannon.ball != null);
 		Assert.Equal(10, lv.Get<MatrixScript>("P2Matrix").getMatrixBallCount());
 		MatrixScript m1 = lv.Get<MatrixScript>("P1Matrix");
-		for(int i = 0; i < 5; i++) ArcadeTests.Shot(lv.cannon, m1.getMatrixBall(i, 5).GetComponent<BallScript>(), ArcadeTests.Odd(0), 1);
+		BallScript ball = m1.getMatrixBall(4, 5).GetComponent<BallScript>();
+		for(int i = 0; i < 5; i++) ball = ArcadeTests.Shot(lv.cannon, ball, ArcadeTests.Odd(0), 1);
 		Text3D clock1 = lv.Get<Text3D>("P1HUDTime"), clock2 = lv.Get<Text3D>("P2HUDTime");
 		Assert.InRange(clock1.time - clock2.time, 4, 5);
 		Engine.Run(clock2.time + 1);
@@ -385,6 +437,10 @@ public class OnlineArcadeTests : PlatformScene {
 		Assert.Equal("50", lv.Get<TextMesh>("P1Score").text);
 		Until(() => server.bots.Count == 2);
 		Assert.Equal("TimeAttack10_6", server.bots[1].type);
+		// P2's 20 s ran out after 20 s of play: the upload's skill and the result panel's time.
+		Assert.Equal(20, server.bots[1].skill);
+		Frames(160);
+		Assert.Equal("x20", lv.Get<GUILevelCompleteScript>("P1GuiLevelComplete").timeBonus.text.text);
 		NoErrors();
 	}
 
@@ -404,7 +460,6 @@ public class OnlineArcadeTests : PlatformScene {
 		MatrixScript m = lv.Get<MatrixScript>("matrix");
 		for(int i = 0; i < 8; i++) ArcadeTests.Shot(lv.cannon, m.getMatrixBall(i, 4).GetComponent<BallScript>(), ArcadeTests.Odd(i));
 		Frames(30);
-		ArcadeTests.TouchDefeatLine(m, lv.parts["defeatLine"]);
 		Until(() => server.scores.Count == 1);
 		Assert.Equal(("survival_10_6", server.users[0].key), (server.scores[0].leaderboard, server.scores[0].player));
 		NoErrors();

@@ -60,7 +60,6 @@ public class EditorAndStoreTests : GameTest {
 		Input.Click(0.45f * Screen.width, 0.09f * Screen.height); // the colour's Next
 		Frames(1);
 		BallInfoScript cell = GameObject.FindGameObjectsWithTag("MatrixEditorBall")[13].GetComponent<BallInfoScript>();
-		Input.buttonsDown.Add("Fire1");
 		Click(cell);
 		Assert.Equal(BallScript.BallColor.EYE_BLUE, cell.color);
 		Press("Save");

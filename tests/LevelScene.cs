@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// Builds the scene of a level the way the editor's scene holds it: the persistent GameSetup, GameManager, GameState
 /// with the mode script and SerializeGameScript, the PoolManager with its prefabs, the main camera with
-/// GUILevelEditorScript and the factories, one player's cannon, preview and hold, the HUD and the GUI panels (off).
+/// GUILevelEditorScript and the factories, one player's cannon, preview and hold, the HUD and the GUI panels (off),
+/// the walls at the screen's edges and the end lines below and above it, where a loose ball leaves the game.
 /// Build makes GameSetup when there is none and runs one frame for its Awake (an existing one must have had its
 /// first frame), then builds the rest without running it: set fields and prefabs (factory, obstacles, bosses), then
 /// run frames; the mode's Start loads the level in the first one.
@@ -34,8 +35,8 @@ public static class LevelScene {
 		public MatrixScript Matrix(int n = 0) { return state.attachPointList[n].GetComponent<AttachPointScript>().matrix.GetComponent<MatrixScript>(); }
 	}
 
-	/// <summary>A story level of the given mode script: GameSetup's world, level and level name are set.</summary>
-	public static Level Build<T>(string levelName, int world = 1, int level = 1) where T : GameStateScript {
+	/// <summary>A story level of the given mode script: GameSetup's world, level and level name are set; the walls at the screen's edges unless left out.</summary>
+	public static Level Build<T>(string levelName, int world = 1, int level = 1, bool walls = true) where T : GameStateScript {
 		Level lv = new Level();
 		GameObject setupGo = GameObject.FindGameObjectWithTag("GameSetup");
 		if(setupGo == null) {
@@ -78,6 +79,8 @@ public static class LevelScene {
 		line.AddComponent<Sprite>();
 		line.AddComponent<BoxCollider>().size = new Vector3(12, 0.2f, 1);
 		lv.editor.defeatLinePrefab = Engine.AsPrefab(line);
+		if(walls) Walls(0);
+		foreach(float y in new[] { -11f, 11f }) Obj("EndLine", 0, y, tag: "EndLine").AddComponent<BoxCollider>().size = new Vector3(12, 1, 2);
 
 		Player(lv, "P1", 0);
 		Hud(lv);
@@ -95,6 +98,11 @@ public static class LevelScene {
 			object value = f.FieldType == typeof(GameObject) ? go : (object) go.GetComponent(f.FieldType);
 			if(value != null) f.SetValue(target, value);
 		}
+	}
+
+	/// <summary>The walls at the screen's edges left and right of a board at x, where the shots turn.</summary>
+	public static void Walls(float x) {
+		foreach(float side in new[] { -1, 1 }) Obj("Wall", x + side * 5.5f, 0, -0.5f, tag: "Wall").AddComponent<BoxCollider>().size = new Vector3(0.2f, 20, 1);
 	}
 
 	/// <summary>Cannon (touch area, ball point, barrel, wheel, timer), preview and hold of one player, at x offset dx.</summary>
@@ -192,10 +200,11 @@ public static class LevelScene {
 		foreach(GameObject panel in new[] { done, pause, goals, tutorial }) panel.SetActiveRecursively(false);
 	}
 
-	/// <summary>A pooled ball: BallScript, Sprite with the eye ball animations, trail, collider and its badges.</summary>
+	/// <summary>A pooled ball, waiting above the screen: BallScript, Sprite with the eye ball animations, trail, collider and its badges.</summary>
 	static GameObject BallPrefab() {
 		GameObject ball = new GameObject("Ball") { tag = "Ball" };
-		ball.AddComponent<BoxCollider>();
+		ball.transform.position = new Vector3(0, 25, 0);
+		ball.AddComponent<BoxCollider>().size = new Vector3(0.675f, 0.675f, 1);
 		ball.AddComponent<BallScript>();
 		Sprite sprite = ball.AddComponent<Sprite>();
 		sprite.texture = new Texture2D[] { new Texture2D(64, 64) };

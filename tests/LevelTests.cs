@@ -16,21 +16,19 @@ public class LevelTests : GameTest {
 
 	BallScript Cell(int ix, int iy) { GameObject b = matrix.getMatrixBall(ix, iy); return b == null ? null : b.GetComponent<BallScript>(); }
 
-	// A press of Fire1 (the mouse) at a world point.
+	// A tap (the mouse, which raises Fire1) at a world point.
 	static void Fire(Vector3 p) {
-		Input.buttonsDown.Add("Fire1");
 		float unit = 2f * Camera.main.orthographicSize / Screen.height;
 		Input.Click(p.x / unit + Screen.width / 2f, p.y / unit + Screen.height / 2f);
 		Engine.Frame(0.01f);
 	}
 
-	// Loads the cannon with a colour, fires at the target ball and reports the contact when the shot reaches it.
+	// Loads the cannon with a colour and fires at the target ball; the shot flies until it touches the matrix.
 	BallScript Shoot(BallScript.BallColor color, BallScript target) {
 		lv.cannon.createBall(color, BallScript.BallType.REGULAR_BALL, 1, false, 0);
 		BallScript shot = lv.cannon.ball.GetComponent<BallScript>();
 		Fire(target.transform.position);
-		for(int i = 0; i < 300 && Vector3.Distance(shot.transform.position, target.transform.position) > 0.35f; i++) Engine.Frame(0.01f);
-		shot.SendMessage("OnTriggerEnter", target.collider);
+		for(int i = 0; i < 300 && shot.isMoving; i++) Engine.Frame(0.01f);
 		return shot;
 	}
 
@@ -76,6 +74,18 @@ public class LevelTests : GameTest {
 		Assert.True(((Vector2) lv.cannon.GetComponent<CannonControlScript>().cannon.up - aim).magnitude < 1e-4f);
 		Frames(10);
 		Assert.True(ball.transform.position.x > 0.5f && ball.transform.position.y > -6f);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AShotTurnsBackFromTheWallItTouches() {
+		Play();
+		BallScript ball = lv.cannon.ball.GetComponent<BallScript>();
+		Fire(new Vector3(5, -3, 0));
+		Vector2 aim = ball.direction;
+		Frames(25);
+		Assert.Equal(new Vector2(-aim.x, aim.y), ball.direction);
+		Assert.True(ball.isMoving && ball.transform.position.x < 5.4f);
 		NoErrors();
 	}
 
@@ -144,11 +154,7 @@ public class LevelTests : GameTest {
 		Assert.Equal("0", lv.Get<TextMesh>("score").text);
 		Assert.Equal(y - lv.setup.ballSize, ceil.position.y, 4);
 		for(int i = 0; i < 12; i++) state.MatrixFall(matrix.gameObject);
-		Frames(30);
-		Collider line = state.defeatLine.collider;
-		foreach(GameObject b in matrix.getMatrixBallList())
-			if(Mathf.Abs(b.transform.position.y - line.transform.position.y) < 0.3f) b.SendMessage("OnTriggerStay", line);
-		Frames(80);
+		Frames(110);
 		GUILevelCompleteScript complete = lv.Get<GUILevelCompleteScript>("guiLevelComplete");
 		Assert.True(complete.gameObject.active && !complete.hasWonLevel);
 		Assert.True(complete.exitCrossButton.gameObject.active && !complete.exitTickButton.gameObject.active);

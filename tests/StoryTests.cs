@@ -4,12 +4,6 @@ using Xunit;
 
 public class StoryTests : GameTest {
 
-	// A tap as the map scripts read it: the left click and the "Fire1" button it raises.
-	static void Tap(Component target) {
-		Input.buttonsDown.Add("Fire1");
-		Click(target);
-	}
-
 	static T Node<T>(string name, float x, float y) where T : Component {
 		T node = NewButton<T>(name, x, y);
 		node.gameObject.AddComponent<BoxCollider>();
@@ -53,14 +47,14 @@ public class StoryTests : GameTest {
 		Assert.False(worlds[2].path.active);
 		Assert.False(treks[1].path.active);
 		Assert.True(treks[1].cautionIcon.renderer.enabled);
-		Tap(worlds[2]);
-		Tap(treks[1]);
+		Click(worlds[2]);
+		Click(treks[1]);
 		Assert.Null(Engine.pendingScene);
-		Tap(worlds[0]);
+		Click(worlds[0]);
 		Assert.Same(worlds[0].transform, map.target);
 		Frames(90);
 		Assert.Equal(0f, cam.transform.position.y, 0);
-		Tap(worlds[0]);
+		Click(worlds[0]);
 		Assert.Equal("World1", Engine.TakeScene());
 		NoErrors();
 	}
@@ -99,8 +93,8 @@ public class StoryTests : GameTest {
 		map.worldList = new[] { new GameObject("World1").transform };
 		map.spaceTrekList = new[] { trek.transform };
 		Frames(2);
-		Tap(trek);
-		Tap(trek);
+		Click(trek);
+		Click(trek);
 		Assert.Equal("LoadingScene", Engine.TakeScene());
 		Assert.Equal("TiltModeScene", setup.sceneToLoadName);
 		Assert.True(setup.isStoryMode);
@@ -188,12 +182,10 @@ public class StoryTests : GameTest {
 	}
 
 	LevelScene.Level lv;
-	Collider endLine;
 	GameObject Part(string name, GameObject parent) {
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
 		go.transform.localPosition = Vector3.zero;
-		go.AddComponent<BoxCollider>();
 		go.AddComponent<Sprite>();
 		return go;
 	}
@@ -221,6 +213,7 @@ public class StoryTests : GameTest {
 		state.spaceTrekDefeatLine = NewSprite("DefeatLine");
 		SpaceTrekCannonScript ship = state.cannonScript = NewButton<SpaceTrekCannonScript>("Ship", 0, -7);
 		ship.tag = "Ship";
+		ship.gameObject.AddComponent<BoxCollider>();
 		ship.gameObject.AddComponent<HitMovementScript>();
 		ship.shootPoint = Part("ShootPoint", ship.gameObject).transform;
 		ship.shootPoint.position = new Vector3(0, -6, 0);
@@ -235,7 +228,7 @@ public class StoryTests : GameTest {
 		GameObject bullet = new GameObject("Bullet") { tag = "Bullet" };
 		bullet.AddComponent<BoxCollider>();
 		bullet.AddComponent<Sprite>();
-		bullet.AddComponent<BulletScript>().speed = 1;
+		bullet.AddComponent<BulletScript>().speed = 10;
 		minionScript.bulletPrefab = Engine.AsPrefab(bullet);
 		MatrixScript m = Matrix(minion);
 		m.isSTMatrix = true;
@@ -246,17 +239,16 @@ public class StoryTests : GameTest {
 
 		GameObject planet = new GameObject("Planet") { tag = "Planet" };
 		planet.AddComponent<PlanetScript>().scorePrefab = lv.pool.scorePrefab;
+		planet.AddComponent<BoxCollider>();
 		AsteroidSpawnerScript asteroids = state.asteroidSpawner = NewButton<AsteroidSpawnerScript>("Asteroids", 0, 3);
 		asteroids.spawnEnemy = Engine.AsPrefab(planet);
 		asteroids.spawnTime = 0.3f; asteroids.maxSpawnEnemies = 1;
 		Frames(20);
 	}
 
-	// Moves the shot until it reaches the target, then reports the contact to both as the engine would.
-	static void Hit(BallScript shot, GameObject target) {
-		for(int i = 0; i < 300 && ((Vector2) (shot.transform.position - target.transform.position)).magnitude > 0.3f; i++) Engine.Frame(0.01f);
-		target.SendMessage("OnTriggerEnter", shot.collider, SendMessageOptions.DontRequireReceiver);
-		shot.SendMessage("OnTriggerEnter", target.collider);
+	// Lets the shot fly until it stops: attached, dropped or gone.
+	static void Fly(BallScript shot) {
+		for(int i = 0; i < 300 && shot.isMoving && !shot.isInstanceDead; i++) Engine.Frame(0.01f);
 	}
 
 	// The ship fires up at the asteroid (5 points), moves with the axis to its bound and with the tilt back, pops the
@@ -267,8 +259,8 @@ public class StoryTests : GameTest {
 		SpaceTrekCannonScript ship = ((TiltModeStateScript) lv.state).cannonScript;
 		GameObject planet = GameObject.FindGameObjectWithTag("Planet");
 		BallScript shot = ship.GetComponentInChildren<BallScript>();
-		Input.buttonsDown.Add("Fire1");
-		Hit(shot, planet);
+		Click(ship);
+		Fly(shot);
 		Frames(30);
 		Assert.True(planet == null);
 		Assert.Equal("5", lv.Get<TextMesh>("score").text);
@@ -284,7 +276,7 @@ public class StoryTests : GameTest {
 		GameObject target = matrix.getMatrixBall(3, 0);
 		shot = ship.GetComponentInChildren<BallScript>();
 		ship.shootBall((target.transform.position - shot.transform.position).normalized);
-		Hit(shot, target);
+		Fly(shot);
 		Frames(60);
 		Assert.Empty(lv.state.attachPointList);
 		Assert.True(matrix == null);
@@ -300,8 +292,8 @@ public class StoryTests : GameTest {
 		Frames(15);
 		GameObject bullet = GameObject.FindGameObjectWithTag("Bullet");
 		Assert.True(bullet.transform.position.y < 6);
-		((TiltModeStateScript) lv.state).cannonScript.SendMessage("OnTriggerEnter", bullet.collider);
 		Assert.Equal("LoadingScene", NextScene());
+		Assert.True(bullet == null);
 		Assert.Equal("SpaceMap", lv.setup.sceneToLoadName);
 		Assert.False(lv.setup.spaceTrekCleared[2].cleared);
 		NoErrors();
@@ -313,8 +305,6 @@ public class StoryTests : GameTest {
 	// at 4,0 for Boss08) and parts named after the script's fields; setUp sets the prefab's own values. Runs past the banner.
 	T BossLevel<T>(int world, float life, System.Action<T, Dictionary<string, GameObject>> setUp = null) where T : BossScript {
 		lv = LevelScene.Build<SinglePlayerModeStateScript>("level_" + world + "11", world, 11);
-		endLine = NewButton<BoxCollider>("EndLine", 0, -11);
-		endLine.tag = "EndLine";
 		GameObject root = new GameObject("Boss"), entity = Part("Entity", root);
 		entity.tag = "BossEntity";
 		T boss = entity.AddComponent<T>();
@@ -323,6 +313,14 @@ public class StoryTests : GameTest {
 		var parts = new Dictionary<string, GameObject> { ["bossEntity"] = entity };
 		foreach(string n in "life attachPoint body head fire leftMotor rightMotor leftMotorExplosion rightMotorExplosion interior laterales mandibulas boss brain eye bubbles mouth rays legs arms left right leftPoint rightPoint".Split(' '))
 			parts[n] = Part(n, entity);
+		// What shots touch, below the matrix and off the way to its middle: the boss, and left of it the part that drops them.
+		BoxCollider hit = entity.AddComponent<BoxCollider>();
+		hit.center = new Vector3(0, -2, 0);
+		hit.size = new Vector3(0.4f, 0.4f, 1);
+		foreach(string n in new[] { "body", "mandibulas", "arms" }) {
+			parts[n].transform.localPosition = new Vector3(-1.3f, -2, 0);
+			parts[n].AddComponent<BoxCollider>();
+		}
 		LifeScript bar = parts["life"].AddComponent<LifeScript>();
 		bar.bar = bar.transform;
 		bar.maxLife = life;
@@ -337,18 +335,19 @@ public class StoryTests : GameTest {
 		return (T) lv.state.bossList[0];
 	}
 
-	// Fires a yellow from the cannon at the target (a part, an obstacle or a ball of a matrix), reports the contact and
-	// gives the shot's direction if it flies on, zero if it stopped there; a shot still loose leaves through the end line.
+	// Taps with a yellow loaded at the target (a part, an obstacle or a ball of a matrix) and gives the shot's direction
+	// as it passes or leaves the target if it flies on, zero if it stopped there; a shot still loose leaves through an
+	// end line.
 	Vector2 Shoot(GameObject target) {
 		lv.cannon.createBall(BallScript.BallColor.EYE_YELLOW, BallScript.BallType.REGULAR_BALL, 1, false, 0);
 		BallScript shot = lv.cannon.ball.GetComponent<BallScript>();
-		Input.buttonsDown.Add("Fire1");
 		Click(target.transform);
 		Assert.True(shot.isMoving);
-		Hit(shot, target);
+		Vector2 aim = shot.direction;
+		for(int i = 0; i < 300 && shot.isMoving && !shot.isInstanceDead && shot.direction == aim
+			&& ((Vector2) (shot.transform.position - target.transform.position)).magnitude > 0.3f; i++) Engine.Frame(0.01f);
+		Vector2 on = shot.isMoving && !shot.isInstanceDead ? shot.direction : Vector2.zero;
 		Frames(30);
-		Vector2 on = shot.isMoving ? shot.direction : Vector2.zero;
-		if(!shot.isFixed && !shot.isInstanceDead) shot.SendMessage("OnTriggerEnter", endLine);
 		return on;
 	}
 
@@ -454,7 +453,7 @@ public class StoryTests : GameTest {
 		Assert.Null(Cell(boss, 3));
 		Assert.True(Shoot(boss.gameObject) != Vector2.zero);
 		Assert.Equal(20, boss.life.life);
-		Frames(150);
+		Frames(110);
 		Assert.NotNull(Cell(boss, 3));
 		Shoot(boss.gameObject);
 		Defeated(boss);
@@ -464,8 +463,6 @@ public class StoryTests : GameTest {
 	// matrix_minion, a spawner of one invader ship (MinionNave) and the obstacles: bouncer, pies, laser beam, trompeta.
 	void MinionLevel() {
 		lv = LevelScene.Build<SinglePlayerModeStateScript>("level_25", 2, 5);
-		endLine = NewButton<BoxCollider>("EndLine", 0, -11);
-		endLine.tag = "EndLine";
 		GameObject Prefab(GameObject go, string tag) { go.tag = tag; go.AddComponent<BoxCollider>(); go.AddComponent<Sprite>(); return Engine.AsPrefab(go); }
 		GameObject bird = new GameObject("Globo");
 		bird.AddComponent<BirdScript>();
@@ -489,14 +486,17 @@ public class StoryTests : GameTest {
 		lv.obstacles.minionBouncerPrefab = Prefab(bouncer, "Obstacle");
 		GameObject pies = new GameObject("Pies");
 		pies.AddComponent<MinionPiesScript>();
-		Part("Pie", pies).AddComponent<PieMinionPiesScript>();
+		Part("Pie", pies).AddComponent<PieMinionPiesScript>().gameObject.AddComponent<BoxCollider>();
 		lv.obstacles.minionPiesPrefab = Prefab(pies, "Obstacle");
 		GameObject laser = new GameObject("Laser");
 		LaserBeamScript beam = laser.AddComponent<LaserBeamScript>();
 		beam.beam = Part("Beam", laser).GetComponent<Sprite>();
 		beam.timeBetweenOffs = 4;
 		beam.timeOff = 10;
-		Part("Module", laser).AddComponent<LaserBeamModuleScript>();
+		GameObject module = Part("Module", laser);
+		module.transform.localPosition = new Vector3(0, 1.5f, 0);
+		module.AddComponent<LaserBeamModuleScript>();
+		module.AddComponent<BoxCollider>();
 		lv.obstacles.minionLaserBeamPrefab = Prefab(laser, "Obstacle");
 		GameObject trompeta = new GameObject("Trompeta");
 		MinionTrompetaScript spit = trompeta.AddComponent<MinionTrompetaScript>();
@@ -529,8 +529,8 @@ public class StoryTests : GameTest {
 		NoErrors();
 	}
 
-	// Cleared, the bird flies off, the falling minion goes and the spawned ship explodes; with the spawner done and
-	// every matrix empty the level is complete.
+	// Cleared (the bouncer in the way to the ship taken off), the bird flies off, the falling minion goes and the
+	// spawned ship explodes; with the spawner done and every matrix empty the level is complete.
 	[Fact]
 	public void MinionsLeaveWhenClearedAndTheSpawnerLevelCompletes() {
 		MinionLevel();
@@ -538,6 +538,7 @@ public class StoryTests : GameTest {
 		GameObject bird = Find("Globo"), arana = Find("Arana"), nave = Find("Nave");
 		Assert.Equal(new[] { bird, arana, nave }, lv.state.attachPointList);
 		Assert.True(nave.transform.position.y < 5 && arana.transform.position.y < 8);
+		Find("Bouncer").SetActiveRecursively(false);
 		foreach(GameObject minion in new[] { bird, arana, nave }) Shoot(minion.GetComponent<AttachPointScript>().matrix.GetComponent<MatrixScript>().getMatrixBall(3, 0));
 		Frames(30);
 		Assert.True(bird.transform.position.y > 9 && arana == null && nave == null);

@@ -35,11 +35,12 @@ namespace UnityEngine {
 			public int frame;
 		}
 		static int frameCount;
+		static HashSet<(BoxCollider, BoxCollider)> contacts = new HashSet<(BoxCollider, BoxCollider)>();
 
 		/// <summary>Forgets every object and all state: a fresh start for a test.</summary>
 		public static void Reset() {
 			foreach(GameObject go in objects.ToArray()) if(go.transform.parent == null) DestroyNow(go);
-			objects.Clear(); routines.Clear(); toDestroy.Clear(); scenesAsked.Clear(); errors.Clear();
+			objects.Clear(); routines.Clear(); toDestroy.Clear(); contacts.Clear(); scenesAsked.Clear(); errors.Clear();
 			pendingScene = null; inFrame = false;
 			Time.time = 0; Time.deltaTime = 0; Time.timeScale = 1;
 			Input.Reset(); Debug.logs.Clear(); Application.urlsOpened.Clear();
@@ -70,6 +71,7 @@ namespace UnityEngine {
 				}
 			}
 			foreach(Component c in Live()) if(c.started && Runs(c)) Call(c, "FixedUpdate");
+			Contacts();
 			foreach(Component c in Live()) if(c.started && Runs(c)) Call(c, "Update");
 			// A routine stepped already in this frame (just started) goes on in the next one.
 			foreach(Routine r in routines.ToArray()) if(routines.Contains(r) && Runs(r.owner) && r.frame != frameCount) Step(r);
@@ -86,6 +88,39 @@ namespace UnityEngine {
 			}
 			inFrame = false;
 		}
+
+		// Trigger contacts between the box colliders of active objects (every layer meets every layer): OnTriggerEnter
+		// on the first frame a pair overlaps, OnTriggerStay on the later ones, OnTriggerExit when it stops, sent to
+		// both objects, each given the other's collider.
+		static void Contacts() {
+			var boxes = new List<(BoxCollider box, Vector3 c, Vector3 h)>();
+			foreach(GameObject go in Scene()) {
+				BoxCollider box = go.GetComponent<BoxCollider>();
+				if(!go.active || box == null || !box.enabled) continue;
+				Vector3 c, h;
+				Physics.WorldBox(box, out c, out h);
+				boxes.Add((box, c, h));
+			}
+			var now = new HashSet<(BoxCollider, BoxCollider)>();
+			for(int i = 0; i < boxes.Count; i++) {
+				for(int j = i + 1; j < boxes.Count; j++) {
+					Vector3 d = boxes[i].c - boxes[j].c, h = boxes[i].h + boxes[j].h;
+					if(Math.Abs(d.x) < h.x && Math.Abs(d.y) < h.y && Math.Abs(d.z) < h.z) now.Add((boxes[i].box, boxes[j].box));
+				}
+			}
+			foreach(var pair in now) Touch(pair.Item1, pair.Item2, contacts.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+			foreach(var pair in contacts) if(!now.Contains(pair)) Touch(pair.Item1, pair.Item2, "OnTriggerExit");
+			contacts = now;
+		}
+
+		// A contact whose colliders are still in the scene reaches both, even when the first one's script takes one away.
+		static void Touch(BoxCollider a, BoxCollider b, string message) {
+			if(!Touching(a) || !Touching(b)) return;
+			Send(a.gameObject, message, b);
+			Send(b.gameObject, message, a);
+		}
+
+		static bool Touching(BoxCollider box) { return !box.destroyed && !box.owner.destroyed && box.owner.active && box.enabled; }
 
 		/// <summary>Runs frames until the time has passed.</summary>
 		public static void Run(float seconds, float dt = 1f / 30f) {
@@ -357,8 +392,8 @@ namespace UnityEngine {
 		public static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		public static bool[] mouseDown = new bool[3];
 
-		/// <summary>A left click at a screen point during the next frame.</summary>
-		public static void Click(float x, float y) { mousePosition = new Vector3(x, y, 0); mouseDown[0] = true; }
+		/// <summary>A left click at a screen point during the next frame; it raises "Fire1" as a touch does.</summary>
+		public static void Click(float x, float y) { mousePosition = new Vector3(x, y, 0); mouseDown[0] = true; buttonsDown.Add("Fire1"); }
 
 		public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
 		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
@@ -385,18 +420,27 @@ namespace UnityEngine {
 			foreach(GameObject go in Engine.Scene()) {
 				BoxCollider box = go.GetComponent<BoxCollider>();
 				if(!go.active || box == null || !box.enabled || (layerMask & (1 << go.layer)) == 0) continue;
-				Vector3 s = go.transform.localScale;
-				for(Transform p = go.transform.parent; p != null; p = p.parent) s = Vector3.Scale(p.localScale, s);
-				Vector3 c = go.transform.position + Vector3.Scale(s, box.center), h = Vector3.Scale(s, box.size) * 0.5f;
+				Vector3 c, h;
+				WorldBox(box, out c, out h);
 				float near = 0, far = best;
-				if(!Slab(ray.origin.x, ray.direction.x, c.x, Math.Abs(h.x), ref near, ref far)) continue;
-				if(!Slab(ray.origin.y, ray.direction.y, c.y, Math.Abs(h.y), ref near, ref far)) continue;
-				if(!Slab(ray.origin.z, ray.direction.z, c.z, Math.Abs(h.z), ref near, ref far)) continue;
+				if(!Slab(ray.origin.x, ray.direction.x, c.x, h.x, ref near, ref far)) continue;
+				if(!Slab(ray.origin.y, ray.direction.y, c.y, h.y, ref near, ref far)) continue;
+				if(!Slab(ray.origin.z, ray.direction.z, c.z, h.z, ref near, ref far)) continue;
 				best = near;
 				hit = true;
 				hitInfo = new RaycastHit { collider = box };
 			}
 			return hit;
+		}
+
+		/// <summary>The center and half size (positive) of a box collider in the world: the scale of the object and its parents, its center and size.</summary>
+		internal static void WorldBox(BoxCollider box, out Vector3 center, out Vector3 half) {
+			Transform t = box.gameObject.transform;
+			Vector3 s = t.localScale;
+			for(Transform p = t.parent; p != null; p = p.parent) s = Vector3.Scale(p.localScale, s);
+			center = t.position + Vector3.Scale(s, box.center);
+			Vector3 size = Vector3.Scale(s, box.size) * 0.5f;
+			half = new Vector3(Math.Abs(size.x), Math.Abs(size.y), Math.Abs(size.z));
 		}
 
 		static bool Slab(float o, float d, float c, float h, ref float near, ref float far) {
