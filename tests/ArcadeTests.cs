@@ -22,7 +22,7 @@ public class ArcadeTests : GameTest {
 		return Hit(ball);
 	}
 
-	// A flying ball: it flies until it touches the matrix, then the time to settle.
+	// A flying ball: it flies until it stops (attached, dropped or gone), then the time to settle.
 	internal static BallScript Hit(BallScript ball) {
 		for(int i = 0; i < 400 && ball.isMoving && !ball.isInstanceDead; i++) Engine.Frame(0.01f);
 		Frames(30);

@@ -246,11 +246,6 @@ public class StoryTests : GameTest {
 		Frames(20);
 	}
 
-	// Lets the shot fly until it stops: attached, dropped or gone.
-	static void Fly(BallScript shot) {
-		for(int i = 0; i < 300 && shot.isMoving && !shot.isInstanceDead; i++) Engine.Frame(0.01f);
-	}
-
 	// The ship fires up at the asteroid (5 points), moves with the axis to its bound and with the tilt back, pops the
 	// minion; past the trek time with no minion left the trek is cleared, saved, and the map loads.
 	[Fact]
@@ -260,8 +255,7 @@ public class StoryTests : GameTest {
 		GameObject planet = GameObject.FindGameObjectWithTag("Planet");
 		BallScript shot = ship.GetComponentInChildren<BallScript>();
 		Click(ship);
-		Fly(shot);
-		Frames(30);
+		ArcadeTests.Hit(shot);
 		Assert.True(planet == null);
 		Assert.Equal("5", lv.Get<TextMesh>("score").text);
 		Input.axes["Horizontal"] = 1;
@@ -276,8 +270,8 @@ public class StoryTests : GameTest {
 		GameObject target = matrix.getMatrixBall(3, 0);
 		shot = ship.GetComponentInChildren<BallScript>();
 		ship.shootBall((target.transform.position - shot.transform.position).normalized);
-		Fly(shot);
-		Frames(60);
+		ArcadeTests.Hit(shot);
+		Frames(30);
 		Assert.Empty(lv.state.attachPointList);
 		Assert.True(matrix == null);
 		Assert.Equal("SpaceMap", NextScene());

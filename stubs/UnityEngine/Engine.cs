@@ -96,7 +96,7 @@ namespace UnityEngine {
 			var boxes = new List<(BoxCollider box, Vector3 c, Vector3 h)>();
 			foreach(GameObject go in Scene()) {
 				BoxCollider box = go.GetComponent<BoxCollider>();
-				if(!go.active || box == null || !box.enabled) continue;
+				if(box == null || !Touching(box)) continue;
 				Vector3 c, h;
 				Physics.WorldBox(box, out c, out h);
 				boxes.Add((box, c, h));
@@ -120,7 +120,7 @@ namespace UnityEngine {
 			Send(b.gameObject, message, a);
 		}
 
-		static bool Touching(BoxCollider box) { return !box.destroyed && !box.owner.destroyed && box.owner.active && box.enabled; }
+		static bool Touching(BoxCollider box) { return Runs(box) && box.enabled; }
 
 		/// <summary>Runs frames until the time has passed.</summary>
 		public static void Run(float seconds, float dt = 1f / 30f) {
