@@ -7,7 +7,8 @@ using UnityEngine;
 /// ceiling script, a random matrix and a defeat line) in place of a level file, and for two players a second side
 /// (cannon, preview, hold, HUD, panels) 20 units to the right, off screen. The first side's parts are also named
 /// for the two-player fields: score -> P1Score, hudTime -> P1HUDTime, levelClear -> P1GameEndText,
-/// guiPause -> P1GuiPause, ...; the second side's the same with P2.
+/// guiPause -> P1GuiPause, ...; the second side's the same with P2. The cannons hold their balls for 60 s, so only the
+/// shots a test fires land on the random boards.
 /// </summary>
 public static class ArcadeScene {
 
@@ -27,6 +28,7 @@ public static class ArcadeScene {
 		LevelScene.Level lv = Arcade<T>(level);
 		LevelScene.Level p2 = new LevelScene.Level();
 		LevelScene.Player(p2, "P2", 0);
+		p2.Get<CannonTimerScript>("P2Cannon").timerMaxValue = 60;
 		p2.parts["P1Cannon"] = p2.parts["P2Cannon"];
 		LevelScene.Hud(p2);
 		LevelScene.Panels(p2);
@@ -52,6 +54,7 @@ public static class ArcadeScene {
 		LevelScene.Level lv = LevelScene.Build<T>(level, walls: level == "");
 		lv.setup.isStoryMode = false;
 		lv.setup.numBallColors = 6;
+		lv.Get<CannonTimerScript>("P1Cannon").timerMaxValue = 60;
 		return lv;
 	}
 

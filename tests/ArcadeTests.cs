@@ -408,8 +408,6 @@ public class OnlineArcadeTests : PlatformScene {
 		LogIn();
 		Play<MP3GSurvivalModeStateScript_s>("", typeof(CeilDiscreteSurvivalScript));
 		m2 = lv.Get<MatrixScript>("P2Matrix");
-		// P1 holds its ball meanwhile.
-		lv.Get<CannonTimerScript>("P1Cannon").timerMaxValue = 60;
 		Until(() => lv.Get<CannonScript>("P2Cannon").ball != null);
 		Assert.Equal(board, Board(m2));
 		foreach(Vector2 aim in aims) {
