@@ -88,13 +88,12 @@ public class SaveData : ISerializable {
 		survivalInfo = new System.Collections.Hashtable();
 		timeAttackInfo = new System.Collections.Hashtable();
 		
-		// Survival and time attack entries written by GetObjectData are not read back here; they
-		// always load as zero.
+		// Survival and time attack entries are read back under the keys GetObjectData writes.
 		for(int p=10; p<15; p++)
 			for(int c=6; c<13; c++)
 		{
-			survivalInfo[p + "_" + c] = 0;
-			timeAttackInfo[p + "_" + c] = 0;
+			survivalInfo[p + "_" + c] = (int)info.GetValue("survival" + p + c, typeof(int));
+			timeAttackInfo[p + "_" + c] = (int)info.GetValue("timeattack" + p + c, typeof(int));
 				
 		}
 		
@@ -240,13 +239,14 @@ public class SaveAndLoad : MonoBehaviour {
 		
         if(File.Exists(filePath))
         {
-            Stream stream = File.Open(filePath, FileMode.Open);
-            BinaryFormatter binaryFormatter = new BinaryFormatter();
-            binaryFormatter.Binder = new VersionDeserializationBinder(); 
-            // A corrupt file or a type the binder rejects throws here after the defaults were set,
-            // leaving the stream open.
-            data = (SaveData)binaryFormatter.Deserialize(stream);
-            stream.Close();
+            using(Stream stream = File.Open(filePath, FileMode.Open))
+            {
+                BinaryFormatter binaryFormatter = new BinaryFormatter();
+                binaryFormatter.Binder = new VersionDeserializationBinder(); 
+                // A corrupt file or a type the binder rejects throws here after the defaults were
+                // set; the stream is closed all the same.
+                data = (SaveData)binaryFormatter.Deserialize(stream);
+            }
 			
 			//LevelsInfo
 			for(int w=0; w<gameSetup.numWorlds; w++)

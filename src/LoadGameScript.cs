@@ -61,8 +61,8 @@ public class LoadGameScript : MonoBehaviour {
 					platformGUI.currentGUIMethod = platformGUI.Hide;
 				}
 				gameSetup.currentGameSlot = index;
-				// A new game starts at world 1 in the chosen slot before the opening comic.
-				gameSetup.lastUnlockedWorld=1;
+				// A new game starts at world 1 (index 0) in the chosen slot before the opening comic.
+				gameSetup.lastUnlockedWorld=0;
 				gameSetup.hasToUnlockLevels=false;
 				gameSetup.GetComponent<SaveAndLoad>().Load();
 				gameSetup.sceneToLoadName = "ComicScene";

@@ -172,7 +172,10 @@ public class FrontEndTests : GameTest {
 		Press(NewSlotScreen().NewGameButtons[1].GetComponent<Button3D>());
 		Assert.Equal("LoadingScene", NextScene());
 		Assert.Equal("ComicScene", setup.sceneToLoadName);
+		Assert.Equal(0, setup.lastUnlockedWorld);
 		setup.levelInfo[2, 4].unlocked = true;
+		setup.survivalInfo["10_6"] = 120;
+		setup.timeAttackInfo["12_8"] = 45;
 		setup.GetComponent<SaveAndLoad>().Save();
 		Engine.Reset();
 		setup = NewGameSetup();
@@ -185,6 +188,7 @@ public class FrontEndTests : GameTest {
 		Assert.Equal(1, setup.currentGameSlot);
 		Assert.Equal(2, setup.lastUnlockedWorld);
 		Assert.True(setup.levelInfo[2, 4].unlocked);
+		Assert.Equal(new object[] { 120, 45 }, new[] { setup.survivalInfo["10_6"], setup.timeAttackInfo["12_8"] });
 	}
 
 	[Fact]
