@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
@@ -354,8 +355,8 @@ public class GUILevelEditorScript : MonoBehaviour {
 			// the AttachPoints wrapper.
 			foreach (XmlElement attachPointNode in attachPointList) {				
 				AttachPointInfo attachPointInfo = new AttachPointInfo();
-				attachPointInfo.posx = float.Parse(attachPointNode.GetAttribute("posx"));
-				attachPointInfo.posy = float.Parse(attachPointNode.GetAttribute("posy"));
+				attachPointInfo.posx = float.Parse(attachPointNode.GetAttribute("posx"), CultureInfo.InvariantCulture);
+				attachPointInfo.posy = float.Parse(attachPointNode.GetAttribute("posy"), CultureInfo.InvariantCulture);
 				attachPointInfo.prefabName = attachPointNode.GetAttribute("prefabName");
 				attachPointInfo.matrixName = attachPointNode.GetAttribute("matrixName");
 				
@@ -375,14 +376,14 @@ public class GUILevelEditorScript : MonoBehaviour {
 			
 			foreach (XmlElement obstacleNode in obstacleList) {				
 				ObstacleInfo obstacleInfo = new ObstacleInfo();
-				obstacleInfo.posx = float.Parse(obstacleNode.GetAttribute("posx"));
-				obstacleInfo.posy = float.Parse(obstacleNode.GetAttribute("posy"));
-				obstacleInfo.rotation = float.Parse(obstacleNode.GetAttribute("rotation"));
+				obstacleInfo.posx = float.Parse(obstacleNode.GetAttribute("posx"), CultureInfo.InvariantCulture);
+				obstacleInfo.posy = float.Parse(obstacleNode.GetAttribute("posy"), CultureInfo.InvariantCulture);
+				obstacleInfo.rotation = float.Parse(obstacleNode.GetAttribute("rotation"), CultureInfo.InvariantCulture);
 				// Files without a scale attribute load at scale 1.
 				if (obstacleNode.GetAttribute("scale") == string.Empty) {
 					obstacleInfo.scale = 1f;
 				} else {
-					obstacleInfo.scale = float.Parse(obstacleNode.GetAttribute("scale"));
+					obstacleInfo.scale = float.Parse(obstacleNode.GetAttribute("scale"), CultureInfo.InvariantCulture);
 				}
 				
 				obstacleInfo.prefabName = obstacleNode.GetAttribute("prefabName");
@@ -402,8 +403,8 @@ public class GUILevelEditorScript : MonoBehaviour {
 			
 			foreach (XmlElement defeatLineNode in defeatLineList) {				
 				DefeatLineInfo defeatLineInfo = new DefeatLineInfo();
-				defeatLineInfo.posx = float.Parse(defeatLineNode.GetAttribute("posx"));
-				defeatLineInfo.posy = float.Parse(defeatLineNode.GetAttribute("posy"));
+				defeatLineInfo.posx = float.Parse(defeatLineNode.GetAttribute("posx"), CultureInfo.InvariantCulture);
+				defeatLineInfo.posy = float.Parse(defeatLineNode.GetAttribute("posy"), CultureInfo.InvariantCulture);
 				
 				dLineList.Add(defeatLineInfo);
 			}
@@ -418,16 +419,16 @@ public class GUILevelEditorScript : MonoBehaviour {
 			
 			foreach (XmlElement spawnerNode in spawnerList) {				
 				SpawnerInfo spawnerInfo = new SpawnerInfo();
-				spawnerInfo.posx = float.Parse(spawnerNode.GetAttribute("posx"));
-				spawnerInfo.posy = float.Parse(spawnerNode.GetAttribute("posy"));
+				spawnerInfo.posx = float.Parse(spawnerNode.GetAttribute("posx"), CultureInfo.InvariantCulture);
+				spawnerInfo.posy = float.Parse(spawnerNode.GetAttribute("posy"), CultureInfo.InvariantCulture);
 				spawnerInfo.prefabName = spawnerNode.GetAttribute("prefabName");
-				spawnerInfo.initTime = float.Parse(spawnerNode.GetAttribute("initTime"));
-				spawnerInfo.spawnTime = float.Parse(spawnerNode.GetAttribute("spawnTime"));
-				spawnerInfo.randomBias = float.Parse(spawnerNode.GetAttribute("randomBias"));
+				spawnerInfo.initTime = float.Parse(spawnerNode.GetAttribute("initTime"), CultureInfo.InvariantCulture);
+				spawnerInfo.spawnTime = float.Parse(spawnerNode.GetAttribute("spawnTime"), CultureInfo.InvariantCulture);
+				spawnerInfo.randomBias = float.Parse(spawnerNode.GetAttribute("randomBias"), CultureInfo.InvariantCulture);
 				spawnerInfo.maxSpawnEnemies = int.Parse(spawnerNode.GetAttribute("maxSpawnEnemies"));
 				spawnerInfo.matrixNameList = spawnerNode.GetAttribute("matrixNameList");
 				spawnerInfo.numColors = int.Parse(spawnerNode.GetAttribute("numColors"));
-				spawnerInfo.speed = float.Parse(spawnerNode.GetAttribute("speed"));
+				spawnerInfo.speed = float.Parse(spawnerNode.GetAttribute("speed"), CultureInfo.InvariantCulture);
 				
 				sList.Add(spawnerInfo);
 			}
@@ -442,8 +443,8 @@ public class GUILevelEditorScript : MonoBehaviour {
 			
 			foreach (XmlElement bossNode in bossList) {				
 				BossInfo bossInfo = new BossInfo();
-				bossInfo.posx = float.Parse(bossNode.GetAttribute("posx"));
-				bossInfo.posy = float.Parse(bossNode.GetAttribute("posy"));
+				bossInfo.posx = float.Parse(bossNode.GetAttribute("posx"), CultureInfo.InvariantCulture);
+				bossInfo.posy = float.Parse(bossNode.GetAttribute("posy"), CultureInfo.InvariantCulture);
 				bossInfo.prefabName = bossNode.GetAttribute("prefabName");
 				
 				boList.Add(bossInfo);
@@ -461,7 +462,7 @@ public class GUILevelEditorScript : MonoBehaviour {
 				SpecialBallInfo specialBallInfo = new SpecialBallInfo();
 				// The int is cast to BallType without a range check.
 				specialBallInfo.type = (BallScript.BallType) int.Parse(specialBallNode.GetAttribute("type"));
-				specialBallInfo.prob= float.Parse(specialBallNode.GetAttribute("prob"));
+				specialBallInfo.prob= float.Parse(specialBallNode.GetAttribute("prob"), CultureInfo.InvariantCulture);
 				
 				sbList.Add(specialBallInfo);
 			}

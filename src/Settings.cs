@@ -3,6 +3,7 @@ using System.Collections;
 using System.Xml;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Persistent player options, achievements and statistics, kept across scenes and saved to
@@ -279,13 +280,13 @@ public class Settings : MonoBehaviour
 					XmlElement optionE = (XmlElement)node.GetElementsByTagName("Options").Item(0);
 
 					// Each attribute must be present; bool.Parse and float.Parse throw on a
-					// missing attribute, which reads as an empty string. IsCalibrated is written
-					// on save but not read back here.
+					// missing attribute, which reads as an empty string.
 					pl.SFXOn = bool.Parse(optionE.GetAttribute("SFXOn"));
 					pl.MusicOn = bool.Parse(optionE.GetAttribute("MusicOn"));
+					pl.isCalibrated = bool.Parse(optionE.GetAttribute("IsCalibrated"));
 					pl.isGameUnlocked = bool.Parse(optionE.GetAttribute("IsGameUnlocked"));
 					pl.isGameBeaten = bool.Parse(optionE.GetAttribute("IsGameBeaten"));
-					pl.MovieVolume = float.Parse(optionE.GetAttribute("MovieVolume"));
+					pl.MovieVolume = float.Parse(optionE.GetAttribute("MovieVolume"), CultureInfo.InvariantCulture);
 
 					//Load Achievements
 					XmlNodeList achList = node.GetElementsByTagName("Achievement");
@@ -299,7 +300,7 @@ public class Settings : MonoBehaviour
 								int.Parse(achE.GetAttribute("statID")),
 								int.Parse(achE.GetAttribute("StatRequiredvalue")),
 								bool.Parse(achE.GetAttribute("Done")),
-								float.Parse(achE.GetAttribute("Progression"))
+								float.Parse(achE.GetAttribute("Progression"), CultureInfo.InvariantCulture)
 							));
 					}
 

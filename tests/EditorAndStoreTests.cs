@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -126,6 +127,8 @@ public class EditorAndStoreTests : GameTest {
 		DataBase.CreateFolder("Data/Matrices");
 		editor.gameObject.AddComponent<MatrixManagerScript>().writeXMLMatrixData("Matrices/editor_m", 10, new List<GameObject>());
 		Engine.resourcesPath = dataPath;
+		// A machine whose locale writes decimals with a comma reads the same level.
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		editor.loadLevel(state, "editor_test");
 		GameObject loaded = state.attachPointList[0];
 		Assert.Equal(new Vector3(1, 2, 0.25f), loaded.transform.position);

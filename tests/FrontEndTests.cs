@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -307,10 +308,14 @@ public class FrontEndTests : GameTest {
 		setup.calculatePlayerStars();
 		Frames(31);
 		Assert.Equal(27 / 50f, Settings.AchivementList.Single(a => a.IconName == "ACH_50STARS").Progression, 3);
+		Settings.SaveSettings();
 		Engine.Reset();
+		// The next start on a machine whose locale writes decimals with a comma.
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		NewGameSetup();
 		Frames(31);
 		Assert.True(Settings.AchivementList.Single(a => a.IconName == "ACH_25STARS").Done);
+		Assert.Equal(27 / 50f, Settings.AchivementList.Single(a => a.IconName == "ACH_50STARS").Progression, 3);
 		NewCamera();
 		AchievementWindowScript window = Wire(new GameObject("Achievements").AddComponent<AchievementWindowScript>());
 		window.titles = Enumerable.Range(0, 4).Select(i => new GameObject("Title" + i).AddComponent<TextMesh>()).ToArray();

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -11,6 +12,7 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable {
 	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "bubble-tests-" + Guid.NewGuid().ToString("N"));
+	readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
 	protected GameTest() {
 		Engine.Reset();
@@ -20,6 +22,7 @@ public abstract class GameTest : IDisposable {
 
 	public virtual void Dispose() {
 		Engine.Reset();
+		CultureInfo.CurrentCulture = culture;
 		if(Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
 	}
 
