@@ -58,9 +58,9 @@ public class AchievementWindowScript : MonoBehaviour {
 		if(DownButton.Pressed){
 			currentPage+=4;
 			// If the next page would reach the end of the list, it is moved back instead. Example
-			// with 10 achievements: 10 - 10%4 - 4 + 1 = 5, so entries 5 to 8 are shown.
+			// with 10 achievements: 10 - 4 = 6, so entries 6 to 9 are shown.
 			if(currentPage+4>=gameSetup.GetComponent<Settings>().AchivementList.Count){
-				currentPage=gameSetup.GetComponent<Settings>().AchivementList.Count-(gameSetup.GetComponent<Settings>().AchivementList.Count)%4-4+1;
+				currentPage=gameSetup.GetComponent<Settings>().AchivementList.Count-4;
 			}
 			loadAchievements();
 		}

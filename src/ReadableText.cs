@@ -36,6 +36,8 @@ public class ReadableText : MonoBehaviour {
 			}
 			else
 			{
+				textMesh.text = text;
+				
 				// Sent on every frame after the reveal completes, so receivers must cope with
 				// repeated calls.
 				SendMessageUpwards("OnReadingFinished", SendMessageOptions.DontRequireReceiver);

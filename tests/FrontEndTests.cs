@@ -276,6 +276,7 @@ public class FrontEndTests : GameTest {
 		string first = comic.texts[0].GetComponent<TextMesh>().text;
 		Assert.True(first.Length > 5 && first.Length < 15, first);
 		Frames(300);
+		Assert.EndsWith("life forms!", comic.texts[0].GetComponent<TextMesh>().text);
 		Input.Click(0, 0);
 		Frames(1);
 		Assert.False(comic.frames[0].active);
@@ -329,5 +330,10 @@ public class FrontEndTests : GameTest {
 		Assert.Equal("ACH_50STARS_d", window.icons[2].material.mainTexture.name);
 		Press(window.UpButton);
 		Assert.Equal("Complete World 10", window.titles[0].text);
+		// With sixteen entries the last page shows entries 12 to 15.
+		Settings.AchivementList.RemoveAt(16);
+		Press(window.DownButton);
+		NoErrors();
+		Assert.Equal("Get 50 stars", window.titles[3].text);
 	}
 }
