@@ -72,27 +72,26 @@ public class GUIMatrixEditorScript : MonoBehaviour {
     }
 
     /// <summary>
-    /// Stepping forward wraps to 0 once the value reaches Length - 2, so the last two BallColor
-    /// values are never reached by Next. For example, with 6 colours, Next from 3 goes to 4, which
-    /// then wraps to 0.
+    /// Both directions wrap over 0 to Length - 2, the colours before BALL_NONE: Next from
+    /// AMEBA_GREEN goes to 0 and Prev from 0 to AMEBA_GREEN.
     /// </summary>
     private void changeColor(int dir) {
         ballColor += dir;
         if (ballColor < 0) {
             ballColor = System.Enum.GetValues(typeof(BallScript.BallColor)).Length - 2;
-        } else if (ballColor >= (System.Enum.GetValues(typeof(BallScript.BallColor)).Length - 2)) {
+        } else if (ballColor > (System.Enum.GetValues(typeof(BallScript.BallColor)).Length - 2)) {
             ballColor = 0;
         }
     }
 
     /// <summary>
-    /// The same wrap uses Length - 1, so the last BallType value is never reached by Next.
+    /// The same wrap over 0 to Length - 1, every BallType value.
     /// </summary>
     private void changeType(int dir) {
         ballType += dir;
         if (ballType < 0) {
             ballType = System.Enum.GetValues(typeof(BallScript.BallType)).Length - 1;
-        } else if (ballType >= (System.Enum.GetValues(typeof(BallScript.BallType)).Length - 1)) {
+        } else if (ballType > (System.Enum.GetValues(typeof(BallScript.BallType)).Length - 1)) {
             ballType = 0;
         }
     }

@@ -15,8 +15,8 @@ public class MatrixManagerScript : MonoBehaviour
 	
 
 	/// <summary>
-	/// Writes only non-empty balls, as color, type, ix and iy integers, under a Balls root carrying
-	/// matrixWidth, and returns the XML without the declaration line.
+	/// Writes the balls given (the editor passes only non-empty ones), as color, type, ix and iy
+	/// integers, under a Balls root carrying matrixWidth, and returns the XML without the declaration line.
 	/// </summary>
 	public string  writeXMLMatrixData(string filename, int matrixWidth, List<GameObject> ballList)
 	{
