@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using clientPlatform;
@@ -100,6 +101,15 @@ public class PlatformTests : PlatformScene {
 		Until(() => PopUp() == "Could not connect to the server.");
 		NoErrors();
 		Assert.False(gui.getted_User);
+	}
+
+	[Fact]
+	public void AnAccountsFileThatCannotBeOpenedLeadsToANewUser() {
+		LoggedIn();
+		NewRun();
+		using(new FileStream("/sdcard/CalvoTia/accounts.xml", FileMode.Open, FileAccess.ReadWrite, FileShare.None)) LoggedIn();
+		NoErrors();
+		Assert.Equal(2, server.users.Count);
 	}
 
 	// ---- issue 5 ----
@@ -255,5 +265,20 @@ public class PlatformTests : PlatformScene {
 		Press("Get the new version");
 		NoErrors();
 		Assert.Contains("https://store.example/game", Application.urlsOpened);
+	}
+
+	// ---- issue 23 ----
+
+	[Fact]
+	public void TheCacheReplacesAKeyPutAgain() {
+		Cache.put("again", "1");
+		Cache.put("again", "2");
+		Assert.Equal("2", Cache.get("again", null));
+	}
+
+	[Fact]
+	public void AesWithoutCompressionGivesBackTheTextAlone() {
+		EncrypterAES aes = new EncrypterAES(256, false);
+		Assert.Equal("abc", aes.decryptString(aes.encryptString("abc")));
 	}
 }

@@ -68,6 +68,10 @@ public static class Cache
 	}
 	
 	public static void put(string key,string value) {
+		//si ya estaba, se reemplaza
+		if(valueTable.ContainsKey(key)){
+			deleteByUsedIndex(usedTable.IndexOfKey(((item)valueTable[key]).usedT));
+		}
 		//chequear si necesitamos spacio
 		if(valueTable.Count>=size){
 			//hacer espacio
@@ -92,6 +96,9 @@ public static class Cache
 		}
 		
 		item it=new item(key,value);
+		//las listas ordenadas no admiten dos tiempos iguales
+		while(ttlTable.ContainsKey(it.ttl)) it.ttl=it.ttl.AddTicks(1);
+		while(usedTable.ContainsKey(it.usedT)) it.usedT=it.usedT.AddTicks(1);
 		valueTable.Add(key,it);
 		ttlTable.Add(it.ttl,it.key);
 		usedTable.Add(it.usedT,it);
@@ -120,6 +127,7 @@ public static class Cache
 				((item)valueTable[key]).usedT=System.DateTime.Now;
 				it.usedT=System.DateTime.Now;
 				usedTable.RemoveAt(indexUsed);
+				while(usedTable.ContainsKey(it.usedT)) it.usedT=it.usedT.AddTicks(1);
 				usedTable.Add(it.usedT,it);
 				return it.value;
 			}

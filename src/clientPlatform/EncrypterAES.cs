@@ -78,6 +78,8 @@ public class EncrypterAES : EncrypterAbstract{
 		int decryptedByteCount=csDecrypt.ReadAtLeast(dataDec, dataDec.Length, false);
 		msDecrypt.Close();
 		csDecrypt.Close();
+		//sin el relleno: solo los bytes descifrados
+		Array.Resize(ref dataDec,decryptedByteCount);
 		byte[] toRet=(usesCompression())?decompress(dataDec):dataDec;
 		return toRet;
 	}

@@ -91,6 +91,9 @@ public class myFileManager{
 			Debug.Log(e.ToString());	
 			return false;
 		}
+		finally{
+			if(file!=null) file.Close();
+		}
 	}
 	
 	public string load(){
@@ -98,6 +101,7 @@ public class myFileManager{
 			return null;
 		}
 		byte[] dataToLoad=null;
+		file=null;
 		try{
 			file=new FileStream((usePath?path:otherPath)+fileName,FileMode.Open,FileAccess.Read);
 			
@@ -116,7 +120,7 @@ public class myFileManager{
 			return null;	
 		}
 		finally{
-			file.Close();
+			if(file!=null) file.Close();
 		}
 		string decrypted="";
 		try{
@@ -127,11 +131,18 @@ public class myFileManager{
 			decrypted=null;
 		}
 		
-		string aaa= encAES.decryptString(decrypted);
-		FileData fileD=JsonFx.Json.JsonReader.Deserialize<FileData>(aaa);
-		if(!fileD.deviceUUID.Equals(deviceUUID))
-			return null;
-		return fileD.data;
+		try{
+			string aaa= encAES.decryptString(decrypted);
+			FileData fileD=JsonFx.Json.JsonReader.Deserialize<FileData>(aaa);
+			if(!fileD.deviceUUID.Equals(deviceUUID))
+				return null;
+			return fileD.data;
+		}
+		catch (Exception e)
+		{
+			Debug.Log(e.ToString());	
+			return null;	
+		}
 	}
 	
 	public class FileData{
