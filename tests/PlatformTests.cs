@@ -211,7 +211,9 @@ public class PlatformTests : PlatformScene {
 		gui.StartCoroutine(gui.SetScore("sp_1_1", 700));
 		gui.StartCoroutine(gui.SetAchievement("goal_world01"));
 		gui.StartCoroutine(gui.SubmitAchievements());
-		Until(() => gui.GetComponent<Batch>().lista.Count == 2);
+		gui.StartCoroutine(gui.SetBot("classic", 40, "match"));
+		gui.StartCoroutine(gui.sc.setConfigPlayer(new byte[] { 1 }, r => { }));
+		Until(() => gui.GetComponent<Batch>().lista.Count == 4);
 		NewRun();
 		WWW.hostMap["platform.example"] = server.address;
 		gui = NewPlatformGUI();
@@ -219,6 +221,8 @@ public class PlatformTests : PlatformScene {
 		NoErrors();
 		Assert.Equal((700L, server.users[0].key), (server.scores.Single().value, server.scores[0].player));
 		Assert.Equal("goal_world01", server.achieved.Single().goal);
+		Assert.Equal("match", server.bots.Single().match);
+		Assert.Contains(Requests.SDKRequest.PLAYER_SET_CONFIGURATION, server.operations);
 	}
 
 	[Fact]

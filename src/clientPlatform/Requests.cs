@@ -261,6 +261,13 @@ namespace clientPlatform
 				PlayerSetConfigurationRequest request=JsonReader.Deserialize<PlayerSetConfigurationRequest>(input);
 				return request;
 			}
+
+			case BotCreateRequest.BOT_CREATE :
+			{
+				Debug.Log("es un bot create");
+				BotCreateRequest request=JsonReader.Deserialize<BotCreateRequest>(input);
+				return request;
+			}
 				
 				
 			}
@@ -538,6 +545,10 @@ namespace clientPlatform
 		public class PlayerSetConfigurationRequest: SDKRequest
 		{
 			public byte[] configuration;
+			
+			public PlayerSetConfigurationRequest()
+			{
+			}
 			
 			public PlayerSetConfigurationRequest(byte[] config, Authentication auth)
 				:base(PLAYER_SET_CONFIGURATION, auth)
@@ -959,6 +970,10 @@ public class UserUpdateRequest: SDKRequest
 				public string type;
 				public long skill;
 				public string match;
+				
+				public BotCreateRequest()
+				{
+				}
 				
 				public BotCreateRequest(string type, long skill, string match,Authentication auth)
 					:base(BOT_CREATE, auth)
