@@ -99,6 +99,9 @@ public class PlatformTests : PlatformScene {
 		server.Dispose();
 		PlatformGUI gui = NewPlatformGUI();
 		Until(() => PopUp() == "Could not connect to the server.");
+		// A click on the ad without an account is answered with the connection error too.
+		gui.clickAd("ad");
+		Until(() => Debug.logs.Exists(l => l.StartsWith("clickBanner failed")) || Engine.errors.Count > 0);
 		NoErrors();
 		Assert.False(gui.getted_User);
 	}
@@ -233,10 +236,24 @@ public class PlatformTests : PlatformScene {
 		gui.StartCoroutine(gui.SetScore("sp_1_1", 200));
 		Until(() => gui.GetComponent<Batch>().lista.Count == 2);
 		WWW.hostMap["platform.example"] = server.address;
+		// Two answers in quick succession send the queue once.
 		gui.StartCoroutine(gui.SetScore("sp_1_1", 300));
-		Until(() => gui.GetComponent<Batch>().lista.Count == 0);
+		gui.StartCoroutine(gui.SetScore("sp_1_1", 400));
+		Until(() => gui.GetComponent<Batch>().lista.Count == 0 && server.scores.Count >= 4);
+		Wait(30);
 		NoErrors();
-		Assert.Equal(new long[] { 100, 200, 300 }, server.scores.Select(s => s.value).OrderBy(v => v));
+		Assert.Equal(new long[] { 100, 200, 300, 400 }, server.scores.Select(s => s.value).OrderBy(v => v));
+	}
+
+	[Fact]
+	public void AScoreRefusedForAChangedPasswordIsSentOnceUnderANewUser() {
+		PlatformGUI gui = LoggedIn();
+		server.users[0].password = "changed";
+		gui.StartCoroutine(gui.SetScore("sp_1_1", 500));
+		Until(() => server.users.Count == 2 && server.scores.Count > 0 && gui.GetComponent<Batch>().lista.Count == 0);
+		Wait(30);
+		NoErrors();
+		Assert.Equal(server.users[1].key, server.scores.Single().player);
 	}
 
 	[Fact]

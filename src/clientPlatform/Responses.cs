@@ -531,6 +531,8 @@ public class MatchCreateResponse: SDKResponse
 		
 		public MatchUpdateResponse():base()
 		{}
+		public MatchUpdateResponse(int [] errors): base(errors, false)
+		{}
 
 	}
 

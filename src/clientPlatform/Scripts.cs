@@ -464,8 +464,8 @@ namespace clientPlatform{
                 
                     
                 if(user==true){//no llega a ser successful, vemos si hay que crear usuario y lanzar el batch
-                    // The request is queued before the retry. If the retried request then
-                    // succeeds, the queued copy may be sent again by a later batch flush.
+                    // The request is queued before the retry; doNewUserGenericHandler2 takes the
+                    // queued copy out again when the new account is made and the retry is sent.
                     if(useBatch){
                         batch.add(request);
                     }
@@ -521,6 +521,16 @@ namespace clientPlatform{
                     return (new Responses.UserGetResponse(errors) as T);
                 if(typeof(T) == typeof(Responses.UserUpdateResponse))
                     return (new Responses.UserUpdateResponse(errors) as T);  
+                if(typeof(T) == typeof(Responses.MatchCreateResponse))
+                    return (new Responses.MatchCreateResponse(errors) as T);
+                if(typeof(T) == typeof(Responses.MatchGetResponse))
+                    return (new Responses.MatchGetResponse(errors) as T);
+                if(typeof(T) == typeof(Responses.MatchUpdateResponse))
+                    return (new Responses.MatchUpdateResponse(errors) as T);
+                if(typeof(T) == typeof(Responses.MatchGetStatsResponse))
+                    return (new Responses.MatchGetStatsResponse(errors) as T);
+                if(typeof(T) == typeof(Responses.AdHitCreateClickResponse))
+                    return (new Responses.AdHitCreateClickResponse(errors) as T);
                 else
                     return null;
         }
@@ -551,6 +561,9 @@ namespace clientPlatform{
                 auth.userKey = response.key;
                 auth.userPass = response.password;
 
+                // The retry below sends this request, so a copy queued when the old user was
+                // refused must not be sent again by the batch.
+                batch.delete(request);
                 // Queued requests are given the new user so they can be sent under it.
                 batch.AddUserToPending(auth);
 
@@ -568,9 +581,10 @@ namespace clientPlatform{
 
                 {
 
-                    // When account creation fails, bufferable requests are kept for a later batch.
+                    // When account creation fails, bufferable requests are kept for a later batch,
+                    // once (doConnectGenericHandler may have queued it already).
                     // The caller still gets a typed response carrying the creation errors.
-                    if (request.canBeBufered())
+                    if (request.canBeBufered() && !batch.getRequests().Contains(request))
                     {
                         batch.add(request);
                     }
