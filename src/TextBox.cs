@@ -331,17 +331,19 @@ public class TextBox : MonoBehaviour
 		waiting = true;
 		createBox = true;
 
-		// Timed pop-ups close themselves and report "popUpClosed". Without "lifetime", waiting is
-		// cleared as soon as the box is shown.
+		// Timed pop-ups close themselves and report "popUpClosed", unless another pop-up has taken
+		// their place meanwhile. Without "lifetime", waiting stays set until the box is answered.
 		if (layout.ContainsKey("lifetime"))
 		{
 			lifetime = (float)layout["lifetime"];
 			yield return new WaitForSeconds(lifetime);
-			waiting = false;
-			createBox = false;
-			returnButton("popUpClosed");
+			if (layout == layoutTable)
+			{
+				waiting = false;
+				createBox = false;
+				returnButton("popUpClosed");
+			}
 		}
-		waiting=false;
 	}
 
 
@@ -375,10 +377,10 @@ public class TextBox : MonoBehaviour
         // Row height is measured from a sample string, so every row is assumed to be one line
         // tall.
         float itemHeight = GUI.skin.FindStyle("ListBox").CalcHeight(content, Screen.width) + GUI.skin.FindStyle("ListBox").margin.bottom;
-        // Only rows that are visible are drawn. Empty spacer buttons above and below stand in for
-        // the skipped rows so the scroll length stays right. For example, a scroll of 100 at a row
-        // height of 40 starts at row 2.
-        posIni = (int)(scrollPosition.y / itemHeight);
+        // Only list rows that are visible are drawn. Empty spacer buttons above and below stand in
+        // for the skipped rows so the scroll length stays right. For example, a scroll of 100 at a
+        // row height of 40 starts at row 2. Dialog buttons are not scrolled.
+        posIni = (listBox) ? (int)(scrollPosition.y / itemHeight) : posIni;
         int len2 = posIni + len;
 
         if (len2 > buttonArray.Length)

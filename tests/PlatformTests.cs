@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -77,6 +78,20 @@ public class PlatformTests : PlatformScene {
 		NoErrors();
 		Assert.Equal("France", gui.country);
 		Assert.Equal("Normandy", server.users[0].region);
+		// The profile editor's country list scrolled down to pick a country, then the dialog after the update:
+		// its button answers.
+		gui.currentGUIMethod = gui.UpdateProfileScreen;
+		Frames(1);
+		Press("France");
+		Input.touches.Add(new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(0, 400) });
+		Press("Bolivia");
+		Input.touches.Clear();
+		Press("Update");
+		Until(() => PopUp() == "Your profile has been updated." && TextBox.endCreatingBox);
+		Press("Yes");
+		NoErrors();
+		Assert.False(TextBox.createBox);
+		Assert.Equal("Bolivia", server.users[0].country);
 	}
 
 	[Fact]
@@ -115,6 +130,17 @@ public class PlatformTests : PlatformScene {
 		Assert.Equal(2, server.users.Count);
 	}
 
+	[Fact]
+	public void ATimedPopUpClosedByItsButtonLeavesTheNextOneOnScreen() {
+		TextBox box = new GameObject("TextBox").AddComponent<TextBox>();
+		box.StartCoroutine(TextBox.NewBox(new Hashtable { { "finalSize", new Vector4(20, 30, 80, 70) }, { "mainText", "First" }, { "lifetime", 1f }, { "buttons", new[] { "OK" } } }));
+		Press("OK");
+		box.StartCoroutine(TextBox.NewBox(new Hashtable { { "finalSize", new Vector4(20, 30, 80, 70) }, { "mainText", "Second" }, { "buttons", new[] { "OK" } } }));
+		Frames(40);
+		Assert.True(TextBox.createBox);
+		Assert.Equal("Second", PopUp());
+	}
+
 	// ---- issue 5 ----
 
 	[Fact]
@@ -124,6 +150,12 @@ public class PlatformTests : PlatformScene {
 		gui.StartCoroutine(gui.SetScore("", 500));
 		Until(() => PopUp() == "Unknown leaderboard.");
 		Assert.Equal(asked, server.operations.Count);
+		// A notice that comes meanwhile waits until the message is answered.
+		gui.StartCoroutine(gui.SetAchievement("goal_25stars"));
+		Until(() => TextBox.endCreatingBox);
+		Assert.Equal("Unknown leaderboard.", PopUp());
+		Press("Accept");
+		Until(() => PopUp() == "Get 25 stars done!!");
 	}
 
 	[Fact]
