@@ -186,8 +186,8 @@ public class PlatformGUI : MonoBehaviour {
 		LangText.LoadLanguage(SystemLanguage.English);
 		ID.SetUp();
 		
-		// Helper components are added only if none exists in the scene. The Loading object is made
-		// persistent, like this one.
+		// Helper components are added only if none exists in the scene; one that exists is the one
+		// used. The Loading object is made persistent, like this one.
 		if(FindSceneObjectsOfType(typeof(TextBox)).Length == 0)
 		{
 			gameObject.AddComponent<TextBox>();
@@ -201,10 +201,18 @@ public class PlatformGUI : MonoBehaviour {
 			loadingGO.name = "Loading";
 			Debug.Log(loading.gameObject.name);
 		}
+		else
+		{
+			loading = FindSceneObjectsOfType(typeof(Loading))[0] as Loading;
+		}
 		
 		if(FindSceneObjectsOfType(typeof(Scripts)).Length == 0)
 		{
 			sc = gameObject.AddComponent<Scripts>();
+		}
+		else
+		{
+			sc = FindSceneObjectsOfType(typeof(Scripts))[0] as Scripts;
 		}
 		DontDestroyOnLoad(this);
 		

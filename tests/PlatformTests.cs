@@ -95,6 +95,15 @@ public class PlatformTests : PlatformScene {
 	}
 
 	[Fact]
+	public void LoadingAndPlatformObjectsAlreadyInTheSceneAreTheOnesUsed() {
+		new GameObject("Loading").AddComponent<Loading>();
+		Scripts sdk = new GameObject("Platform").AddComponent<Scripts>();
+		PlatformGUI gui = LoggedIn();
+		NoErrors();
+		Assert.Same(sdk, gui.sc);
+	}
+
+	[Fact]
 	public void ConnectionErrorOkGoesToTheMainMenuThroughLoading() {
 		GameSetup setup = NewGameSetup();
 		NewCamera();
