@@ -892,10 +892,14 @@ public class PlatformGUI : MonoBehaviour {
 			GUILayout.FlexibleSpace();
 		GUILayout.EndHorizontal();
 		
-		// A filter change picked in a pop-up is detected here. AskLeaderboard stores the new
-		// values as last*, so the request fires only once per change.
+		// A filter change picked in a pop-up is detected here, and the new ranking is asked from its
+		// first page. AskLeaderboard stores the new values as last*, so the request fires only once
+		// per change.
 		if(!regionButton.Equals(lastRegionButton) || !timeLapseButton.Equals(lastTimeLapseButton) || !typeButton.Equals(lastTypeButton))
 		{
+			leaderboardStartUUID = null;
+			leaderboardReverse = false;
+			leaderboardFirstPositionAsked = 0;
 			AskLeaderboard(regionButton, timeLapseButton, typeButton);
 		}
 		if(leaderboardFirstPositionShown > 0)

@@ -190,6 +190,11 @@ public class PlatformTests : PlatformScene {
 		Until(() => gui.GASresponse.rankingScores.Count == 6);
 		NoErrors();
 		Assert.Equal(new long[] { 500, 400, 300, 200, 100, 0 }, gui.GASresponse.rankingScores.Select(s => s.value));
+		// Another filter starts from the top of its ranking.
+		Press("All time");
+		Press("Weekly");
+		Until(() => gui.GASresponse.rankingScores.Count == 30);
+		Assert.Equal(3400, gui.GASresponse.rankingScores[0].value);
 	}
 
 	[Fact]
