@@ -627,7 +627,7 @@ public class PlatformGUI : MonoBehaviour {
 			}
 			foreach(int response_error in response.errors)
 			{
-				StartCoroutine(UserError(response.errors));
+				StartCoroutine(UserError(new int[] { response_error }));
 			}
 		}
 
@@ -841,7 +841,8 @@ public class PlatformGUI : MonoBehaviour {
 		{
 			gettedLeaderboards = true;
 			// Until the leaderboard names have arrived, typeButton has no key to look up. The
-			// names are fetched first, and this pass yields before drawing the list.
+			// names are fetched first, and this pass ends without drawing the list; their handler
+			// asks for the list again.
 			if(typeButton != string.Empty)
 			{
 				AskLeaderboard(regionButton, timeLapseButton, typeButton);
@@ -850,7 +851,7 @@ public class PlatformGUI : MonoBehaviour {
 			{
 				askLeaderboards = false;
 				StartCoroutine(RetrieveNamesLeaderboardsData());
-				yield return true;
+				yield break;
 			}
 		}
 		scrollPosition = GUILayout.BeginScrollView(scrollPosition, GUI.skin.label, GUILayout.ExpandHeight(true));
@@ -869,7 +870,7 @@ public class PlatformGUI : MonoBehaviour {
 				}
 				else
 				{
-					StartCoroutine(RegionButtonListBox(regionButtonRect, regionU));
+					StartCoroutine(RegionButtonListBox(regionButtonRect, regionButton));
 				}
 			}
 			
@@ -998,7 +999,7 @@ public class PlatformGUI : MonoBehaviour {
 		GUI.DrawTexture(new Rect(relPosRect.x, relPosRect.y, relPosRect.width, relPosRect.height), pixelEmpty);
 		// The filled bar sits inside the empty one, inset by MARGIN on each side, so its width and
 		// height shrink by 2 * MARGIN.
-		GUI.DrawTexture(new Rect(relPosRect.x + MARGIN, relPosRect.y + MARGIN, relPosRect.width * (float)GASresponse.bestPlayerScoreRelativePosition - MARGIN*2, relPosRect.height - MARGIN*2), pixelFull);
+		GUI.DrawTexture(new Rect(relPosRect.x + MARGIN, relPosRect.y + MARGIN, relPosRect.width * (float)GASresponse.bestPlayerScoreRelativePosition / 100f - MARGIN*2, relPosRect.height - MARGIN*2), pixelFull);
 		// Truncates to two decimals instead of rounding. For example, a relative position of
 		// 12.345 gives 100 - 12.345 = 87.655, then 8765.5, then 8765, which displays as 87.65.
 		double positionRelative = ((int)((100 - GASresponse.bestPlayerScoreRelativePosition) * 100)) / 100.0;
@@ -1375,12 +1376,17 @@ public class PlatformGUI : MonoBehaviour {
 			{
 				ListBoxType[i] = LangText.GetText(leaderboards[i].name);
 				// Keys are the localized names, because AskLeaderboard looks them up by the label
-				// on the button. Dictionary.Add throws if two names localize to the same text or
-				// if a name is already present.
-				leaderNamesKeyDict.Add(LangText.GetText(leaderboards[i].name), leaderboards[i].key);
+				// on the button. A name asked for again replaces its entry; of two names that
+				// localize to the same text, the later one's key is kept.
+				leaderNamesKeyDict[LangText.GetText(leaderboards[i].name)] = leaderboards[i].key;
 			}
-			// This line reads index 0, so the response must contain at least one leaderboard.
-			typeButton = ListBoxType[0];
+			// The first leaderboard is the one shown, and the list is asked for; with no
+			// leaderboard at all, typeButton stays empty.
+			if(ListBoxType.Length > 0)
+			{
+				typeButton = ListBoxType[0];
+				askLeaderboards = true;
+			}
 			if(!getted_User)
 			{
 				StartCoroutine(RetrieveUserData());
@@ -2139,7 +2145,7 @@ public class PlatformGUI : MonoBehaviour {
 			yield return null;
 		}
 		
-		if(returnedButton == LangText.GetText("YES"))
+		if(returnedButton == LangText.GetText("ACCEPT"))
 		{
 			MainScreen();
 			expand = true;
