@@ -262,12 +262,13 @@ public class MP3GClassicModeStateScript : GameStateScript {
 	}
 	
 	/// <summary>
-	/// The early return keeps a second matrix reaching its loss state from replaying the result,
-	/// sounds and exit. Losing on player 1's board means player 2 wins, and the reverse.
+	/// The early return keeps a second matrix reaching its loss state, or a loss after a board was
+	/// cleared, from replaying the result, sounds and exit. Losing on player 1's board means
+	/// player 2 wins, and the reverse.
 	/// </summary>
 	public override void gameOver(MatrixScript matrix) {
 		
-		if(isGameOver) return;
+		if(isGameOver || isLevelComplete) return;
 		base.gameOver(matrix);
 		
 		P1GameEndText.renderer.enabled=true;
@@ -449,9 +450,11 @@ public class MP3GClassicModeStateScript : GameStateScript {
 	
 	/// <summary>
 	/// The winning player's total of popped plus dropped score is saved only when player 1 wins.
+	/// Only the first board cleared, or lost, decides the match.
 	/// </summary>
 	private void playerLevelComplete(bool isPlayer1)
 	{
+		if(isGameOver || isLevelComplete) return;
 		isLevelComplete = true;
 		P1GameEndText.renderer.enabled=true;
 		P2GameEndText.renderer.enabled=true;

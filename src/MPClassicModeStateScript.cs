@@ -199,8 +199,10 @@ public class MPClassicModeStateScript : GameStateScript
             setPause(true);
         }
 
-        // The clock keeps counting during the goal banner and while paused. Only the whole seconds
-        // are shown.
+        // The clock keeps counting during the goal banner and while paused, and stops when the match
+        // ends. Only the whole seconds are shown.
+        if (isGameOver)
+            return;
         time += Time.deltaTime;
         P1HUDTime.setValue((int)(time));
         P2HUDTime.setValue((int)(time));
@@ -503,11 +505,17 @@ public class MPClassicModeStateScript : GameStateScript
     }
 
     /// <summary>
-    /// A win by clearing the grid. Unlike gameOver, this path does not check or set isGameOver,
-    /// plays no end sounds and no alien animations.
+    /// A win by clearing the grid. Like gameOver, it ends the match once, but it plays no end
+    /// sounds and no alien animations.
     /// </summary>
     private void playerLevelComplete(bool isPlayer1)
     {
+        if (isGameOver)
+        {
+            return;
+        }
+        isGameOver = true;
+
         P1GameEndText.renderer.enabled = true;
         P2GameEndText.renderer.enabled = true;
 
@@ -621,7 +629,7 @@ public class MPClassicModeStateScript : GameStateScript
 
         P2PauseButton.Pressed = false;
         P2PauseButton.isActive = true;
-        P2PauseButton.renderer.material.mainTexture = P1PauseButton.off;
+        P2PauseButton.renderer.material.mainTexture = P2PauseButton.off;
     }
 
 
@@ -662,12 +670,12 @@ public class MPClassicModeStateScript : GameStateScript
     }
 
     /// <summary>
-    /// P1's grids are reached through the inherited attachPointList, not P1AttachPointList.
+    /// Returns every ball on both players' grids to the inactive layer.
     /// </summary>
     public override void clearBallLayers()
     {
         // Reset the ball layer
-        foreach(GameObject ap in attachPointList)
+        foreach(GameObject ap in P1AttachPointList)
         {
             GameObject _matrix = ap.GetComponent<AttachPointScript>().matrix;
             List<GameObject> _all = _matrix.GetComponent<MatrixScript>().getMatrixBallList();

@@ -253,6 +253,36 @@ public class ArcadeTests : GameTest {
 	}
 
 	[Fact]
+	public void ClassicDuelRestsEveryBallAfterAShotAndEndsOnceWhenBothBoardsClearWithItsClockStopped() {
+		lv = ArcadeScene.Duel<MPClassicModeStateScript>("level_11");
+		MPClassicModeStateScript duel = (MPClassicModeStateScript) lv.state;
+		Frames(80);
+		MatrixScript m1 = duel.P1MatrixList[0], m2 = duel.P2MatrixList[0];
+		CannonScript p2 = lv.Get<CannonScript>("P2Cannon");
+		// A ball that stays on the board leaves every ball of it back on the inactive layer.
+		Shot(lv.cannon, m1.getMatrixBall(9, 0).GetComponent<BallScript>(), Odd(0));
+		Assert.Equal(10, m1.getMatrixBallCount());
+		Assert.DoesNotContain(m1.getMatrixBallList(), b => b.layer == LayerMask.NameToLayer("Ball"));
+		Shot(p2, m2.getMatrixBall(3, 0).GetComponent<BallScript>(), EYE_YELLOW);
+		Shot(lv.cannon, m1.getMatrixBall(3, 0).GetComponent<BallScript>(), EYE_YELLOW);
+		// Each board is one red shot from clear: both shots fly at once, and the first board cleared wins.
+		foreach(CannonScript cannon in new[] { lv.cannon, p2 }) {
+			BallScript target = (cannon == p2 ? m2 : m1).getMatrixBall(6, 0).GetComponent<BallScript>();
+			cannon.createBall(EYE_RED, BallScript.BallType.REGULAR_BALL, 1, false, 0);
+			cannon.shootBall((target.transform.position - cannon.ballPoint.position).normalized);
+		}
+		Renderer end1 = lv.parts["P1GameEndText"].renderer;
+		for(int i = 0; i < 400 && end1.material.mainTexture == null; i++) Engine.Frame(0.01f);
+		string result = end1.material.mainTexture.name;
+		int time = lv.Get<Text3D>("P1HUDTime").time;
+		Frames(160);
+		Assert.True(m1.isEmpty() && m2.isEmpty());
+		Assert.Equal(result, end1.material.mainTexture.name);
+		Assert.Equal("x" + time, lv.Get<GUILevelCompleteScript>("P1GuiLevelComplete").timeBonus.text.text);
+		NoErrors();
+	}
+
+	[Fact]
 	public void SurvivalDuelLowersEachCeilingByItsOwnShotsAndTheFirstBoardOnItsLineLoses() {
 		lv = ArcadeScene.Duel<MPSurvivalModeStateScript>("", typeof(CeilDiscreteSurvivalScript));
 		Frames(80);
