@@ -100,7 +100,7 @@ public class MPSurvivalModeStateScript : GameStateScript {
         P2Matrix.GetComponent<MatrixScript>().randomBallColorList = ballColorList;
         BallInfo[,] ballMatrixArrayP2 = P2Matrix.GetComponent<MatrixScript>().getRandomMatrixArray(5);
         // generte matrix
-        P2Matrix.GetComponent<MatrixScript>().generateMatrixFromArray(ballMatrixArray);
+        P2Matrix.GetComponent<MatrixScript>().generateMatrixFromArray(ballMatrixArrayP2);
         P2Matrix.GetComponent<MatrixScript>().isInitialized = true;
 
         // +++ init combos
@@ -189,7 +189,9 @@ public class MPSurvivalModeStateScript : GameStateScript {
             setPause(true);
         }
 
-        // +++ calc time
+        // +++ calc time, stopped when the match ends
+        if (isGameOver)
+            return;
         time += Time.deltaTime;
         P1HUDTime.setValue((int)time);
         P2HUDTime.setValue((int)time);
@@ -358,7 +360,7 @@ public class MPSurvivalModeStateScript : GameStateScript {
         P1PauseButton.renderer.material.mainTexture = P1PauseButton.off;
         P2PauseButton.Pressed = false;
         P2PauseButton.isActive = true;
-        P2PauseButton.renderer.material.mainTexture = P1PauseButton.off;
+        P2PauseButton.renderer.material.mainTexture = P2PauseButton.off;
     }
 
     public override void checkBallLayers(Vector3 worldpos) {

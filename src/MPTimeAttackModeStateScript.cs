@@ -186,7 +186,9 @@ public class MPTimeAttackModeStateScript : GameStateScript
             setPause(true);
         }
 
-        //time
+        //time, stopped when the match ends
+        if (isGameOver)
+            return;
         P1Time -= Time.deltaTime;
         P2Time -= Time.deltaTime;
         //sumamos al acumulado actual
@@ -219,8 +221,8 @@ public class MPTimeAttackModeStateScript : GameStateScript
 
     public override void gameOver(MatrixScript matrix)
     {
-        // Update keeps calling this every frame while a clock sits at zero, so this guard keeps
-        // the end sequence from running more than once.
+        // Both clocks can run out on the same frame, so this guard keeps the end sequence from
+        // running more than once.
         if (isGameOver)
             return;
 
@@ -395,8 +397,7 @@ public class MPTimeAttackModeStateScript : GameStateScript
 
         P2PauseButton.Pressed = false;
         P2PauseButton.isActive = true;
-        // P2's button is given P1's off texture.
-        P2PauseButton.renderer.material.mainTexture = P1PauseButton.off;
+        P2PauseButton.renderer.material.mainTexture = P2PauseButton.off;
     }
 
     public override void checkBallLayers(Vector3 worldpos)

@@ -288,16 +288,18 @@ public class ArcadeTests : GameTest {
 		Frames(80);
 		MatrixScript m1 = lv.Get<MatrixScript>("P1Matrix"), m2 = lv.Get<MatrixScript>("P2Matrix");
 		Assert.True(m1.getMatrixNumLines() == 5 && m2.getMatrixNumLines() == 5);
+		Assert.NotEqual(OnlineArcadeTests.Board(m1), OnlineArcadeTests.Board(m2));
 		BallScript top1 = m1.getMatrixBall(0, 0).GetComponent<BallScript>(), top2 = m2.getMatrixBall(0, 0).GetComponent<BallScript>();
 		for(int i = 0; i < 8; i++) Shot(lv.cannon, m1.getMatrixBall(i, 4).GetComponent<BallScript>(), Odd(i));
 		Assert.True(top1.iy == 2 && top2.iy == 0);
 		Frames(30);
+		int time = lv.Get<Text3D>("P2HUDTime").time;
 		Assert.Equal("youLose", lv.parts["P1GameEndText"].renderer.material.mainTexture.name);
 		Assert.Equal("P2Wins", lv.parts["P2GameEndText"].renderer.material.mainTexture.name);
 		GUILevelCompleteScript done = lv.Get<GUILevelCompleteScript>("P2GuiLevelComplete");
 		for(int i = 0; i < 160 && !done.gameObject.active; i++) Frames(1);
 		Assert.True(done.gameObject.active && lv.parts["P1GuiLevelComplete"].active);
-		Assert.Equal("x" + lv.Get<Text3D>("P2HUDTime").time, done.timeBonus.text.text);
+		Assert.Equal("x" + time, done.timeBonus.text.text);
 		Click(lv.Get<GUILevelCompleteScript>("P1GuiLevelComplete").exitCrossButton);
 		Assert.Equal("LoadingScene", NextScene());
 		Assert.Equal("MainSceneFrontEnd", lv.setup.sceneToLoadName);
@@ -318,10 +320,11 @@ public class ArcadeTests : GameTest {
 		Engine.Run(clock2.time + 1);
 		Assert.Equal(0, clock2.time);
 		Assert.Equal("P1Wins", lv.parts["P1GameEndText"].renderer.material.mainTexture.name);
+		int left = clock1.time;
 		Frames(160);
 		GUILevelCompleteScript done = lv.Get<GUILevelCompleteScript>("P1GuiLevelComplete");
 		Assert.Equal(50, done.poppedBalls.time);
-		Assert.Equal(50 * clock1.time, done.totalScore.time);
+		Assert.Equal(50 * left, done.totalScore.time);
 		NoErrors();
 	}
 }
@@ -390,7 +393,7 @@ public class OnlineArcadeTests : PlatformScene {
 	}
 
 	// The colours of a board's first five rows, cell by cell.
-	static string Board(MatrixScript m) {
+	internal static string Board(MatrixScript m) {
 		return string.Join(",", Enumerable.Range(0, 50).Select(i => m.getMatrixBall(i % 10, i / 10)?.GetComponent<BallScript>().color));
 	}
 
