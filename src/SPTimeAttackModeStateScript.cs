@@ -254,7 +254,7 @@ public class SPTimeAttackModeStateScript : GameStateScript
 		// nodes wait behind an earlier one.
 		if(isDataDriven && actionList.Count>0){
 			ActionNode node=actionList[0];
-			while(Time.time>node.time){
+			while(acumTime>node.time){
 				switch(node.actionNodeType){
 					case ActionNodeType.CANNON_SHOT:
 						P1Cannon.GetComponent<CannonScript>().shootBall(node.direction);

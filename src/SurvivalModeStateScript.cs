@@ -212,7 +212,7 @@ public class SurvivalModeStateScript : GameStateScript {
         if (isDataDriven && this.actionList.Count > 0) {
             ActionNode action = this.actionList[0];
 
-            while (Time.time > action.time) {
+            while (time > action.time) {
                 //dispatch
                 switch (action.actionNodeType) {
                     case ActionNodeType.CANNON_SHOT: {

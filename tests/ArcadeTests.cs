@@ -120,6 +120,29 @@ public class ArcadeTests : GameTest {
 		Assert.Equal(999, (int) lv.setup.survivalInfo["10_6"]);
 	}
 
+	// A replay's recorded times count the time played: the shot recorded at 2 s flies 2 s after the goal panel closes.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void SurvivalAndTimeAttackReplaysFireTheRecordedShotAtItsTimeOfPlay(bool survival) {
+		TextAsset replay = (TextAsset) Resources.Load("Data/Replays/Arcade10_6");
+		if(survival) {
+			lv = ArcadeScene.Single<SurvivalModeStateScript>(typeof(CeilDiscreteSurvivalScript), "ceil");
+			SurvivalModeStateScript state = (SurvivalModeStateScript) lv.state;
+			(state.isDataDriven, state.XmlGameData) = (true, replay);
+		} else {
+			lv = ArcadeScene.Single<SPTimeAttackModeStateScript>(typeof(CeilTimeAttackScript), "P1Ceil");
+			SPTimeAttackModeStateScript state = (SPTimeAttackModeStateScript) lv.state;
+			(state.isDataDriven, state.XmlGameData, lv.setup.timeAttackInitTime) = (true, replay, 40);
+		}
+		Frames(80);
+		Assert.Equal(10, lv.Get<MatrixScript>("matrix").getMatrixBallCount());
+		Assert.True(lv.cannon.ball != null && lv.cannon.ballColor == EYE_RED);
+		Frames(70);
+		Assert.Null(lv.cannon.ball);
+		NoErrors();
+	}
+
 	[Fact]
 	public void TugOfWarShotsPullTheBarTheClockAddsLinesToBothAndTheBoardPulledOntoItsLineLoses() {
 		lv = ArcadeScene.Duel<TugOfWarModeStateScript>("", typeof(CeilTugOfWarScript));
