@@ -449,7 +449,7 @@ public class MP3GClassicModeStateScript : GameStateScript {
 	}
 	
 	/// <summary>
-	/// The winning player's total of popped plus dropped score is saved only when player 1 wins.
+	/// Player 1's game is saved only when player 1 wins, with the time taken, as gameOver saves it.
 	/// Only the first board cleared, or lost, decides the match.
 	/// </summary>
 	private void playerLevelComplete(bool isPlayer1)
@@ -466,8 +466,7 @@ public class MP3GClassicModeStateScript : GameStateScript {
 			P1Alien.playAnimation("Win3","Idle", 0);
 			P2Alien.playAnimation("Lose","Idle", 0);
 			
-			int totalScore = P1PoppedBallsScore + P1DroppedBallsScore;
-			GetComponent<SerializeGameScript>().saveClassicGameData(platformGUI, "SinglePlayer_"+gameSetup.currentLevelName, totalScore);
+			GetComponent<SerializeGameScript>().saveClassicGameData(platformGUI, "SinglePlayer_"+gameSetup.currentLevelName, (int)time);
 		}
 		else
 		{

@@ -398,7 +398,7 @@ public class OnlineArcadeTests : PlatformScene {
 		ArcadeTests.Shot(lv.cannon, m1.getMatrixBall(6, 0).GetComponent<BallScript>(), EYE_RED);
 		Assert.Equal("P1Wins", lv.parts["P1GameEndText"].renderer.material.mainTexture.name);
 		Until(() => server.bots.Count == 2);
-		Assert.Equal("SinglePlayer_level_11", server.bots[1].type);
+		Assert.Equal(("SinglePlayer_level_11", lv.Get<Text3D>("P1HUDTime").time), (server.bots[1].type, (int) server.bots[1].skill));
 		Frames(160);
 		Assert.True(lv.parts["P1GuiLevelComplete"].active);
 		NoErrors();
