@@ -126,6 +126,13 @@ public class MP3GClassicModeStateScript : GameStateScript {
 		// The level's reference time is passed with the request for a recorded opponent.
 		int botTime = (int)gameSetup.levelInfo[gameSetup.currentWorld - 1, gameSetup.currentLevel - 1].time;
 		
+		// Without the platform no recorded opponent can come, as when the fetch fails.
+		if(platformGUI == null)
+		{
+			Application.LoadLevel("ConnectionErrorScene");
+			return;
+		}
+		
 		// Clearing this value is what WaitForMatch polls on, so it must happen before GetBot and
 		// the coroutine start.
 		platformGUI.lastMatch = string.Empty;

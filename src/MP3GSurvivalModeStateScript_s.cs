@@ -146,6 +146,13 @@ public class MP3GSurvivalModeStateScript_s : GameStateScript
 
 			Debug.Log ("BEST TIME: " + botTime);
 
+			// Without the platform no recorded opponent can come, as when the fetch fails.
+			if(platformGUI == null)
+			{
+				Application.LoadLevel("ConnectionErrorScene");
+				return;
+			}
+
 			// Cleared before GetBot so WaitForMatch can tell "no reply yet" (empty) from "no
 			// match" (null).
 			platformGUI.lastMatch = string.Empty;

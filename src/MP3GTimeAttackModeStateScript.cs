@@ -144,6 +144,13 @@ public class MP3GTimeAttackModeStateScript : GameStateScript
 			// GET BOT
 			int botTime = (int) gameSetup.timeAttackInfo[gameSetup.matrixWidth + "_" + gameSetup.numBallColors];
 			
+			// Without the platform no recorded opponent can come, as when the fetch fails.
+			if(platformGUI == null)
+			{
+				Application.LoadLevel("ConnectionErrorScene");
+				return;
+			}
+
 			// Cleared so the poll below can tell "pending" (empty) from "failed" (null).
 			platformGUI.lastMatch = string.Empty;
 			platformGUI.GetBot ("TimeAttack" + gameSetup.matrixWidth + "_" + gameSetup.numBallColors, botTime);
