@@ -138,8 +138,9 @@ public class Boss06Script : BossScript {
 	
 	public void PoppedBallColor(BallScript.BallColor color) {
 		
-		// Each call with the current colour deals damageValue. hurt has no invulnerability check.
-		if(color == currentColor) {
+		// Each call with the current colour deals damageValue, unless the boss is still hurt or
+		// blinking.
+		if(color == currentColor && !isInvulnerable) {
 			hurt(damageValue);
 		}
 	}

@@ -126,7 +126,10 @@ public class Boss08Script : BossScript {
 		redZoneList[index].renderer.enabled = true;
 		
 		if(allScrewsRemoved()) {
-			hurt();
+			// Zones still lit from the last hurt do not hurt it again while it shakes and blinks.
+			if(!isInvulnerable) {
+				hurt();
+			}
 		} else {
 			bossEntity.GetComponent<HitMovementScript>().init(0.5f);
 		}

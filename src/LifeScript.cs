@@ -25,6 +25,7 @@ public class LifeScript : MonoBehaviour {
 	}
 	
 	public void addLife(float l) {
+		float olife = life;
 		life += l;
 		
 		// Life stays within 0 to maxLife.
@@ -38,7 +39,8 @@ public class LifeScript : MonoBehaviour {
 		float cscale = life/maxLife * oscale.x;
 		bar.localScale = new Vector3(cscale, oscale.y, 1);
 		
-		float dscale = l/maxLife * oscale.x;
+		// The bar moves by the change that was kept after clamping.
+		float dscale = (life-olife)/maxLife * oscale.x;
 		
 		bar.transform.localPosition += new Vector3(dscale*1.8f/2, 0, 0);
 	}

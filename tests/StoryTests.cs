@@ -297,8 +297,8 @@ public class StoryTests : GameTest {
 	// prefab as the scene holds it: root > entity (tag BossEntity: the boss script, HitMovementScript, BlinkScript) >
 	// the life bar, the attach point (tag AttachPoint) with its matrix of matrix_boss (four yellows; and an attach ball
 	// at 4,0 for Boss08) and parts named after the script's fields; setUp sets the prefab's own values. Runs past the banner.
-	T BossLevel<T>(int world, float life, System.Action<T, Dictionary<string, GameObject>> setUp = null) where T : BossScript {
-		lv = LevelScene.Build<SinglePlayerModeStateScript>("level_" + world + "11", world, 11);
+	T BossLevel<T>(int world, float life, System.Action<T, Dictionary<string, GameObject>> setUp = null, int level = 11) where T : BossScript {
+		lv = LevelScene.Build<SinglePlayerModeStateScript>("level_" + world + "11", world, level);
 		GameObject root = new GameObject("Boss"), entity = Part("Entity", root);
 		entity.tag = "BossEntity";
 		T boss = entity.AddComponent<T>();
@@ -347,9 +347,10 @@ public class StoryTests : GameTest {
 
 	GameObject Cell(BossScript boss, int ix) { return boss.attachPointList[0].matrix.GetComponent<MatrixScript>().getMatrixBall(ix, 0); }
 
-	// At zero life the boss is dead and the level complete: the panel opens and the world counts as cleared.
+	// At zero life the boss is dead, its bar empty, and the level complete: the panel opens and the world counts as cleared.
 	void Defeated(BossScript boss) {
 		Assert.True(boss.isBossDead && boss.life.life == 0);
+		Assert.Equal(-0.9f, boss.life.bar.localPosition.x, 4);
 		Frames(100);
 		Assert.True(lv.parts["guiLevelComplete"].active);
 		Assert.Equal(lv.setup.currentWorld, lv.setup.lastUnlockedWorld);
@@ -364,6 +365,18 @@ public class StoryTests : GameTest {
 		Shoot(Cell(boss, 3));
 		Assert.NotNull(Cell(boss, 3));
 		Defeated(boss);
+	}
+
+	// The boss of world 10 level 9 (key "1009") beaten, the exit goes to BossDefeatedScene.
+	[Fact]
+	public void TheBossOfWorld10Level9BeatenExitsToBossDefeatedScene() {
+		Boss07Script boss = BossLevel<Boss07Script>(10, 20, level: 9);
+		Shoot(Cell(boss, 3));
+		Frames(100);
+		Assert.True(boss.isBossDead && lv.parts["guiLevelComplete"].active);
+		Click(lv.Get<GUILevelCompleteScript>("guiLevelComplete").exitTickButton);
+		Assert.Equal("LoadingScene", NextScene());
+		Assert.Equal("BossDefeatedScene", lv.setup.sceneToLoadName);
 	}
 
 	// Boss02 (world 2): its body drops shots; emptying both motor cells (0,0 and 2,0) makes it vulnerable, then a shot
@@ -411,10 +424,10 @@ public class StoryTests : GameTest {
 	}
 
 	// Boss08 (world 5): popping the balls around its screw (the attach ball at 4,0) lights the screw's red zone; with
-	// every zone lit it is hurt, 50.
+	// every zone lit it is hurt, 50, and refills its matrix; a screw popped while it shakes does not hurt it again.
 	[Fact]
 	public void Boss08IsHurtWhenEveryScrewIsOut() {
-		Boss08Script boss = BossLevel<Boss08Script>(5, 50, (b, parts) => {
+		Boss08Script boss = BossLevel<Boss08Script>(5, 60, (b, parts) => {
 			b.screwIndexList = new[] { new Vector2(4, 0) };
 			b.redZoneList = new[] { parts["rays"] };
 			parts["matrix"].GetComponent<MatrixScript>().XmlMatrixData = Resources.Load("Data/Matrices/matrix_boss08") as TextAsset;
@@ -423,14 +436,25 @@ public class StoryTests : GameTest {
 		});
 		Shoot(Cell(boss, 3));
 		Assert.True(boss.redZoneList[0].renderer.enabled);
+		Assert.Equal(10, boss.life.life);
+		Assert.NotNull(Cell(boss, 4));
+		boss.attachPointList[0].matrix.SendMessageUpwards("AttachBallPopped", new Vector2(4, 0), SendMessageOptions.DontRequireReceiver);
+		Assert.Equal(10, boss.life.life);
+		Frames(120);
+		Shoot(Cell(boss, 3));
 		Defeated(boss);
 	}
 
-	// Boss06 (world 6): popping balls of the colour its eye shows hurts it.
+	// Boss06 (world 6): popping balls of the colour its eye shows hurts it, but not again while it shakes and blinks.
 	[Fact]
 	public void Boss06IsHurtByPoppedBallsOfItsColour() {
-		Boss06Script boss = BossLevel<Boss06Script>(6, 35, (b, parts) => b.damageValue = 35);
+		Boss06Script boss = BossLevel<Boss06Script>(6, 70, (b, parts) => b.damageValue = 35);
 		Assert.Equal("ball_0", boss.eye.renderer.material.GetTexture("_MainTex").name);
+		Shoot(Cell(boss, 3));
+		Assert.Equal(35, boss.life.life);
+		Shoot(Cell(boss, 3));
+		Assert.Equal(35, boss.life.life);
+		Frames(100);
 		Shoot(Cell(boss, 3));
 		Defeated(boss);
 	}
