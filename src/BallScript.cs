@@ -533,7 +533,7 @@ private PoolManager poolManager;
 			else
 				if(ix == matrix.GetComponent<MatrixScript>().matrixWidth && matrix.GetComponent<MatrixScript>().isIndexEmpty(ix, iy)==true)
 				{
-					ix = matrix.GetComponent<MatrixScript>().matrixWidth;
+					ix = matrix.GetComponent<MatrixScript>().matrixWidth-1;
 				}
 			
 			if(type==BallType.BOMB_BALL ||type==BallType.CHAMALEON_BALL || type==BallType.FREEZE_BALL || type==BallType.FRENZY_BALL)

@@ -66,9 +66,9 @@ public class DynamicScore : MonoBehaviour {
 											  direction.y*Time.deltaTime*75,
 											  0);
 			
-			// Moving 75 units per second, one frame can step further than 0.75, so the label may
-			// overshoot before stopping.
-			if(dMag < 0.75f)
+			// Moving 75 units per second, one frame can step further than 0.75, so it also stops
+			// once the target lies within this frame's step.
+			if(dMag < 0.75f || dMag <= Time.deltaTime*75)
 			{
 				hasTargetPos = false;
 				transform.position = new Vector3(targetPosition.x,
@@ -109,8 +109,8 @@ public class DynamicScore : MonoBehaviour {
 		if(c == "rojo" || c == "azul")
 			renderer.material = Resources.Load("Fonts/Materials/" + c + "_bitmapfont") as Material;
 		
-		// Does not reset targetScore, so a reused instance may start counting toward an earlier
-		// target.
+		// The target is reset too, so a reused instance does not count toward an earlier target.
+		targetScore = score;
 		setScore(score);
 	}
 	

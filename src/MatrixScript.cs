@@ -267,6 +267,7 @@ public class MatrixScript : MonoBehaviour {
 				break;
 			case BallScript.BallType.FREEZE_BALL:
 				checkBallsToPopFreeze(ref toPopList, ball, ball.GetComponent<BallScript>().ix, ball.GetComponent<BallScript>().iy);
+				forceToPopBalls = true;
 				ball.renderer.enabled = false;
 				ball.GetComponent<BallScript>().drop();
 				AudioManager.SetAudioPlay(AudioManager.SoundType.SFX, (AudioClip)Resources.Load("Audio/SFX/120_bolaFreeze"), false);

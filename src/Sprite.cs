@@ -85,8 +85,8 @@ public class Sprite : MonoBehaviour {
     }
 
     /// <summary>
-    /// Sets and starts the clip without calling Stop, so any SpriteAnimation already running is not
-    /// cancelled.
+    /// While another clip plays, this one waits in the queue and starts when that one ends;
+    /// otherwise it starts at once.
     /// </summary>
     public void Enqueue(string name, bool random=false, bool destroy=false, int fps=0) {
         if (destroy) {
@@ -95,6 +95,10 @@ public class Sprite : MonoBehaviour {
 
         foreach (SpriteClip clip in Animations) {
             if (clip.animName == name) {
+                if (_isPlaying) {
+                    _animationQueue.Enqueue(clip);
+                    continue;
+                }
                 this.Animation = clip;
                 int firstFrame = 0;
                 if (random) {

@@ -231,7 +231,7 @@ public static class LevelScene {
 		comboScript.xdigit = Obj("x", 0, 0, 0, combo.transform);
 		matrix.dynamicComboPrefab = Engine.AsPrefab(combo);
 		GameObject ceil = Obj("CeilObject", 0, 0.1f, 0, ap.transform, "AttachFinalPoint");
-		ceil.AddComponent<BoxCollider>().size = new Vector3(4, 0.2f, 1);
+		ceil.AddComponent<BoxCollider>().size = new Vector3(4, 0.2f, 2);
 		ceil.AddComponent<AttachFinalPointScript>().matrix = point.matrix;
 		return Engine.AsPrefab(ap);
 	}

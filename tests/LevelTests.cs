@@ -24,10 +24,14 @@ public class LevelTests : GameTest {
 	}
 
 	// Loads the cannon with a colour and fires at the target ball; the shot flies until it touches the matrix.
-	BallScript Shoot(BallScript.BallColor color, BallScript target) {
-		lv.cannon.createBall(color, BallScript.BallType.REGULAR_BALL, 1, false, 0);
+	BallScript Shoot(BallScript.BallColor color, BallScript target, BallScript.BallType type = BallScript.BallType.REGULAR_BALL) {
+		return Shoot(color, target.transform.position, type);
+	}
+
+	BallScript Shoot(BallScript.BallColor color, Vector3 at, BallScript.BallType type = BallScript.BallType.REGULAR_BALL) {
+		lv.cannon.createBall(color, type, 1, false, 0);
 		BallScript shot = lv.cannon.ball.GetComponent<BallScript>();
-		Fire(target.transform.position);
+		Fire(at);
 		for(int i = 0; i < 300 && shot.isMoving; i++) Engine.Frame(0.01f);
 		return shot;
 	}
@@ -114,6 +118,31 @@ public class LevelTests : GameTest {
 		Frames(30);
 		// 5 popped x 10 at combo 1, then the combo goes to 2 and the hanging blue drops for 10 x 2.
 		Assert.Equal("70", lv.Get<TextMesh>("score").text);
+		NoErrors();
+	}
+
+	// The freeze ball freezes the balls it touches and leaves its cell free.
+	[Fact]
+	public void AFreezeBallFreezesItsNeighboursAndLeavesTheBoard() {
+		Play();
+		BallScript shot = Shoot(EYE_YELLOW, Cell(3, 0), BallScript.BallType.FREEZE_BALL);
+		int ix = shot.ix, iy = shot.iy;
+		Frames(30);
+		Assert.Null(matrix.getMatrixBall(ix, iy));
+		Assert.Equal(9, matrix.getMatrixBallCount());
+		Assert.True(Cell(3, 0).transform.FindChild("Frozen").renderer.enabled);
+		NoErrors();
+	}
+
+	// With the reds popped, a shot reaching the ceiling just right of the last column takes that column.
+	[Fact]
+	public void AShotReachingTheCeilingRightOfTheLastColumnTakesTheLastColumn() {
+		Play();
+		Shoot(EYE_RED, Cell(6, 0));
+		Frames(30);
+		Assert.Null(Cell(9, 0));
+		BallScript shot = Shoot(EYE_BLUE, new Vector3(1.75f, 7, 0));
+		Assert.Same(shot, Cell(9, 0));
 		NoErrors();
 	}
 
@@ -236,6 +265,30 @@ public class LevelTests : GameTest {
 		Assert.True(ball.isMoving);
 		Assert.Equal(new Vector2(0.6f, 0.8f), ball.direction);
 		NoErrors();
+	}
+
+	// At 30 frames a second a flying score label steps 2.5 units a frame; it still stops at its target and goes.
+	[Fact]
+	public void AFlyingScoreLabelStopsAtItsTargetAndGoes() {
+		DynamicScore label = new GameObject("Score").AddComponent<DynamicScore>();
+		label.setTargetPosition(new Vector2(11, 0));
+		Frames(30);
+		Assert.True(label == null);
+	}
+
+	// A clip enqueued while another plays waits for it to end.
+	[Fact]
+	public void AnEnqueuedClipPlaysAfterTheCurrentOne() {
+		Sprite sprite = new GameObject("Ball").AddComponent<Sprite>();
+		sprite.texture = new Texture2D[] { new Texture2D(64, 64) };
+		sprite.FPS = 20;
+		sprite.XmlAnimData = Resources.Load("Animations/Balls/ball_anim") as TextAsset;
+		Frames(1);
+		sprite.Play("Explode", string.Empty);
+		sprite.Enqueue("Blink");
+		Assert.Equal("Explode", sprite.Animation.animName);
+		Frames(3);
+		Assert.Equal("Blink", sprite.Animation.animName);
 	}
 
 	// Issue 3: a level with two Page elements opens the tutorial first.
