@@ -56,7 +56,7 @@ public class MinionBouncerScript : MonoBehaviour {
 		} else if(angle >= 22.5 && angle < 67.5) { 
 			return(new Vector2(1,1).normalized);
 		} else if(angle >= 67.5 && angle < 112.5) { 
-			return(new Vector2(1,1).normalized);
+			return(new Vector2(1,0).normalized);
 		} else if(angle >= 112.5 && angle< 157.5) { 
 			return(new Vector2(1,-1).normalized);
 		} else if(angle >= 157.5 && angle < 202.5) { 
@@ -64,7 +64,7 @@ public class MinionBouncerScript : MonoBehaviour {
 		} else if(angle >= 202.5 && angle< 247.5) { 
 			return(new Vector2(-1,-1).normalized);
 		} else if(angle >= 247.5 && angle< 292.5) { 
-			return(new Vector2(-1, 1).normalized);
+			return(new Vector2(-1, 0).normalized);
 		} else {
 			return(new Vector2(-1,1).normalized);
 		} 

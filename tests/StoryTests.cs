@@ -547,6 +547,22 @@ public class StoryTests : GameTest {
 		NoErrors();
 	}
 
+	// The bouncer moved beside a slanted shot's path: entering from its right (left) side, the shot goes straight right (left).
+	[Theory]
+	[InlineData(1)]
+	[InlineData(-1)]
+	public void TheBouncerSendsAShotFromItsSideStraightBack(int side) {
+		MinionLevel();
+		GameObject bouncer = Find("Bouncer");
+		bouncer.transform.position = new Vector3(-3 * side, -5, 0);
+		float reach = 0.5f + 0.3375f * lv.setup.ballSize;
+		Vector3 contact = bouncer.transform.position + new Vector3(side * reach, 0, 0), from = lv.cannon.ballPoint.position;
+		GameObject aim = new GameObject("Aim");
+		aim.transform.position = from + (contact - from) * 2;
+		Assert.Equal(new Vector2(side, 0), Shoot(aim));
+		NoErrors();
+	}
+
 	// Cleared (the bouncer in the way to the ship taken off), the bird flies off, the falling minion goes and the
 	// spawned ship explodes; with the spawner done and every matrix empty the level is complete.
 	[Fact]
