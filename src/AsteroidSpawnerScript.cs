@@ -27,7 +27,7 @@ public class AsteroidSpawnerScript : MonoBehaviour {
 	
 	void Start() {
 		gameState = GameObject.FindGameObjectWithTag("GameState").GetComponent<GameStateScript>();
-		nextSpawnTime = Time.time + spawnTime;
+		nextSpawnTime = Time.time + initTime;
 		numSpawnedEnemies = 0;
 		if (controlPointList.Count > 0){
 			nextControlPoint = controlPointList[0];
@@ -81,7 +81,7 @@ public class AsteroidSpawnerScript : MonoBehaviour {
 	}
 	
 	public bool hasFinished(){
-		return numSpawnedEnemies >= maxSpawnEnemies;
+		return maxSpawnEnemies != 0 && numSpawnedEnemies >= maxSpawnEnemies;
 	}
 	
 }

@@ -75,9 +75,9 @@ public class GUIPauseScript : MonoBehaviour {
 			// Set new context
 			gameSetup.sceneToLoadName = "ThanksPurchaseScreen";
 			Application.LoadLevel("LoadingScene");
-			exitButton.Pressed = false;
-			exitButton.isActive = true;
-			exitButton.renderer.material.mainTexture = exitButton.off;
+			fullGameButton.Pressed = false;
+			fullGameButton.isActive = true;
+			fullGameButton.renderer.material.mainTexture = fullGameButton.off;
 
 			if (!gameSetup.GetComponent<Settings>().isGameUnlocked) {
 				FlurryAndroid.destroyBanner();

@@ -33,7 +33,7 @@ public class SpaceTrekMinionSpawnerScript : MonoBehaviour {
 	
 	void Start() {
 		gameState = GameObject.FindGameObjectWithTag("GameState").GetComponent<GameStateScript>();
-		nextSpawnTime = Time.time + spawnTime;
+		nextSpawnTime = Time.time + initTime;
 		numSpawnedEnemies = 0;
 		if (controlPointList.Count > 0){
 			nextControlPoint = controlPointList[0];
@@ -97,7 +97,7 @@ public class SpaceTrekMinionSpawnerScript : MonoBehaviour {
 	}
 	
 	public bool hasFinished(){
-		return numSpawnedEnemies >= maxSpawnEnemies;
+		return maxSpawnEnemies != 0 && numSpawnedEnemies >= maxSpawnEnemies;
 	}
 	
 }

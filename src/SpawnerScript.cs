@@ -48,9 +48,9 @@ public class SpawnerScript : MonoBehaviour
 			if (Time.time > nextSpawnTime) {
 				spawn ();
 
-				// With randomBias 0.2 and spawnTime 3, the next spawn comes 3.8 to 4.2 seconds
-				// later; the random term is centred on 1, not 0.
-				nextSpawnTime = Time.time + spawnTime + UnityEngine.Random.Range(1.0f - randomBias, 1.0f + randomBias);
+				// With randomBias 0.2 and spawnTime 3, the next spawn comes 2.4 to 3.6 seconds
+				// later.
+				nextSpawnTime = Time.time + spawnTime * UnityEngine.Random.Range(1.0f - randomBias, 1.0f + randomBias);
 			}
 		}
 
@@ -108,11 +108,10 @@ public class SpawnerScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Never true when maxSpawnEnemies is zero unless no enemies remain to spawn, since the count
-	/// starts at zero.
+	/// Never true when maxSpawnEnemies is zero, since the spawner then has no limit.
 	/// </summary>
 	public bool hasFinished()
 	{
-		return (numSpawnedEnemies >= maxSpawnEnemies);
+		return (maxSpawnEnemies != 0 && numSpawnedEnemies >= maxSpawnEnemies);
 	}
 }

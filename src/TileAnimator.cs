@@ -17,9 +17,9 @@ public class TileAnimator : MonoBehaviour
 	}
 
 	/// <summary>
-	/// OnGUI can run several times per frame, each adding one more offset step.
+	/// Adds one offset step a frame.
 	/// </summary>
-	void OnGUI()
+	void Update()
 	{
 		if (play) {
 			// Scroll rate scales with negative z, so objects at positive z scroll the opposite
