@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Boss held by screws. Popping the ball at each screw index lights a red zone, and once all zones
@@ -37,6 +38,9 @@ public class Boss08Script : BossScript {
 	private bool isInvulnerable;
 	
 	private bool isGoingToInit;
+	
+	// Screws popped while it shakes and blinks; they count once it can be hurt again.
+	private List<int> screwsPoppedWhileInvulnerable = new List<int>();
 	
 	// Use this for initialization
 	void Start () {
@@ -122,14 +126,17 @@ public class Boss08Script : BossScript {
 	
 	public void screwRemoved(int index) {
 		
+		// A round of screws hurts it once: screws popped while it shakes and blinks wait for OnBlinkFinished.
+		if(isInvulnerable) {
+			screwsPoppedWhileInvulnerable.Add(index);
+			return;
+		}
+		
 		// redZoneList runs parallel to screwIndexList and needs an entry for each screw.
 		redZoneList[index].renderer.enabled = true;
 		
 		if(allScrewsRemoved()) {
-			// Zones still lit from the last hurt do not hurt it again while it shakes and blinks.
-			if(!isInvulnerable) {
-				hurt();
-			}
+			hurt();
 		} else {
 			bossEntity.GetComponent<HitMovementScript>().init(0.5f);
 		}
@@ -160,5 +167,11 @@ public class Boss08Script : BossScript {
 	
 	public void OnBlinkFinished() {
 		isInvulnerable = false;
+		
+		List<int> popped = screwsPoppedWhileInvulnerable;
+		screwsPoppedWhileInvulnerable = new List<int>();
+		foreach(int index in popped) {
+			screwRemoved(index);
+		}
 	}
 }

@@ -424,7 +424,8 @@ public class StoryTests : GameTest {
 	}
 
 	// Boss08 (world 5): popping the balls around its screw (the attach ball at 4,0) lights the screw's red zone; with
-	// every zone lit it is hurt, 50, and refills its matrix; a screw popped while it shakes does not hurt it again.
+	// every zone lit it is hurt, 50, and refills its matrix; the screw shot again while it blinks hurts it only once
+	// the blink is over.
 	[Fact]
 	public void Boss08IsHurtWhenEveryScrewIsOut() {
 		Boss08Script boss = BossLevel<Boss08Script>(5, 60, (b, parts) => {
@@ -438,10 +439,10 @@ public class StoryTests : GameTest {
 		Assert.True(boss.redZoneList[0].renderer.enabled);
 		Assert.Equal(10, boss.life.life);
 		Assert.NotNull(Cell(boss, 4));
-		boss.attachPointList[0].matrix.SendMessageUpwards("AttachBallPopped", new Vector2(4, 0), SendMessageOptions.DontRequireReceiver);
+		Shoot(Cell(boss, 3));
+		Assert.Null(Cell(boss, 4));
 		Assert.Equal(10, boss.life.life);
 		Frames(120);
-		Shoot(Cell(boss, 3));
 		Defeated(boss);
 	}
 
