@@ -123,8 +123,8 @@ public class GameSetup : MonoBehaviour
 			for (int co = 6; co < 13; co++)
 			{
 				Debug.Log("Survival: " + ba + "_" + co);
-				survivalInfo[ba + "_" + co] = (int)0;
-				timeAttackInfo[ba + "_" + co] = (int)0;
+				survivalInfo[ba + "_" + co] = 0;
+				timeAttackInfo[ba + "_" + co] = 0;
 			}
 		}
 
