@@ -35,7 +35,7 @@ public class PoolManager : MonoBehaviour {
 			GameObject go = Instantiate(ballPrefab) as GameObject;
 			
 			// Pooled objects must start inactive; the getters reactivate them.
-			go.gameObject.SetActiveRecursively(false);
+			go.SetActiveRecursively(false);
 			
 			ballPool[i] = go;
 		}
