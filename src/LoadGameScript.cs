@@ -39,8 +39,8 @@ public class LoadGameScript : MonoBehaviour {
 			platformGUI = mainGUIObject.GetComponent<PlatformGUI>();
 		}
 
-		// Holds three entries, so numSlots and the button arrays must not go beyond 3.
-		lastWorldList = new int[3];
+		// One entry a slot; the button arrays must hold numSlots entries too.
+		lastWorldList = new int[gameSetup.numSlots];
 		areYouSureText.text="Are you sure you\nwant to delete\nthis game file?";
 		init();
 	}
