@@ -36,24 +36,24 @@ public class XMLdata {
             xmlDoc.Load(reader);
 
             // Only the first Animations element is read; if there is none, the next call throws.
-            XmlNodeList levelList = xmlDoc.GetElementsByTagName("Animations");
-            XmlNodeList textureList = ((XmlElement)levelList[0]).GetElementsByTagName("Animation");
+            XmlNodeList animationsList = xmlDoc.GetElementsByTagName("Animations");
+            XmlNodeList animationList = ((XmlElement)animationsList[0]).GetElementsByTagName("Animation");
 
-            foreach (XmlElement texture in textureList) {
+            foreach (XmlElement animation in animationList) {
                 // This order is what Sprite.ReadXmlAnimFile indexes by; a missing attribute comes
                 // back as an empty string.
-                string[] stringLevelData = new string[8] {
-                    texture.GetAttribute("Name"),
-                    texture.GetAttribute("TextureID"),
-                    texture.GetAttribute("StartFrame"),
-                    texture.GetAttribute("EndFrame"),
-                    texture.GetAttribute("FrameSequence"),
-                    texture.GetAttribute("Rows"),
-                    texture.GetAttribute("Columns"),
-                    texture.GetAttribute("NumLoops")
+                string[] animData = new string[8] {
+                    animation.GetAttribute("Name"),
+                    animation.GetAttribute("TextureID"),
+                    animation.GetAttribute("StartFrame"),
+                    animation.GetAttribute("EndFrame"),
+                    animation.GetAttribute("FrameSequence"),
+                    animation.GetAttribute("Rows"),
+                    animation.GetAttribute("Columns"),
+                    animation.GetAttribute("NumLoops")
                 };
 
-                dataList.Add(stringLevelData);
+                dataList.Add(animData);
             }
         }
         return dataList;
