@@ -92,7 +92,7 @@ public class LangText
     public static Dictionary<string, string> ReadXMLLangData(string data)
     {
         XmlDocument xmlDoc = new XmlDocument();
-        Dictionary<string, string> resultDirectory = new Dictionary<string, string>();
+        Dictionary<string, string> resultDictionary = new Dictionary<string, string>();
         using (XmlReader reader = XmlReader.Create(new StringReader(data)))
         {
             xmlDoc.Load(reader);
@@ -103,10 +103,10 @@ public class LangText
             {
                 string id = element.GetAttribute("ID");
                 string text = element.GetAttribute("Text");
-                resultDirectory.Add(id, text);
+                resultDictionary.Add(id, text);
             }
 
-            return resultDirectory;
+            return resultDictionary;
         }
     }
     public static void LongText(string text, GUIStyle Label = null){
