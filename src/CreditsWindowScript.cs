@@ -30,9 +30,9 @@ public class CreditsWindowScript : MonoBehaviour {
 		
 		//show only the titles near the window//
 		for(int index=0;index<titles.Length;index++){
-			float textSize=titles[index].transform.position.y - transform.position.y;
+			float offsetY=titles[index].transform.position.y - transform.position.y;
 			// Titles more than 2.5 units above or below the window are hidden.
-			if(textSize>2.5f || textSize <-2.5f){
+			if(offsetY>2.5f || offsetY <-2.5f){
 				titles[index].renderer.enabled = false;
 			}else{
 				titles[index].renderer.enabled = true;
