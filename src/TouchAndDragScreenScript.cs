@@ -21,10 +21,10 @@ public class TouchAndDragScreenScript : MonoBehaviour {
             {
                 // Keeps the last drag delta; it is not reset when the touch ends.
                 deltaPosition = Input.GetTouch(0).deltaPosition;
-                Transform tmpCamPos = Camera.mainCamera.transform;
+                Transform camTransform = Camera.mainCamera.transform;
                 // At 60 fps a 10-pixel delta moves the camera about 1.7 units, in the opposite
                 // direction.
-                tmpCamPos.position += new Vector3(-Input.GetTouch(0).deltaPosition.x * Time.deltaTime * 10,
+                camTransform.position += new Vector3(-Input.GetTouch(0).deltaPosition.x * Time.deltaTime * 10,
                                            -Input.GetTouch(0).deltaPosition.y * Time.deltaTime * 10,
                                             0);
             }
