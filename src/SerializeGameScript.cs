@@ -109,13 +109,13 @@ public class SerializeGameScript : MonoBehaviour {
 				if (ix < 0 || ix >= matrixWidth || iy < 0 || iy >= matrixHeight) {
 					continue;
 				}
-				int BallColor_num = int.Parse (ballElement.GetAttribute ("color"));
+				int colorNum = int.Parse (ballElement.GetAttribute ("color"));
 				int comboMultiplier = int.Parse (ballElement.GetAttribute ("comboMultiplier"));
 				int timeValue = int.Parse (ballElement.GetAttribute ("timeValue"));
 				
 				// Every loaded ball becomes a regular ball with its flag set to false, because the
 				// record stores only color, combo multiplier and time value.
-				resultInfo[ix,iy] = new BallInfo((BallScript.BallColor)BallColor_num, BallScript.BallType.REGULAR_BALL, comboMultiplier, false, timeValue);
+				resultInfo[ix,iy] = new BallInfo((BallScript.BallColor)colorNum, BallScript.BallType.REGULAR_BALL, comboMultiplier, false, timeValue);
 			}
 			
 			return resultInfo;
