@@ -31,12 +31,12 @@ public class GUIMatrixEditorScript : MonoBehaviour {
             
             // Type 0 shows the plain ball of the current colour. Any other type shows a
             // special-ball texture picked by the type number, not the colour.
-            if (ballType == (0)) {
+            if (ballType == 0) {
                 GUI.DrawTexture(new Rect(Screen.width * 0.25f, Screen.height * 0.9f, Screen.width * 0.025f, Screen.width * 0.025f),
-                    Resources.Load("Textures/Balls/Editor/ball_" + (ballColor)) as Texture2D);
+                    Resources.Load("Textures/Balls/Editor/ball_" + ballColor) as Texture2D);
             } else {
                 GUI.DrawTexture(new Rect(Screen.width * 0.25f, Screen.height * 0.9f, Screen.width * 0.025f, Screen.width * 0.025f),
-                    Resources.Load("Textures/Balls/Editor/special_" + (ballType)) as Texture2D);
+                    Resources.Load("Textures/Balls/Editor/special_" + ballType) as Texture2D);
 
             }
 

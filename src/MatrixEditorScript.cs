@@ -40,7 +40,7 @@ public class MatrixEditorScript : MonoBehaviour
 					if(clear)
 						setColor(hit.collider.gameObject, BallScript.BallColor.BALL_NONE, BallScript.BallType.REGULAR_BALL);
 					else
-						setColor(hit.collider.gameObject, (BallScript.BallColor) ((GUIMatrixEditorScript) GetComponent<GUIMatrixEditorScript>()).ballColor, (BallScript.BallType) ((GUIMatrixEditorScript) GetComponent<GUIMatrixEditorScript>()).ballType);
+						setColor(hit.collider.gameObject, (BallScript.BallColor) GetComponent<GUIMatrixEditorScript>().ballColor, (BallScript.BallType) GetComponent<GUIMatrixEditorScript>().ballType);
 				}
 			}
 		}
@@ -75,7 +75,7 @@ public class MatrixEditorScript : MonoBehaviour
 
 					// The first term uses gameSetup.ballSize while the column step uses this
 					// component's ballSize.
-					float xPos = transform.position.x + (GameManagerScript.spritePlane * gameSetup.ballSize / 2) + i * GameManagerScript.spritePlane * ballSize + (j % 2) * ((GameManagerScript.spritePlane * ballSize / 2));
+					float xPos = transform.position.x + (GameManagerScript.spritePlane * gameSetup.ballSize / 2) + i * GameManagerScript.spritePlane * ballSize + (j % 2) * (GameManagerScript.spritePlane * ballSize / 2);
 					// Rows are spaced 0.875 of a ball apart vertically so the offset rows nest
 					// into a hexagonal packing. Example: with spritePlane 1 and ballSize 0.5, row
 					// 2 sits 0.25 + 2*0.4375 = 1.125 below the origin.

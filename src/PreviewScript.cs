@@ -40,16 +40,16 @@ public class PreviewScript : MonoBehaviour {
 		
 		// Special balls are drawn by type, so their colour is not shown.
 		if(ballType == BallScript.BallType.REGULAR_BALL){
-			transform.FindChild("PreviewBall").renderer.material.SetTexture( "_MainTex", (Texture)Resources.Load("Textures/Balls/ball_" + (int)previewColor) as Texture2D );
+			transform.FindChild("PreviewBall").renderer.material.SetTexture( "_MainTex", Resources.Load("Textures/Balls/ball_" + (int)previewColor) as Texture2D );
 		}else{
-			transform.FindChild("PreviewBall").renderer.material.SetTexture( "_MainTex", (Texture)Resources.Load("Textures/Balls/Special/special_" + (int)ballType) as Texture2D );
+			transform.FindChild("PreviewBall").renderer.material.SetTexture( "_MainTex", Resources.Load("Textures/Balls/Special/special_" + (int)ballType) as Texture2D );
 		}
 		
 		transform.FindChild("PreviewBall").renderer.enabled = true;
 		
 		if(comboMultiplier > 1){
 			// Asignar texture del combo
-			transform.FindChild("PreviewComboMultiplier").renderer.material.SetTexture("_MainTex", (Texture)Resources.Load("Textures/Combo/x"+comboMultiplier+"_combo") as Texture2D );
+			transform.FindChild("PreviewComboMultiplier").renderer.material.SetTexture("_MainTex", Resources.Load("Textures/Combo/x"+comboMultiplier+"_combo") as Texture2D );
 		
 			// Mostrar el multiplicador
 			transform.FindChild("PreviewComboMultiplier").renderer.enabled = true;
@@ -61,7 +61,7 @@ public class PreviewScript : MonoBehaviour {
 		transform.FindChild("PreviewComboKeeper").renderer.enabled = isComboKeeper;
 		
 		if(timeValue > 0){
-			transform.FindChild("PreviewTimeValue").renderer.material.SetTexture("_MainTex", (Texture)Resources.Load("Textures/Combo/"+timeValue+"_sec") as Texture2D );
+			transform.FindChild("PreviewTimeValue").renderer.material.SetTexture("_MainTex", Resources.Load("Textures/Combo/"+timeValue+"_sec") as Texture2D );
 		
 			// Mostrar el time value
 			transform.FindChild("PreviewTimeValue").renderer.enabled = true;
