@@ -321,8 +321,6 @@ public class GUILevelEditorScript : MonoBehaviour {
 		Debug.Log("Level: " + filename);
 
 		XmlDocument xDoc = new XmlDocument();
-		XmlReaderSettings xmlSettings = new XmlReaderSettings();
-		xmlSettings.ConformanceLevel = ConformanceLevel.Fragment;
 		// loads the xmlDoc			
 		Debug.Log("Data/Levels/" + filename);
 		TextAsset xmlDoc = Resources.Load("Data/Levels/"+filename) as TextAsset;
@@ -339,7 +337,6 @@ public class GUILevelEditorScript : MonoBehaviour {
 			string backgroundName = string.Empty;
 			// If several Background elements exist, the last name wins.
 			foreach (XmlElement backgroundNode in backgroundList) {
-				GameObject background = GameObject.FindGameObjectWithTag("Background");
 				backgroundName = backgroundNode.GetAttribute("name");
 			}
 			
