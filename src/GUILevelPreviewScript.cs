@@ -42,7 +42,7 @@ public class GUILevelPreviewScript : MonoBehaviour{
 		
 		TextAsset matrixAsset = Resources.Load("Data/Matrices/"+matrixName) as TextAsset;
 		int matrixWidth=0;
-		List<BallInfo> listB = GameManagerScript.readXMLMatrixDataByData(matrixAsset.text,ref matrixWidth);
+		List<BallInfo> ballList = GameManagerScript.readXMLMatrixDataByData(matrixAsset.text,ref matrixWidth);
 		
 		// Balls shrink as the grid gets wider, so wider levels fit the same preview width. At the
 		// minimum width the size is minBallSize * 0.125.
@@ -54,7 +54,7 @@ public class GUILevelPreviewScript : MonoBehaviour{
 		// Every pool ball is hidden first, so balls from a larger earlier level do not stay on
 		// screen.
 		resetBalls();
-		foreach(BallInfo bi in listB){
+		foreach(BallInfo bi in ballList){
 			// Odd rows are shifted right by half a ball to form the hex grid.
 			float x = -initX + bi.ix*ballSize*GameManagerScript.spritePlane+ (bi.iy%2)*(ballSize*GameManagerScript.spritePlane/2f);
 			// Rows are placed 0.875 of a ball apart, so neighbouring rows overlap.

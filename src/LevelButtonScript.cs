@@ -57,8 +57,8 @@ public class LevelButtonScript : MonoBehaviour {
 				}
 			}
 			if(gameSetup.levelInfo[world-1,level-1].challenge) {
-				GameObject star = transform.FindChild("Challenge").gameObject;
-				star.renderer.material.SetTexture("_MainTex", Resources.Load("Textures/WorldMap/icono_reto") as Texture);
+				GameObject challengeIcon = transform.FindChild("Challenge").gameObject;
+				challengeIcon.renderer.material.SetTexture("_MainTex", Resources.Load("Textures/WorldMap/icono_reto") as Texture);
 			}
 		} else {
 			gameObject.SetActiveRecursively(false);
