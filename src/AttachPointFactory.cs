@@ -34,8 +34,6 @@ public class AttachPointFactory : MonoBehaviour
 		DontDestroyOnLoad(this);
 	}
 
-	private static Dictionary<string,int> dw;
-
 	/// <summary>
 	/// Names are case-sensitive and match the field names with the first letter in upper case, for
 	/// example "Boss03Prefab". An unknown name returns null, and so does a known name whose field

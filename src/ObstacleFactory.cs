@@ -17,8 +17,6 @@ public class ObstacleFactory : MonoBehaviour {
         DontDestroyOnLoad(this);
     }
 
-    static Dictionary<string, int> dy;
-
     /// <summary>
     /// Exact, case-sensitive match; an unknown name or null gives null.
     /// </summary>
