@@ -66,10 +66,10 @@ public class CannonTimerScript : MonoBehaviour {
 	}
 	
 	public void HasShotBall() {
-		stopimer();
+		stopTimer();
 	}
 	
-	public void stopimer() {
+	public void stopTimer() {
 		isStopped = true;
 		transform.FindChild("Timer").renderer.enabled = false;
 	}
