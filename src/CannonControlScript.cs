@@ -40,9 +40,6 @@ public class CannonControlScript : MonoBehaviour {
 					
 					gameState.SendMessage("Shoot",SendMessageOptions.DontRequireReceiver);
 					
-					float angle1 = Mathf.Atan2(cannon.transform.up.x, cannon.transform.up.y) * Mathf.Rad2Deg;
-					float angle2 = Mathf.Atan2(dir.x, dir.y) * Mathf.Rad2Deg; 
-						
 					// Signed angle about Z from the barrel's current up to the aim. Rotating
 					// cannon and wheel about the ball point by it points the barrel at the click.
 					float finalAngle = Util.AngleSigned(cannon.transform.up, dir, Vector3.forward);

@@ -81,17 +81,15 @@ public class CannonScript : MonoBehaviour {
 		
 		// Loads from the preview before it is rerolled, so the new ball matches the preview the
 		// player saw.
-		BallInfo preview = createBall();
+		BallInfo ballInfo = createBall();
 		
-		this.preview.GetComponent<PreviewScript>().setRandomPreviewColorAndType();
+		preview.GetComponent<PreviewScript>().setRandomPreviewColorAndType();
 		
 		canShoot = true;
 		
 		hold.GetComponent<HoldScript>().enabled = true;
 		
-		hold.GetComponent<HoldScript>().enabled = true;
-		
-		return preview;
+		return ballInfo;
 	}
 	
 	/// <summary>
@@ -107,7 +105,7 @@ public class CannonScript : MonoBehaviour {
 		gameState.SendMessage("CannonBall", color, SendMessageOptions.DontRequireReceiver);
 		
 		// Same sizing rule as the bosses use. At minMatrixWidth the size is minBallSize.
-		gameSetup.ballSize = GameManagerScript.minBallSize * GameManagerScript.minMatrixWidth / (float)gameSetup.matrixWidth;
+		gameSetup.ballSize = GameManagerScript.minBallSize * GameManagerScript.minMatrixWidth / gameSetup.matrixWidth;
 		
 		ball = poolManager.getBall().gameObject;
 		
