@@ -76,8 +76,7 @@ private PoolManager poolManager;
 	
 	void FixedUpdate () {
 
-		// Pooled balls that are parked stay inert until initBall. The code shown does not set this
-		// flag to false.
+		// Pooled balls that are parked stay inert until PoolManager.getBall hands them out again.
 		if(isInstanceDead==true)
 			return;
 
@@ -430,9 +429,9 @@ private PoolManager poolManager;
 		// not snap onto the far side.
 		if(dot > 0)
 		{
-			float ballSiz = GameManagerScript.spritePlane*(gameSetup.ballSize*matrix.GetComponent<MatrixScript>().ballPerInCanvas);
+			float ballSize = GameManagerScript.spritePlane*(gameSetup.ballSize*matrix.GetComponent<MatrixScript>().ballPerInCanvas);
 
-			Vector3 bp = transform.position-new Vector3(direction.normalized.x, direction.normalized.y, 0f)*ballSiz;
+			Vector3 bp = transform.position-new Vector3(direction.normalized.x, direction.normalized.y, 0f)*ballSize;
 			
 			direc = bp - fixedBall.transform.position;
 		}
@@ -450,18 +449,18 @@ private PoolManager poolManager;
 		}
 		
 		// Both angles are measured from +y toward +x, so the matrix's own rotation drops out of
-		// the difference. 57.29578 converts radians to degrees.
-		float a1 = Mathf.Atan2(matrix.transform.up.x, matrix.transform.up.y) * 57.29578f;
-		float direcAngle = Mathf.Atan2(direc.x, direc.y) * 57.29578f;
+		// the difference.
+		float a1 = Mathf.Atan2(matrix.transform.up.x, matrix.transform.up.y) * Mathf.Rad2Deg;
+		float direcAngle = Mathf.Atan2(direc.x, direc.y) * Mathf.Rad2Deg;
 		float angle = Mathf.DeltaAngle(a1, direcAngle);
 		
 		// DeltaAngle gives a value in [-180, 180]. This folds it into [0, 360) to match the
-		// sectors in getAdPosition. For example, -30 becomes 330, the upper-left sector.
+		// sectors in getAdjacentPosition. For example, -30 becomes 330, the upper-left sector.
 		if(angle<0)
 			angle = 360+angle;
 
-		int nix = (int) getAdPosition(matrix.GetComponent<MatrixScript>(), ix, iy, angle).x;
-		int niy = (int) getAdPosition(matrix.GetComponent<MatrixScript>(), ix, iy, angle).y;
+		int nix = (int) getAdjacentPosition(matrix.GetComponent<MatrixScript>(), ix, iy, angle).x;
+		int niy = (int) getAdjacentPosition(matrix.GetComponent<MatrixScript>(), ix, iy, angle).y;
 		
 		// With no free neighbour the ball is dropped rather than placed, and the matrix is still
 		// told the shot has ended.
@@ -577,10 +576,10 @@ private PoolManager poolManager;
 		float pixelPosX = (posx - matrix.transform.position.x + (offsetW));
 		float pixelPosY = -(posy - matrix.transform.position.y);
 		
-		int boardPosX = Mathf.FloorToInt((float) pixelPosX/(float) (gameSetup.ballSize*GameManagerScript.spritePlane*matrix.GetComponent<MatrixScript>().ballPerInCanvas));
-		int boardPosY = Mathf.FloorToInt((float) pixelPosY/(float) (gameSetup.ballSize*GameManagerScript.spritePlane*matrix.GetComponent<MatrixScript>().ballPerInCanvas));
+		int boardPosX = Mathf.FloorToInt(pixelPosX/(gameSetup.ballSize*GameManagerScript.spritePlane*matrix.GetComponent<MatrixScript>().ballPerInCanvas));
+		int boardPosY = Mathf.FloorToInt(pixelPosY/(gameSetup.ballSize*GameManagerScript.spritePlane*matrix.GetComponent<MatrixScript>().ballPerInCanvas));
 		
-		return new Vector2((float)boardPosX, (float)boardPosY);
+		return new Vector2(boardPosX, boardPosY);
 	}
 	
 	/// <summary>
@@ -588,7 +587,7 @@ private PoolManager poolManager;
 	/// trying a primary neighbour and then fallbacks. Angle is degrees clockwise from the matrix's
 	/// up, in [0, 360). Returns (-1, -1) when no candidate passes isIndexCorrect.
 	/// </summary>
-	private Vector2 getAdPosition(MatrixScript matrix, int ix, int iy, float angle)
+	private Vector2 getAdjacentPosition(MatrixScript matrix, int ix, int iy, float angle)
 	{
 		Debug.Log("ix: " + ix + " - iy: " + iy);
 		
