@@ -63,7 +63,7 @@ public class GUILevelCompleteScript : MonoBehaviour {
 				} else 
 				if(gameState.isBossLevel && hasWonLevel && (currentLevel == "111" || currentLevel == "211" || currentLevel == "311" || currentLevel == "411" || currentLevel == "611")) {
 					// tiltTargetIndex is 0-based, so world 3 gives 2.
-					gameSetup.tiltTargetIndex = (int) gameSetup.currentWorld-1;
+					gameSetup.tiltTargetIndex = gameSetup.currentWorld-1;
 					gameSetup.sceneToLoadName = "SpaceMap";
 					Application.LoadLevel("LoadingScene");
 				} else {

@@ -77,16 +77,16 @@ public class HoldScript : MonoBehaviour {
 		if(type == BallScript.BallType.REGULAR_BALL){
 			// Texture names come from the enum's integer value, so every colour and type needs a
 			// matching file in Resources.
-			holdBall.renderer.material.SetTexture( "_MainTex", (Texture)Resources.Load("Textures/Balls/ball_" + (int)color) as Texture2D );
+			holdBall.renderer.material.SetTexture( "_MainTex", Resources.Load("Textures/Balls/ball_" + (int)color) as Texture2D );
 		}else{
-			holdBall.renderer.material.SetTexture( "_MainTex", (Texture)Resources.Load("Textures/Balls/Special/special_" + (int)type) as Texture2D );
+			holdBall.renderer.material.SetTexture( "_MainTex", Resources.Load("Textures/Balls/Special/special_" + (int)type) as Texture2D );
 		}
 		
 		// Only multipliers above 1 show a badge, and each possible value needs an "x{n}_combo"
 		// texture.
 		if(comboMultiplier > 1){
 			// Asignar texture del combo
-			transform.FindChild("HoldComboMultiplier").renderer.material.SetTexture("_MainTex", (Texture)Resources.Load("Textures/Combo/x"+comboMultiplier+"_combo") as Texture2D );
+			transform.FindChild("HoldComboMultiplier").renderer.material.SetTexture("_MainTex", Resources.Load("Textures/Combo/x"+comboMultiplier+"_combo") as Texture2D );
 		
 			// Mostrar el multiplicador
 			transform.FindChild("HoldComboMultiplier").renderer.enabled = true;
@@ -99,7 +99,7 @@ public class HoldScript : MonoBehaviour {
 		transform.FindChild("HoldComboKeeper").renderer.enabled = comboKeeper;
 		
 		if(timeValue > 0){
-			transform.FindChild("HoldTimeValue").renderer.material.SetTexture("_MainTex", (Texture)Resources.Load("Textures/Combo/"+timeValue+"_sec") as Texture2D );
+			transform.FindChild("HoldTimeValue").renderer.material.SetTexture("_MainTex", Resources.Load("Textures/Combo/"+timeValue+"_sec") as Texture2D );
 		
 			// Mostrar el time value
 			transform.FindChild("HoldTimeValue").renderer.enabled = true;

@@ -53,7 +53,7 @@ public class SpriteClip {
         // (0.25, 0.5) and offset (0.25, 0).
         float a = frames[currentframe] % Columns;
         float b = (int)((float)frames[currentframe] / Columns);
-        Vector2 Offset = new Vector2(((float)a * Scale.x), 1.0f - Scale.y - ((float)b * Scale.y));
+        Vector2 Offset = new Vector2((a * Scale.x), 1.0f - Scale.y - (b * Scale.y));
 
         return new KeyValuePair<Vector2, Vector2>(Scale, Offset);
     }
