@@ -15,7 +15,7 @@ public class GameStateScript : MonoBehaviour
 	public float[] ballTypePercentArray;
 	
 	
-	public List<UnityEngine.GameObject> attachPointList;
+	public List<GameObject> attachPointList;
 	public List<GameObject> spawnerList;
 	public List<BossScript> bossList;
 
@@ -86,7 +86,7 @@ public class GameStateScript : MonoBehaviour
 	
 	public virtual void initGame()
 	{
-		attachPointList = new List<UnityEngine.GameObject>();
+		attachPointList = new List<GameObject>();
 		GameObject[] attachPoints = GameObject.FindGameObjectsWithTag("AttachPoint");
 		for(int i = 0; i < attachPoints.Length; i++){
 			attachPointList.Add(attachPoints[i]);

@@ -473,7 +473,7 @@ public class MatrixScript : MonoBehaviour {
 			if(finalBall.GetComponent<BallScript>().type == BallScript.BallType.ATTACH_BALL) {
 				List<GameObject> adList = getAdjacentBallsArray(finalBall.GetComponent<BallScript>().ix, finalBall.GetComponent<BallScript>().iy);
 				if(adList.Count == 0) {
-					this.SendMessageUpwards("AttachBallPopped", new Vector2((float)finalBall.GetComponent<BallScript>().ix, (float)finalBall.GetComponent<BallScript>().iy), SendMessageOptions.DontRequireReceiver);
+					this.SendMessageUpwards("AttachBallPopped", new Vector2(finalBall.GetComponent<BallScript>().ix, finalBall.GetComponent<BallScript>().iy), SendMessageOptions.DontRequireReceiver);
 					explodeBall(finalBall);
 					AudioManager.SetAudioPlay(AudioManager.SoundType.SFX, (AudioClip)Resources.Load("Audio/SFX/60_bolaAttachGiraDesaparece"), true);
 				}
@@ -855,7 +855,7 @@ public class MatrixScript : MonoBehaviour {
 				BallScript ball = poolManager.getBall();
 				ball.GetComponent<BallScript>().initBall(GameManagerScript.GetRandomList<BallScript.BallColor>(randomBallColorList), BallScript.BallType.REGULAR_BALL, multiplier, false, timeValue);
 				ball.transform.localScale = new Vector3(gameSetup.ballSize, gameSetup.ballSize, gameSetup.ballSize);
-				setFixedBall(ball.gameObject, ix, iy, (iy == 0)? true : false, false);
+				setFixedBall(ball.gameObject, ix, iy, iy == 0, false);
 			}
 		}
 	}
@@ -899,7 +899,7 @@ public class MatrixScript : MonoBehaviour {
 				BallScript ball = poolManager.getBall();
 				ball.initBall(matrixInfo[ix, iy].color, BallScript.BallType.REGULAR_BALL, matrixInfo[ix, iy].comboMultiplier, false, matrixInfo[ix, iy].timeValue);
 				ball.transform.localScale = new Vector3(gameSetup.ballSize, gameSetup.ballSize, gameSetup.ballSize);
-				setFixedBall(ball.gameObject, ix, iy, (iy == 0)? true : false, false);
+				setFixedBall(ball.gameObject, ix, iy, iy == 0, false);
 			}
 		}
 	}
@@ -1023,7 +1023,7 @@ public class MatrixScript : MonoBehaviour {
 			for(int ix = 0; ix < matrixWidth; ix++) {
 				int numAdBalls = getAdjacentBallsArray(ix, iy).Count;
 				if(ballMatrix[ix, iy] == null && numAdBalls > 0) {
-					return new Vector2((float)ix, (float)iy);
+					return new Vector2(ix, iy);
 				}
 			}
 			iy++;
