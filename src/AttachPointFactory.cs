@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Maps level-data prefab names to prefabs assigned in the inspector; it survives scene loads.
