@@ -78,18 +78,18 @@ public class GUILevelCompleteScript : MonoBehaviour {
 			}
 		}
 		if(shareButton.Pressed) {
-			string temp = string.Empty;
+			string url = string.Empty;
 			// Gives text like "3-7". The score and level text are digits and a hyphen, so they go
 			// into the URL unencoded.
 			string levelText = gameSetup.currentWorld+"-"+gameSetup.currentLevel;
 			if(Application.systemLanguage.ToString() == "Spanish") {
-				temp = "https://www.facebook.com/dialog/feed?app_id=YOUR_FACEBOOK_APP_ID&link=http://www.facebook.com/ExampleGamePage&picture=http://www.gamemaker.example/img/juegos/space/space.png&name=%C2%A1Tengo%20una%20nueva%20puntuaci%C3%B3n%20en%20Klopex%20Galactic%20Bubble!&caption=%C2%A1Sup%C3%A9rame%20si%20puedes!&description=He%20conseguido%20"+totalScoreValue+"%20puntos%20en%20el%20nivel%20"+levelText+"%20de%20Klopex.&redirect_uri=http://www.facebook.com/ExampleGamePage";
+				url = "https://www.facebook.com/dialog/feed?app_id=YOUR_FACEBOOK_APP_ID&link=http://www.facebook.com/ExampleGamePage&picture=http://www.gamemaker.example/img/juegos/space/space.png&name=%C2%A1Tengo%20una%20nueva%20puntuaci%C3%B3n%20en%20Klopex%20Galactic%20Bubble!&caption=%C2%A1Sup%C3%A9rame%20si%20puedes!&description=He%20conseguido%20"+totalScoreValue+"%20puntos%20en%20el%20nivel%20"+levelText+"%20de%20Klopex.&redirect_uri=http://www.facebook.com/ExampleGamePage";
 			} else if(Application.systemLanguage.ToString() == "French") {
-				temp = "https://www.facebook.com/dialog/feed?app_id=YOUR_FACEBOOK_APP_ID&link=http://www.facebook.com/ExampleGamePage&picture=http://www.gamemaker.example/img/juegos/space/space.png&name=%20J'ai%20obtenu%20un%20nouveau%20score%20dans%20Klopex%20Galactic%20Bubble!&caption=D%C3%A9passes-moi%20si%20tu%20peux!&description=J'ai%20"+totalScoreValue+"%20points%20au%20niveau%20"+levelText+"%20de%20Klopex.&redirect_uri=http://www.facebook.com/ExampleGamePage";
+				url = "https://www.facebook.com/dialog/feed?app_id=YOUR_FACEBOOK_APP_ID&link=http://www.facebook.com/ExampleGamePage&picture=http://www.gamemaker.example/img/juegos/space/space.png&name=%20J'ai%20obtenu%20un%20nouveau%20score%20dans%20Klopex%20Galactic%20Bubble!&caption=D%C3%A9passes-moi%20si%20tu%20peux!&description=J'ai%20"+totalScoreValue+"%20points%20au%20niveau%20"+levelText+"%20de%20Klopex.&redirect_uri=http://www.facebook.com/ExampleGamePage";
 			} else {
-				temp = "https://www.facebook.com/dialog/feed?app_id=YOUR_FACEBOOK_APP_ID&link=http://www.facebook.com/ExampleGamePage&picture=http://www.gamemaker.example/img/juegos/space/space.png&name=%20I%20just%20got%20a%20new%20score%20playing%20Klopex%20Galactic%20Bubble!&caption=Beat%20me%20if%20you%20can!&description=I%20achieved%20"+totalScoreValue+"%20points%20at%20"+levelText+"%20level%20of%20Klopex!&redirect_uri=http://www.facebook.com/ExampleGamePage";
+				url = "https://www.facebook.com/dialog/feed?app_id=YOUR_FACEBOOK_APP_ID&link=http://www.facebook.com/ExampleGamePage&picture=http://www.gamemaker.example/img/juegos/space/space.png&name=%20I%20just%20got%20a%20new%20score%20playing%20Klopex%20Galactic%20Bubble!&caption=Beat%20me%20if%20you%20can!&description=I%20achieved%20"+totalScoreValue+"%20points%20at%20"+levelText+"%20level%20of%20Klopex!&redirect_uri=http://www.facebook.com/ExampleGamePage";
 			}
-			Application.OpenURL(temp);
+			Application.OpenURL(url);
 		}
 	}
 	
