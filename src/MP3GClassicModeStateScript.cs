@@ -104,13 +104,13 @@ public class MP3GClassicModeStateScript : GameStateScript {
 		
 		
 		//Player2 disable controls
-		((MonoBehaviour)P2Cannon.GetComponent<CannonControlScript>()).enabled = false;
-		((MonoBehaviour)P2Cannon.GetComponent<CannonTimerScript>()).enabled = false;
+		P2Cannon.GetComponent<CannonControlScript>().enabled = false;
+		P2Cannon.GetComponent<CannonTimerScript>().enabled = false;
 		P2Hold.GetComponent<HoldScript>().enabled = false;
 		
 		//Player1 disable controls
-		((MonoBehaviour)P1Cannon.GetComponent<CannonControlScript>()).enabled = false;
-		((MonoBehaviour)P1Cannon.GetComponent<CannonTimerScript>()).enabled = false;
+		P1Cannon.GetComponent<CannonControlScript>().enabled = false;
+		P1Cannon.GetComponent<CannonTimerScript>().enabled = false;
 		P1Hold.GetComponent<HoldScript>().enabled = false;
 				
 		drawGUILevelGoalInfo = true;
@@ -207,8 +207,8 @@ public class MP3GClassicModeStateScript : GameStateScript {
 				P2GuiLevelGoals.gameObject.SetActiveRecursively(false);
 				
 				//Player1 enable controls
-				((MonoBehaviour)P1Cannon.GetComponent<CannonControlScript>()).enabled = true;
-				((MonoBehaviour)P1Cannon.GetComponent<CannonTimerScript>()).enabled = true;
+				P1Cannon.GetComponent<CannonControlScript>().enabled = true;
+				P1Cannon.GetComponent<CannonTimerScript>().enabled = true;
 				P1Hold.GetComponent<HoldScript>().enabled = true;
 				
 				string bgMusicName = string.Empty;
@@ -305,11 +305,11 @@ public class MP3GClassicModeStateScript : GameStateScript {
 		AudioManager.SetAudioPlay(AudioManager.SoundType.SFX, Resources.Load("Audio/SFX/540_animacionWin3") as AudioClip, false);
 		AudioManager.SetAudioPlay(AudioManager.SoundType.SFX, Resources.Load("Audio/SFX/570_animacionPerder") as AudioClip, false);
 		
-		((MonoBehaviour)P1Cannon.GetComponent<CannonControlScript>()).enabled = false;
-		((MonoBehaviour)P1Cannon.GetComponent<CannonTimerScript>()).enabled = false;
+		P1Cannon.GetComponent<CannonControlScript>().enabled = false;
+		P1Cannon.GetComponent<CannonTimerScript>().enabled = false;
 		P1Hold.GetComponent<HoldScript>().enabled = false;
-		((MonoBehaviour)P2Cannon.GetComponent<CannonControlScript>()).enabled = false;
-		((MonoBehaviour)P2Cannon.GetComponent<CannonTimerScript>()).enabled = false;
+		P2Cannon.GetComponent<CannonControlScript>().enabled = false;
+		P2Cannon.GetComponent<CannonTimerScript>().enabled = false;
 		P2Hold.GetComponent<HoldScript>().enabled = false;
 		
 		StartCoroutine("exitScene");
@@ -488,11 +488,11 @@ public class MP3GClassicModeStateScript : GameStateScript {
 		AudioManager.SetAudioPlay(AudioManager.SoundType.SFX, Resources.Load("Audio/SFX/540_animacionWin3") as AudioClip, false);
 		AudioManager.SetAudioPlay(AudioManager.SoundType.SFX, Resources.Load("Audio/SFX/570_animacionPerder") as AudioClip, false);
 		
-		((MonoBehaviour)P1Cannon.GetComponent<CannonControlScript>()).enabled = false;
-		((MonoBehaviour)P1Cannon.GetComponent<CannonTimerScript>()).enabled = false;
+		P1Cannon.GetComponent<CannonControlScript>().enabled = false;
+		P1Cannon.GetComponent<CannonTimerScript>().enabled = false;
 		P1Hold.GetComponent<HoldScript>().enabled = false;
-		((MonoBehaviour)P2Cannon.GetComponent<CannonControlScript>()).enabled = false;
-		((MonoBehaviour)P2Cannon.GetComponent<CannonTimerScript>()).enabled = false;
+		P2Cannon.GetComponent<CannonControlScript>().enabled = false;
+		P2Cannon.GetComponent<CannonTimerScript>().enabled = false;
 		P2Hold.GetComponent<HoldScript>().enabled = false;
 		
 		StartCoroutine("exitScene");
