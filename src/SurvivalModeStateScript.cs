@@ -127,7 +127,7 @@ public class SurvivalModeStateScript : GameStateScript {
 
  
         //Load the corresponding background
-        GameObject.FindGameObjectWithTag("Background").renderer.material.SetTexture("_MainTex", (Texture)(Resources.Load("Textures/Backgrounds/bg" + (gameSetup.currentWorld - 1)) as Texture2D));
+        GameObject.FindGameObjectWithTag("Background").renderer.material.SetTexture("_MainTex", Resources.Load("Textures/Backgrounds/bg" + (gameSetup.currentWorld - 1)) as Texture2D);
 
 		// The line starts blue. ballRelocated switches it to red while the matrix is over 10
 		// lines.
