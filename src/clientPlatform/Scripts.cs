@@ -71,7 +71,7 @@ namespace clientPlatform{
 		private void Awake() {
 			instance=this;
 			if(useBatch){
-				batch = (Batch)gameObject.AddComponent<Batch>();
+				batch = gameObject.AddComponent<Batch>();
 			}
 			accountManager=gameObject.AddComponent<AccountManager>();
             // Matching is a plain case-sensitive Contains on the error string. If the platform's
@@ -198,7 +198,7 @@ namespace clientPlatform{
 
                 // Requests that need a player go to the player endpoint; all others go to the game
                 // endpoint.
-                string url = (request.needUserAuth() == true ? "https://platform.example/api/v1/execute/logged/player" : "https://platform.example/api/v1/execute/logged/game");
+                string url = (request.needUserAuth() == true ? Requests.pageSessionPlayer : Requests.pageSessionGame);
                 float init = Time.time;
 
                 requestWWW = new WWW(url, aux);
@@ -316,7 +316,7 @@ namespace clientPlatform{
                     }
                     aux.AddField("time", JsonWriter.Serialize(DateTime.Now));//hasta que no estemos con AES...
                     
-                    string url = "https://platform.example/api/v1/execute/batch";
+                    string url = Requests.pageBatch;
             
                     request2 = new WWW(url, aux);
                     
@@ -382,7 +382,7 @@ namespace clientPlatform{
             
 
             // Always the game endpoint, since no player exists yet.
-            requestWWW = new WWW("https://platform.example/api/v1/execute/logged/game", aux);
+            requestWWW = new WWW(Requests.pageSessionGame, aux);
 
             Debug.Log("esperando a request\n");
             
@@ -763,7 +763,7 @@ namespace clientPlatform{
             
             if (config == null || config.Length==0)
             {
-                lista_errores=addError(lista_errores, 500);
+                lista_errores=addError(lista_errores, Errors.PLAYER_CONFIGURATION_REQUIRED);
 
             }
 
