@@ -177,7 +177,6 @@ namespace clientPlatform{
             {//si no necesita usuario o si estand o necesitadno se tiene llama a la request
 
                 WWW requestWWW = null;//lo ponemso fuera para liberar memoria en el catch y evitar duplicacion de codigo
-                EncrypterAES encAesAux = new EncrypterAES(256, true);
 
 
 
@@ -199,7 +198,6 @@ namespace clientPlatform{
                 // Requests that need a player go to the player endpoint; all others go to the game
                 // endpoint.
                 string url = (request.needUserAuth() == true ? Requests.pageSessionPlayer : Requests.pageSessionGame);
-                float init = Time.time;
 
                 requestWWW = new WWW(url, aux);
                 yield return requestWWW;
@@ -248,9 +246,7 @@ namespace clientPlatform{
                     //si no ha habido error es que hay conexion, por tanto procesamos el batch
                     StartCoroutine(processBatch(batch));
 
-                    string output = null;
-
-                    output = requestWWW.text;
+                    string output = requestWWW.text;
                     Debug.Log("doRequest: " + request.tostring() + " respuesta: " + output);
 
 
@@ -304,10 +300,9 @@ namespace clientPlatform{
                     Requests.BatchRequest request=new Requests.BatchRequest(lista);
 
 
-                    EncrypterAES encAesAux = new EncrypterAES(256, true);
 
                     string body = JsonWriter.Serialize(request);
-                    WWW request2 = null;
+                    WWW requestWWW = null;
                     
                     WWWForm aux = new WWWForm();
                     if (body != string.Empty)
@@ -318,28 +313,28 @@ namespace clientPlatform{
                     
                     string url = Requests.pageBatch;
             
-                    request2 = new WWW(url, aux);
+                    requestWWW = new WWW(url, aux);
                     
                     // One batch post at a time, so another answer meanwhile does not send the same queue again.
                     batchInFlight=true;
-                    yield return request2;
+                    yield return requestWWW;
                     batchInFlight=false;
 
 
-                    if (request2.error != null)
+                    if (requestWWW.error != null)
                     {
-                        Debug.Log("conexion process error" + request2.error);
+                        Debug.Log("conexion process error" + requestWWW.error);
                     }
                     else{
-                        Debug.Log("processBatch5 respuesta: " + request2.text);
-                        string out2=request2.text;
-                        Debug.Log("processBatch6 out:"+out2);
+                        Debug.Log("processBatch5 respuesta: " + requestWWW.text);
+                        string output=requestWWW.text;
+                        Debug.Log("processBatch6 out:"+output);
 
                         // Relies on the server answering in the same order the requests were sent.
                         // The i-th response removes the i-th queued request, for example 3
                         // responses for 5 sent remove the first 3 and leave 2 queued. The number
                         // of responses must not exceed lista.Count.
-                        Responses.BatchResponse batchresponses = JsonReader.Deserialize<Responses.BatchResponse>(out2);
+                        Responses.BatchResponse batchresponses = JsonReader.Deserialize<Responses.BatchResponse>(output);
                         for(int i=0;i<batchresponses.responses.Count;i++){
                             batch.delete(lista[i]);
                         }
@@ -363,7 +358,6 @@ namespace clientPlatform{
             
             
             WWW requestWWW = null;
-            EncrypterAES encAesAux = new EncrypterAES(256, true);
 
             
             // Built from auth, so it carries the game key and secret set at startup.
