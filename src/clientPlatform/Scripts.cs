@@ -169,7 +169,7 @@ namespace clientPlatform{
         /// <summary>
         /// Sends one request and passes the raw response text to respuesta, which then deserializes
         /// it and calls respuesta2. If the request needs a user and none is loaded, it creates the
-        /// account first and the request is retried from doNewUserGenericHandler2.
+        /// account first and the request is retried from doNewUserGenericHandler.
         /// </summary>
         public IEnumerator doRequest<T>(Action<string, System.Action<T>, Requests.SDKRequest> respuesta, Action<T> respuesta2, Requests.SDKRequest request) where T:Responses.SDKResponse{
             // Equivalent to: no user needed, or a user is needed and is present.
@@ -270,10 +270,10 @@ namespace clientPlatform{
                 //pero lanzamos una des estas del create user para que a callback la request real
                 object[] aux = new object[1];
                 aux[0] = request;
-                // The account is created first, and doNewUserGenericHandler2 then re-runs
+                // The account is created first, and doNewUserGenericHandler then re-runs
                 // doRequest with the new credentials. The response reaches respuesta2 only through
                 // that retry.
-                StartCoroutine(newUser<T>(doNewUserGenericHandler2, respuesta2, aux));
+                StartCoroutine(newUser<T>(doNewUserGenericHandler, respuesta2, aux));
 
         }
             
@@ -458,7 +458,7 @@ namespace clientPlatform{
                 
                     
                 if(user==true){//no llega a ser successful, vemos si hay que crear usuario y lanzar el batch
-                    // The request is queued before the retry; doNewUserGenericHandler2 takes the
+                    // The request is queued before the retry; doNewUserGenericHandler takes the
                     // queued copy out again when the new account is made and the retry is sent.
                     if(useBatch){
                         batch.add(request);
@@ -470,7 +470,7 @@ namespace clientPlatform{
 
                     object[] aux = new object[1];
                     aux[0] = request;
-                    StartCoroutine(newUser<T>(doNewUserGenericHandler2, action, aux));
+                    StartCoroutine(newUser<T>(doNewUserGenericHandler, action, aux));
                     // Returning here keeps the failed response from reaching the caller. The
                     // caller gets exactly one answer, from the retry.
                     return;
@@ -488,7 +488,7 @@ namespace clientPlatform{
         /// Builds an error-only response of type T when no server reply exists. Only the types
         /// listed below are handled; any other T yields null, and the callback then receives null.
         /// </summary>
-        public T contructResponse<T>(int[] errors) where T:Responses.SDKResponse{
+        public T constructResponse<T>(int[] errors) where T:Responses.SDKResponse{
                 if(typeof(T) == typeof(Responses.AchievementCreateResponse))
                     return (new Responses.AchievementCreateResponse(errors) as T);
                 if(typeof(T) == typeof(Responses.AdGetResponse))
@@ -535,7 +535,7 @@ namespace clientPlatform{
         
         //genérica
         
-        public void doNewUserGenericHandler2<T>(Responses.UserCreateResponse response, Action<T> action, object[]parameters) where T:Responses.SDKResponse{
+        public void doNewUserGenericHandler<T>(Responses.UserCreateResponse response, Action<T> action, object[]parameters) where T:Responses.SDKResponse{
             // parameters[0] must be the SDKRequest that triggered account creation; the callers
             // always pack it this way.
             Requests.SDKRequest request =(Requests.SDKRequest)parameters[0];
@@ -584,7 +584,7 @@ namespace clientPlatform{
                     }
 
 
-                    action.Invoke(contructResponse<T>(response.errors));
+                    action.Invoke(constructResponse<T>(response.errors));
                     Debug.Log("error creando usuario anbte un fallo en la llamada");
                     statusLogin = status.SINUSER;
 
@@ -618,7 +618,7 @@ namespace clientPlatform{
 			if(auth.hasUserLogin()==false){
 				object[] aux= new object[1];
 				aux[0]=request;
-				StartCoroutine(newUser<Responses.BotGetResponse>(doNewUserGenericHandler2,action,aux));
+				StartCoroutine(newUser<Responses.BotGetResponse>(doNewUserGenericHandler,action,aux));
 			}
 			else{
 				yield return StartCoroutine(doRequest<Responses.BotGetResponse>(doConnectGenericHandler<Responses.BotGetResponse>,action, request));
@@ -647,7 +647,7 @@ namespace clientPlatform{
 			if(auth.hasUserLogin()==false){
 				object[] aux= new object[1];
 				aux[0]=request;
-				yield return StartCoroutine(newUser<Responses.BotCreateResponse>(doNewUserGenericHandler2,action,aux));
+				yield return StartCoroutine(newUser<Responses.BotCreateResponse>(doNewUserGenericHandler,action,aux));
 			}
 			else{
             yield return StartCoroutine(doRequest<Responses.BotCreateResponse>(doConnectGenericHandler<Responses.BotCreateResponse>, action, request));
@@ -666,7 +666,7 @@ namespace clientPlatform{
             {
 				object[] aux= new object[1];
 				aux[0]=request;
-				StartCoroutine(newUser<Responses.AchievementGetAllResponse>(doNewUserGenericHandler2,action,aux));
+				StartCoroutine(newUser<Responses.AchievementGetAllResponse>(doNewUserGenericHandler,action,aux));
 			}
 			else{
 				yield return StartCoroutine(doRequest<Responses.AchievementGetAllResponse>(doConnectGenericHandler<Responses.AchievementGetAllResponse>,action, request));
@@ -697,7 +697,7 @@ namespace clientPlatform{
             {
 				object[] aux= new object[1];
 				aux[0]=request;
-				yield return StartCoroutine(newUser<Responses.AchievementCreateResponse>(doNewUserGenericHandler2,action,aux));
+				yield return StartCoroutine(newUser<Responses.AchievementCreateResponse>(doNewUserGenericHandler,action,aux));
 			}
 			else{
 				yield return StartCoroutine(doRequest<Responses.AchievementCreateResponse>(doConnectGenericHandler<Responses.AchievementCreateResponse>,action, request));
@@ -738,7 +738,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.PlayerGetConfigurationResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.PlayerGetConfigurationResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -772,7 +772,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.PlayerSetConfigurationResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.PlayerSetConfigurationResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -799,7 +799,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.ScoreCreateResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.ScoreCreateResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -833,7 +833,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.ScoreGetRankingResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.ScoreGetRankingResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -858,7 +858,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.ScoreGetRankingResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.ScoreGetRankingResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -882,7 +882,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.ScoreGetRankingResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.ScoreGetRankingResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -906,7 +906,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.ScoreGetRankingResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.ScoreGetRankingResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -930,7 +930,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.ScoreGetRankingResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.ScoreGetRankingResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -954,7 +954,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.ScoreGetRankingResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.ScoreGetRankingResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -976,7 +976,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.MatchCreateResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.MatchCreateResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -991,7 +991,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.MatchGetResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.MatchGetResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -1007,7 +1007,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.MatchUpdateResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.MatchUpdateResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -1023,7 +1023,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.MatchGetStatsResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.MatchGetStatsResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -1095,7 +1095,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.UserGetResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.UserGetResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -1111,7 +1111,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.UserUpdateResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.UserUpdateResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -1176,7 +1176,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.AdGetResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.AdGetResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
@@ -1191,7 +1191,7 @@ namespace clientPlatform{
             {
                 object[] aux = new object[1];
                 aux[0] = request;
-                yield return StartCoroutine(newUser<Responses.AdHitCreateClickResponse>(doNewUserGenericHandler2, action, aux));
+                yield return StartCoroutine(newUser<Responses.AdHitCreateClickResponse>(doNewUserGenericHandler, action, aux));
             }
             else
             {
