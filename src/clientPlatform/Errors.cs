@@ -96,64 +96,64 @@ namespace clientPlatform
 		/// Each code appears once; calling this a second time throws, because Hashtable.Add rejects
 		/// duplicate keys. Keep this list in step with the constants above.
 		/// </summary>
-		public static void loaderrCodeTable() {
+		public static void loadErrCodeTable() {
 			Debug.Log ("loading errortable");
 
-			errCodeTable.Add (0, "FATAL_EXCEPTION");
-			errCodeTable.Add (3, "HEADER_PASSWORD_REQUIRED");
-			errCodeTable.Add (4, "HEADER_PASSWORD_INVALID");
-			errCodeTable.Add (5, "HEADER_MESSAGE_REQUIRED");
-			errCodeTable.Add (7, "ENCRYPTION_INVALID");
-			errCodeTable.Add (8, "OPERATION_CODE_REQUIRED");
-			errCodeTable.Add (9, "OPERATION_CODE_INVALID");
-			errCodeTable.Add (18, "PARSING_FAILED");
-			errCodeTable.Add (200, "GAME_KEY_REQUIRED");
-			errCodeTable.Add (201, "GAME_SECRET_REQUIRED");
-			errCodeTable.Add (202, "GAME_NOT_FOUND");
-			errCodeTable.Add (203, "GAME_LOGIN_FAILED");
-			errCodeTable.Add (300, "USER_KEY_REQUIRED");
-			errCodeTable.Add (302, "USER_PASSWORD_REQUIRED");
-			errCodeTable.Add (303, "USER_NOT_FOUND");
-			errCodeTable.Add (304, "USER_NICK_REPEATED");
-			errCodeTable.Add (305, "USER_NICK_REQUIRED");
-			errCodeTable.Add (306, "USER_COUNTRY_REQUIRED");
-			errCodeTable.Add (307, "USER_REGION_REQUIRED");
-			errCodeTable.Add (311, "USER_LOGIN_FAILED");
-			errCodeTable.Add (315, "USER_COUNTRY_INVALID");
-			errCodeTable.Add (316, "USER_REGION_INVALID");
-			errCodeTable.Add (318, "USER_GENDER_INVALID");
-			errCodeTable.Add (319, "USER_DEVICE_UUID_REQUIRED");
-			errCodeTable.Add (400, "GOAL_KEY_REQUIRED");
-			errCodeTable.Add (401, "GOAL_NOT_FOUND");
-			errCodeTable.Add (402, "GOAL_NOT_OWNED");
-			errCodeTable.Add (403, "GOAL_ALREADY_ACHIEVED");
-			errCodeTable.Add (500, "PLAYER_CONFIGURATION_REQUIRED");
-			errCodeTable.Add (700, "LEADERBOARD_KEY_REQUIRED");
-			errCodeTable.Add (701, "LEADERBOARD_NOT_FOUND");
-			errCodeTable.Add (702, "LEADERBOARD_NOT_OWNED");
-			errCodeTable.Add (802, "SCORE_VALUE_REQUIRED");
-			errCodeTable.Add (901, "RANKING_START_NOT_FOUND");
-			errCodeTable.Add (902, "RANKING_COUNT_REQUIRED");
-			errCodeTable.Add (903, "RANKING_COUNT_INVALID");
-			errCodeTable.Add (904, "RANKING_TYPE_INVALID");
-			errCodeTable.Add (905, "RANKING_REVERSED_REQUIRED");
-			errCodeTable.Add (1000, "MATCH_KEY_REQUIRED");
-			errCodeTable.Add (1001, "MATCH_TYPE_REQUIRED");
-			errCodeTable.Add (1002, "MATCH_SKILL_REQUIRED");
-			errCodeTable.Add (1003, "MATCH_NOT_FOUND");
-			errCodeTable.Add (1100, "BOT_TYPE_REQUIRED");
-			errCodeTable.Add (1101, "BOT_SKILL_REQUIRED");
-			errCodeTable.Add (1102, "BOT_SKILL_INVALID");
-			errCodeTable.Add (1103, "BOT_MATCH_REQUIRED");
-			errCodeTable.Add (1104, "BOT_ACCEPT_OWN_REQUIRED");
-			errCodeTable.Add (1105, "BOT_GAP_SIZE_INVALID");
-			errCodeTable.Add (1106, "BOT_NOT_FOUND");
-			errCodeTable.Add (1200, "COUNTRY_REQUIRED");
-			errCodeTable.Add (1301, "ADVERTISE_TYPE_INVALID");
-			errCodeTable.Add (1302, "ADVERTISE_NOT_FOUND");
-			errCodeTable.Add (1303, "ADVERTISE_KEY_REQUIRED");
-			errCodeTable.Add (1500, "SERVER_FAILED");
-			errCodeTable.Add (1600, "CONNECTION_FAILED");
+			errCodeTable.Add (FATAL_EXCEPTION, "FATAL_EXCEPTION");
+			errCodeTable.Add (HEADER_PASSWORD_REQUIRED, "HEADER_PASSWORD_REQUIRED");
+			errCodeTable.Add (HEADER_PASSWORD_INVALID, "HEADER_PASSWORD_INVALID");
+			errCodeTable.Add (HEADER_MESSAGE_REQUIRED, "HEADER_MESSAGE_REQUIRED");
+			errCodeTable.Add (ENCRYPTION_INVALID, "ENCRYPTION_INVALID");
+			errCodeTable.Add (OPERATION_CODE_REQUIRED, "OPERATION_CODE_REQUIRED");
+			errCodeTable.Add (OPERATION_CODE_INVALID, "OPERATION_CODE_INVALID");
+			errCodeTable.Add (PARSING_FAILED, "PARSING_FAILED");
+			errCodeTable.Add (GAME_KEY_REQUIRED, "GAME_KEY_REQUIRED");
+			errCodeTable.Add (GAME_SECRET_REQUIRED, "GAME_SECRET_REQUIRED");
+			errCodeTable.Add (GAME_NOT_FOUND, "GAME_NOT_FOUND");
+			errCodeTable.Add (GAME_LOGIN_FAILED, "GAME_LOGIN_FAILED");
+			errCodeTable.Add (USER_KEY_REQUIRED, "USER_KEY_REQUIRED");
+			errCodeTable.Add (USER_PASSWORD_REQUIRED, "USER_PASSWORD_REQUIRED");
+			errCodeTable.Add (USER_NOT_FOUND, "USER_NOT_FOUND");
+			errCodeTable.Add (USER_NICK_REPEATED, "USER_NICK_REPEATED");
+			errCodeTable.Add (USER_NICK_REQUIRED, "USER_NICK_REQUIRED");
+			errCodeTable.Add (USER_COUNTRY_REQUIRED, "USER_COUNTRY_REQUIRED");
+			errCodeTable.Add (USER_REGION_REQUIRED, "USER_REGION_REQUIRED");
+			errCodeTable.Add (USER_LOGIN_FAILED, "USER_LOGIN_FAILED");
+			errCodeTable.Add (USER_COUNTRY_INVALID, "USER_COUNTRY_INVALID");
+			errCodeTable.Add (USER_REGION_INVALID, "USER_REGION_INVALID");
+			errCodeTable.Add (USER_GENDER_INVALID, "USER_GENDER_INVALID");
+			errCodeTable.Add (USER_DEVICE_UUID_REQUIRED, "USER_DEVICE_UUID_REQUIRED");
+			errCodeTable.Add (GOAL_KEY_REQUIRED, "GOAL_KEY_REQUIRED");
+			errCodeTable.Add (GOAL_NOT_FOUND, "GOAL_NOT_FOUND");
+			errCodeTable.Add (GOAL_NOT_OWNED, "GOAL_NOT_OWNED");
+			errCodeTable.Add (GOAL_ALREADY_ACHIEVED, "GOAL_ALREADY_ACHIEVED");
+			errCodeTable.Add (PLAYER_CONFIGURATION_REQUIRED, "PLAYER_CONFIGURATION_REQUIRED");
+			errCodeTable.Add (LEADERBOARD_KEY_REQUIRED, "LEADERBOARD_KEY_REQUIRED");
+			errCodeTable.Add (LEADERBOARD_NOT_FOUND, "LEADERBOARD_NOT_FOUND");
+			errCodeTable.Add (LEADERBOARD_NOT_OWNED, "LEADERBOARD_NOT_OWNED");
+			errCodeTable.Add (SCORE_VALUE_REQUIRED, "SCORE_VALUE_REQUIRED");
+			errCodeTable.Add (RANKING_START_NOT_FOUND, "RANKING_START_NOT_FOUND");
+			errCodeTable.Add (RANKING_COUNT_REQUIRED, "RANKING_COUNT_REQUIRED");
+			errCodeTable.Add (RANKING_COUNT_INVALID, "RANKING_COUNT_INVALID");
+			errCodeTable.Add (RANKING_TYPE_INVALID, "RANKING_TYPE_INVALID");
+			errCodeTable.Add (RANKING_REVERSED_REQUIRED, "RANKING_REVERSED_REQUIRED");
+			errCodeTable.Add (MATCH_KEY_REQUIRED, "MATCH_KEY_REQUIRED");
+			errCodeTable.Add (MATCH_TYPE_REQUIRED, "MATCH_TYPE_REQUIRED");
+			errCodeTable.Add (MATCH_SKILL_REQUIRED, "MATCH_SKILL_REQUIRED");
+			errCodeTable.Add (MATCH_NOT_FOUND, "MATCH_NOT_FOUND");
+			errCodeTable.Add (BOT_TYPE_REQUIRED, "BOT_TYPE_REQUIRED");
+			errCodeTable.Add (BOT_SKILL_REQUIRED, "BOT_SKILL_REQUIRED");
+			errCodeTable.Add (BOT_SKILL_INVALID, "BOT_SKILL_INVALID");
+			errCodeTable.Add (BOT_MATCH_REQUIRED, "BOT_MATCH_REQUIRED");
+			errCodeTable.Add (BOT_ACCEPT_OWN_REQUIRED, "BOT_ACCEPT_OWN_REQUIRED");
+			errCodeTable.Add (BOT_GAP_SIZE_INVALID, "BOT_GAP_SIZE_INVALID");
+			errCodeTable.Add (BOT_NOT_FOUND, "BOT_NOT_FOUND");
+			errCodeTable.Add (COUNTRY_REQUIRED, "COUNTRY_REQUIRED");
+			errCodeTable.Add (ADVERTISE_TYPE_INVALID, "ADVERTISE_TYPE_INVALID");
+			errCodeTable.Add (ADVERTISE_NOT_FOUND, "ADVERTISE_NOT_FOUND");
+			errCodeTable.Add (ADVERTISE_KEY_REQUIRED, "ADVERTISE_KEY_REQUIRED");
+			errCodeTable.Add (SERVER_FAILED, "SERVER_FAILED");
+			errCodeTable.Add (CONNECTION_FAILED, "CONNECTION_FAILED");
 
 			errTableInit = true;
 		}
@@ -165,7 +165,7 @@ namespace clientPlatform
 		/// </summary>
 		public static string getCodeError(int code) {
 			if (!errTableInit) {
-					loaderrCodeTable ();
+					loadErrCodeTable ();
 			}
 			return (string)errCodeTable [code];
 			
