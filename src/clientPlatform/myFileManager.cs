@@ -22,9 +22,9 @@ public class myFileManager{
 	
 	public myFileManager(string pathToCommon,string pathToPrivate, string fileName, string aesPass){
 		if(pathToCommon!=null)
-			this.path=addIfBarIfNotHave(pathToCommon);
+			this.path=addSlashIfMissing(pathToCommon);
 		if(pathToPrivate!=null)
-			this.otherPath=addIfBarIfNotHave(pathToPrivate);
+			this.otherPath=addSlashIfMissing(pathToPrivate);
 		this.fileName=fileName;
 		this.deviceUUID=SystemInfo.deviceUniqueIdentifier;
 		this.encAES=new EncrypterAES(aesPass,true);
@@ -60,7 +60,7 @@ public class myFileManager{
 		}
 	}
 	
-	private string addIfBarIfNotHave(string input){
+	private string addSlashIfMissing(string input){
 		if(!input.EndsWith("/"))
 			return input+"/";
 		else
@@ -122,18 +122,18 @@ public class myFileManager{
 		finally{
 			if(file!=null) file.Close();
 		}
-		string decrypted="";
+		string encrypted="";
 		try{
-			 decrypted=new UTF8Encoding().GetString(dataToLoad);
+			 encrypted=new UTF8Encoding().GetString(dataToLoad);
 		}catch(ArgumentNullException a){
-			decrypted=null;
+			encrypted=null;
 		}catch(ArgumentOutOfRangeException e){
-			decrypted=null;
+			encrypted=null;
 		}
 		
 		try{
-			string aaa= encAES.decryptString(decrypted);
-			FileData fileD=JsonFx.Json.JsonReader.Deserialize<FileData>(aaa);
+			string decrypted= encAES.decryptString(encrypted);
+			FileData fileD=JsonFx.Json.JsonReader.Deserialize<FileData>(decrypted);
 			if(!fileD.deviceUUID.Equals(deviceUUID))
 				return null;
 			return fileD.data;
