@@ -22,23 +22,23 @@ public static class CountriesLoader{
 			int i=0;
 			Debug.LogWarning("num of countries:"+lCountries.Count);
 			
-			XmlNodeList count=((XmlElement)lCountries[0]).GetElementsByTagName("country");
-			foreach(XmlElement country in count){
+			XmlNodeList countryNodes=((XmlElement)lCountries[0]).GetElementsByTagName("country");
+			foreach(XmlElement country in countryNodes){
 				string name=country.GetAttribute("name");
 				countries[i++]=name;
 			}
 			Debug.Log(countries);
 			
 			foreach(XmlElement regionNodes in lRegions){
-				XmlNodeList counC=regionNodes.GetElementsByTagName("country");
-				foreach(XmlElement countryN in counC){
-					XmlNodeList countryList=countryN.GetElementsByTagName("region");
-					string[] countrylist=new string[countryList.Count];
+				XmlNodeList regionCountries=regionNodes.GetElementsByTagName("country");
+				foreach(XmlElement countryN in regionCountries){
+					XmlNodeList regionList=countryN.GetElementsByTagName("region");
+					string[] regionNames=new string[regionList.Count];
 					i=0;
-					foreach(XmlElement r in countryList){
-						countrylist[i++]=r.GetAttribute("name");
+					foreach(XmlElement r in regionList){
+						regionNames[i++]=r.GetAttribute("name");
 					}
-					regions.Add(countryN.GetAttribute("name"),countrylist);
+					regions.Add(countryN.GetAttribute("name"),regionNames);
 				}
 			}
 		}
