@@ -80,8 +80,7 @@ public class EncrypterAES : EncrypterAbstract{
 		csDecrypt.Close();
 		//sin el relleno: solo los bytes descifrados
 		Array.Resize(ref dataDec,decryptedByteCount);
-		byte[] toRet=(usesCompression())?decompress(dataDec):dataDec;
-		return toRet;
+		return (usesCompression())?decompress(dataDec):dataDec;
 	}
 }
 }

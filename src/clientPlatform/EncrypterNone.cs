@@ -3,7 +3,7 @@ using UnityEngine;
 namespace clientPlatform{
 	public class EncrypterNone: EncrypterAbstract{
 		public EncrypterNone(bool usesCompression){
-			setUseCompression(usesCompression);;
+			setUseCompression(usesCompression);
 		}
 		
 		public override byte[] encryptBytes(byte[] input){

@@ -34,8 +34,7 @@ namespace clientPlatform{
 		public override byte[] encryptBytes(byte[] input){
 			try{
 				byte[] aux=(useCompression)?compress(input):input;
-				byte[] output=this.kpg.Encrypt(aux,true);
-				return output;
+				return this.kpg.Encrypt(aux,true);
 			}catch(Exception e){
 				throw e;
 			}
