@@ -247,7 +247,7 @@ namespace clientPlatform {
 			if (!CountriesLoader.getRegions().ContainsKey(country)){
 				return false;	
 			}
-			string []aux = ((string[])CountriesLoader.getRegions()[country]);
+			string []aux = CountriesLoader.getRegions()[country];
 			for (int i=0;i<aux.Length;i++){
 				if (aux[i].Equals(region)){
 					return true;	
@@ -264,7 +264,7 @@ namespace clientPlatform {
 		public string[] getRegions (string country){	
 			if (CountriesLoader.getRegions().ContainsKey(country)){
 				UnityDebug ("getRegions existe Country"+country);
-				return (string[])CountriesLoader.getRegions()[country];	
+				return CountriesLoader.getRegions()[country];	
 			}
 			UnityDebug ("getRegions  NO existe Country"+country);
 			return null;		
