@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -24,8 +23,6 @@ public class BossFactory : MonoBehaviour {
         // Keeps this component alive across scene loads so later levels can still look up bosses.
         DontDestroyOnLoad(this);
     }
-
-    static Dictionary<string, int> dx;
 
     /// <summary>
     /// Matching is exact and case-sensitive, so "boss111Prefab" finds nothing; a known name whose
