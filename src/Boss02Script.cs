@@ -92,7 +92,7 @@ public class Boss02Script : BossScript
 		switch (type)
 		{
 		case "Ball":		
-			BallScript ball = (BallScript) other.gameObject.GetComponent<BallScript>();
+			BallScript ball = other.gameObject.GetComponent<BallScript>();
 			
 			if (ball.isMoving)
 			{

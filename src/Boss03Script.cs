@@ -153,7 +153,7 @@ public class Boss03Script : BossScript
 			foreach (GameObject ball in matrixBallList)
 				
 			{
-				BallScript b = (BallScript) ball.GetComponent<BallScript>();
+				BallScript b = ball.GetComponent<BallScript>();
 
 				// Every ball is dropped except those in row 0 at one of mouthIndexes.
 				bool pop = true;

@@ -45,7 +45,7 @@ public class Boss04Script : BossScript {
 		
 		// Ball size shrinks as the matrix widens. At minMatrixWidth the size equals minBallSize,
 		// and at twice that width it is half.
-		gameSetup.ballSize = GameManagerScript.minBallSize * GameManagerScript.minMatrixWidth / (float)gameSetup.matrixWidth;
+		gameSetup.ballSize = GameManagerScript.minBallSize * GameManagerScript.minMatrixWidth / gameSetup.matrixWidth;
 		
 		poolManager = GameObject.Find("PoolManager").GetComponent<PoolManager>();
 		

@@ -61,7 +61,7 @@ public class Boss09Script : BossScript
 		case "Ball":		
 			if (isInvulnerable) return;
 
-			BallScript ball = (BallScript) other.GetComponent<BallScript>();
+			BallScript ball = other.GetComponent<BallScript>();
 			
 			if (ball.isMoving)
 			{
