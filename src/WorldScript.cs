@@ -50,7 +50,7 @@ public class WorldScript : MonoBehaviour {
 		glow.renderer.enabled = false;
 
 		if(!isUnlocked){
-			renderer.material.SetTexture("_MainTex", lockedTexture as Texture);
+			renderer.material.SetTexture("_MainTex", lockedTexture);
 		}
 	}
 	
