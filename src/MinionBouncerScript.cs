@@ -15,9 +15,9 @@ public class MinionBouncerScript : MonoBehaviour {
 	}
 	
 	void OnTriggerEnter(Collider other) {
-		string hitObject = other.gameObject.tag;
+		string otherTag = other.gameObject.tag;
 		
-		if(hitObject == "Ball") {
+		if(otherTag == "Ball") {
 
 			AudioManager.SetAudioPlay(AudioManager.SoundType.SFX, Resources.Load("Audio/SFX/280_bouncerRebote") as AudioClip);
 			

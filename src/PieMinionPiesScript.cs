@@ -13,9 +13,9 @@ public class PieMinionPiesScript : MonoBehaviour {
 	/// Turns moving balls sideways so they slide around the pie; resting balls are ignored.
 	/// </summary>
 	void OnTriggerEnter(Collider other) {
-		string hitObject = other.gameObject.tag;
+		string otherTag = other.gameObject.tag;
 		
-		if(hitObject == "Ball") {
+		if(otherTag == "Ball") {
 			BallScript ball = other.GetComponent<BallScript>();
 
 			if(ball.isMoving) {
