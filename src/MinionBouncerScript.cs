@@ -31,10 +31,10 @@ public class MinionBouncerScript : MonoBehaviour {
 			direction.Normalize();
 			
 			//ANGLE BETWEEN VECTOR UP AND DIRECTION
-			float vec1angle  = Mathf.Atan2(Vector2.up.x, Vector2.up.y) * Mathf.Rad2Deg;
+			float upAngle = Mathf.Atan2(Vector2.up.x, Vector2.up.y) * Mathf.Rad2Deg;
 			// Atan2(x, y) measures clockwise from up, so (1,0) gives 90 and (0,-1) gives 180.
 			float targetangle = Mathf.Atan2(direction.x, direction.y) * Mathf.Rad2Deg;
-			float angle = Mathf.DeltaAngle(vec1angle, targetangle);
+			float angle = Mathf.DeltaAngle(upAngle, targetangle);
 		    // Folds the signed angle into 0..360, so -90 becomes 270.
 		    if (angle < 0) 
 				angle = 360 + angle;
