@@ -17,8 +17,8 @@ public class BossScript : MonoBehaviour {
 	public List<AttachPointScript> attachPointList;
 	
 	/// <summary>
-	/// Subclass isDead methods hide this one, so a call through a BossScript reference runs this
-	/// version.
+	/// Most subclass isDead methods hide this one, so a call through a BossScript reference runs
+	/// this version for them; Boss07Script overrides it.
 	/// </summary>
 	public virtual bool isDead() {
 		return life.GetComponent<LifeScript>().life <= 0;
