@@ -45,7 +45,7 @@ public class LevelTests : GameTest {
 		return lv.Get<GUILevelCompleteScript>("guiLevelComplete");
 	}
 
-	// Also issue 2: the matrix text is read into the balls and the width it holds as the level loads it.
+	// The matrix text is read into the balls and the width it holds as the level loads it.
 	[Fact]
 	public void LevelLoadsTheMatrixFileAndLoadsTheCannonAfterTheGoalBanner() {
 		lv = LevelScene.Build<SinglePlayerModeStateScript>("level_11");
@@ -291,7 +291,7 @@ public class LevelTests : GameTest {
 		Assert.Equal("Blink", sprite.Animation.animName);
 	}
 
-	// Issue 3: a level with two Page elements opens the tutorial first.
+	// A level with two Page elements opens the tutorial first.
 	[Fact]
 	public void TutorialPagesHoldTheLevelUntilTheirButtonClosesThemThenTheGoalBannerRuns() {
 		lv = LevelScene.Build<SinglePlayerModeStateScript>("level_12", 1, 2);

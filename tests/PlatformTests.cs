@@ -29,7 +29,7 @@ public class PlatformTests : PlatformScene {
 		return (T) o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 	}
 
-	// ---- issue 4 ----
+	// ---- Log in, profile, pop-ups and the connection error ----
 
 	[Fact]
 	public void FirstStartCreatesAUserAndTheNextReadsItBack() {
@@ -150,7 +150,7 @@ public class PlatformTests : PlatformScene {
 		Assert.Equal("Second", PopUp());
 	}
 
-	// ---- issue 5 ----
+	// ---- Scores, leaderboards, achievements, the offline queue, the ad and the version check ----
 
 	[Fact]
 	public void AnEmptyLeaderboardKeyIsRefusedWithoutARequest() {
@@ -334,7 +334,7 @@ public class PlatformTests : PlatformScene {
 		Assert.Contains("https://store.example/game", Application.urlsOpened);
 	}
 
-	// ---- issue 23 ----
+	// ---- Cache and cipher ----
 
 	[Fact]
 	public void TheCacheReplacesAKeyPutAgain() {
