@@ -76,18 +76,18 @@ public static class ArcadeScene {
 		new GameObject("value").transform.parent = time.transform;
 		time.AddComponent<DynamicTimeScript>().value = time.transform.FindChild("value").gameObject;
 		matrix.dynamicTimePrefab = Engine.AsPrefab(time);
-		LevelScene.Wire(matrix, new[] { "combo", "comboBar", "comboSourcePosition", "alien" }.ToDictionary(n => n, n => lv.parts[N(p, n)]));
+		LevelScene.Wire(matrix, new[] { "combo", "comboBar", "comboSourcePosition", "alien" }.ToDictionary(n => n, n => lv.parts[PartName(p, n)]));
 		ap.AddComponent<AttachPointScript>().matrix = m;
 		LevelScene.Wire(ap.AddComponent(ceil), new Dictionary<string, GameObject> { { "matrix", m } });
 		GameObject line = new GameObject(p + "DefeatLine") { tag = "DefeatLine" };
 		line.transform.position = new Vector3(x, 8 - (0.5f + 7 * 0.875f) * GameManagerScript.minBallSize * 0.675f, 0);
 		line.AddComponent<Sprite>();
 		line.AddComponent<BoxCollider>().size = new Vector3(12, 0.02f, 1);
-		lv.parts[N(p, "matrix")] = m;
+		lv.parts[PartName(p, "matrix")] = m;
 		lv.parts[ceilPart] = ap;
-		lv.parts[N(p, "defeatLine")] = line;
+		lv.parts[PartName(p, "defeatLine")] = line;
 		return ap;
 	}
 
-	static string N(string p, string name) { return p == "" ? name : p + char.ToUpper(name[0]) + name.Substring(1); }
+	static string PartName(string p, string name) { return p == "" ? name : p + char.ToUpper(name[0]) + name.Substring(1); }
 }

@@ -112,7 +112,7 @@ public class ArcadeTests : GameTest {
 	}
 
 	[Fact]
-	public void SurvivalKeepsABetterTimeOfTheKey() {
+	public void SurvivalOverKeepsABetterStoredTime() {
 		lv = ArcadeScene.Single<SurvivalModeStateScript>(typeof(CeilDiscreteSurvivalScript), "ceil");
 		Frames(80);
 		lv.setup.survivalInfo["10_6"] = 999;
@@ -254,13 +254,13 @@ public class ArcadeTests : GameTest {
 		MatrixScript m1 = duel.P1MatrixList[0], m2 = duel.P2MatrixList[0];
 		Assert.True(m1.transform.position.x == -7.75f && m2.transform.position.x == 7.75f);
 		Assert.True(m1.getMatrixBallCount() == 9 && m2.getMatrixBallCount() == 9);
-		Shot(lv.cannon, m1.getMatrixBall(3, 0).GetComponent<BallScript>(), BallScript.BallColor.EYE_YELLOW);
+		Shot(lv.cannon, m1.getMatrixBall(3, 0).GetComponent<BallScript>(), EYE_YELLOW);
 		Assert.Equal(2, duel.P1Combo.multiplier);
-		Assert.Equal(BallScript.BallColor.EYE_BLUE, duel.P2DroppedToMatrixBallList.Single().color);
+		Assert.Equal(EYE_BLUE, duel.P2DroppedToMatrixBallList.Single().color);
 		Shot(lv.Get<CannonScript>("P2Cannon"), m2.getMatrixBall(9, 0).GetComponent<BallScript>(), Odd(0));
 		Assert.Equal(11, m2.getMatrixBallCount());
 		Assert.Empty(duel.P2DroppedToMatrixBallList);
-		Shot(lv.cannon, m1.getMatrixBall(6, 0).GetComponent<BallScript>(), BallScript.BallColor.EYE_RED);
+		Shot(lv.cannon, m1.getMatrixBall(6, 0).GetComponent<BallScript>(), EYE_RED);
 		Assert.True(m1.isEmpty());
 		Assert.Equal("P1Wins", lv.parts["P1GameEndText"].renderer.material.mainTexture.name);
 		Assert.Equal("youLose", lv.parts["P2GameEndText"].renderer.material.mainTexture.name);
