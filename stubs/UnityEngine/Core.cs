@@ -25,8 +25,7 @@ namespace UnityEngine {
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name; }
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { if((object) obj != null) Engine.QueueDestroy(obj, t); }
+		public static void Destroy(Object obj) { if((object) obj != null) Engine.QueueDestroy(obj); }
 		public static void DontDestroyOnLoad(Object obj) {
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
 			if(go != null) go.transform.Root().gameObject.keep = true;
@@ -62,7 +61,6 @@ namespace UnityEngine {
 		public Transform transform { get { return (Transform) components[0]; } }
 		public Renderer renderer { get { return GetComponent<Renderer>() ?? AddComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 
 		public bool active {
 			get { return isActive; }
@@ -136,7 +134,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
 		public Renderer renderer { get { return owner.renderer; } }
-		public Collider collider { get { return owner.collider; } }
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 
@@ -263,9 +260,7 @@ namespace UnityEngine {
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-	public class Collider : Component {
-		public bool enabled = true;
-	}
+	public class Collider : Component { }
 
 	public class BoxCollider : Collider {
 		public Vector3 center = new Vector3(0, 0, 0), size = new Vector3(1, 1, 1);
@@ -283,9 +278,8 @@ namespace UnityEngine {
 
 	public class Material : Object {
 		Dictionary<string, object> values = new Dictionary<string, object>();
-		public Shader shader;
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; values = new Dictionary<string, object>(source.values); }
+		public Material(Shader shader) { }
+		public Material(Material source) { values = new Dictionary<string, object>(source.values); }
 
 		T Get<T>(string key) { object v; return values.TryGetValue(key, out v) ? (T) v : default(T); }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
@@ -299,8 +293,8 @@ namespace UnityEngine {
 	}
 
 	public class Texture : Object {
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		public int width { get; set; }
+		public int height { get; set; }
 	}
 
 	public class Texture2D : Texture {

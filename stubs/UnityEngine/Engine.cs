@@ -13,11 +13,9 @@ namespace UnityEngine {
 	public static class Engine {
 		static List<GameObject> objects = new List<GameObject>();
 		static List<Routine> routines = new List<Routine>();
-		static List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
+		static List<Object> toDestroy = new List<Object>();
 		internal static bool inFrame;
 
-		/// <summary>Scenes asked for with Application.LoadLevel / LoadLevelAsync, in order.</summary>
-		public static List<string> scenesAsked = new List<string>();
 		/// <summary>A scene asked for during the last frame, not yet built by the host (null when none).</summary>
 		public static string pendingScene;
 		/// <summary>Exceptions thrown by the scripts' messages; the engine logs them and goes on.</summary>
@@ -40,7 +38,7 @@ namespace UnityEngine {
 		/// <summary>Forgets every object and all state: a fresh start for a test.</summary>
 		public static void Reset() {
 			foreach(GameObject go in objects.ToArray()) if(go.transform.parent == null) DestroyNow(go);
-			objects.Clear(); routines.Clear(); toDestroy.Clear(); contacts.Clear(); scenesAsked.Clear(); errors.Clear();
+			objects.Clear(); routines.Clear(); toDestroy.Clear(); contacts.Clear(); errors.Clear();
 			pendingScene = null; inFrame = false;
 			Time.time = 0; Time.deltaTime = 0; Time.timeScale = 1;
 			Input.Reset(); Debug.logs.Clear(); Application.urlsOpened.Clear();
@@ -78,10 +76,9 @@ namespace UnityEngine {
 			GUIInput.BeginPass();
 			foreach(Component c in Live()) if(c.started && Runs(c)) Call(c, "OnGUI");
 			Input.EndFrame();
-			foreach(var d in toDestroy.ToArray()) {
-				if(d.Value > Time.time) continue;
-				toDestroy.Remove(d);
-				DestroyNow(d.Key);
+			foreach(Object obj in toDestroy.ToArray()) {
+				toDestroy.Remove(obj);
+				DestroyNow(obj);
 			}
 			if(pendingScene != null) {
 				foreach(GameObject go in objects.ToArray()) if(go.transform.parent == null && !go.keep && !go.prefab) DestroyNow(go);
@@ -96,7 +93,7 @@ namespace UnityEngine {
 			var boxes = new List<(BoxCollider box, Vector3 c, Vector3 h)>();
 			foreach(GameObject go in Scene()) {
 				BoxCollider box = go.GetComponent<BoxCollider>();
-				if(box == null || !Touching(box)) continue;
+				if(box == null || !Runs(box)) continue;
 				Vector3 c, h;
 				Physics.WorldBox(box, out c, out h);
 				boxes.Add((box, c, h));
@@ -115,12 +112,10 @@ namespace UnityEngine {
 
 		// A contact whose colliders are still in the scene reaches both, even when the first one's script takes one away.
 		static void Touch(BoxCollider a, BoxCollider b, string message) {
-			if(!Touching(a) || !Touching(b)) return;
+			if(!Runs(a) || !Runs(b)) return;
 			Send(a.gameObject, message, b);
 			Send(b.gameObject, message, a);
 		}
-
-		static bool Touching(BoxCollider box) { return Runs(box) && box.enabled; }
 
 		/// <summary>Runs frames until the time has passed.</summary>
 		public static void Run(float seconds, float dt = 1f / 30f) {
@@ -243,7 +238,7 @@ namespace UnityEngine {
 			r.handle.done = true;
 		}
 
-		internal static void QueueDestroy(Object obj, float t) { toDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
+		internal static void QueueDestroy(Object obj) { toDestroy.Add(obj); }
 
 		static void DestroyNow(Object obj) {
 			if(obj.destroyed) return;
@@ -352,7 +347,7 @@ namespace UnityEngine {
 		/// <summary>Addresses given to OpenURL, in order.</summary>
 		public static List<string> urlsOpened = new List<string>();
 
-		public static void LoadLevel(string name) { Engine.scenesAsked.Add(name); Engine.pendingScene = name; }
+		public static void LoadLevel(string name) { Engine.pendingScene = name; }
 		public static AsyncOperation LoadLevelAsync(string name) { LoadLevel(name); return new AsyncOperation(); }
 		public static void OpenURL(string url) { urlsOpened.Add(url); }
 	}
@@ -419,7 +414,7 @@ namespace UnityEngine {
 			bool hit = false;
 			foreach(GameObject go in Engine.Scene()) {
 				BoxCollider box = go.GetComponent<BoxCollider>();
-				if(!go.active || box == null || !box.enabled || (layerMask & (1 << go.layer)) == 0) continue;
+				if(!go.active || box == null || (layerMask & (1 << go.layer)) == 0) continue;
 				Vector3 c, h;
 				WorldBox(box, out c, out h);
 				float near = 0, far = best;

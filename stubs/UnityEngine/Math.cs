@@ -201,7 +201,6 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random();
 
-
 		// max is excluded; when min > max the result lies in (max, min].
 		public static int Range(int min, int max) => min < max ? rng.Next(min, max) : min - rng.Next(min - max);
 
