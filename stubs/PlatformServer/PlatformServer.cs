@@ -13,6 +13,7 @@ using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using E = clientPlatform.Errors;
+using Op = clientPlatform.Requests.SDKRequest;
 
 namespace PlatformStandIn {
 	public class PlatformServer : IDisposable {
@@ -86,7 +87,7 @@ namespace PlatformStandIn {
 			int op = (int) m["operation"];
 			operations.Add(op);
 			User u = null;
-			if(op != 3 && op != 32 && op != 38) {
+			if(op != Op.LEADERBOARD_GET_NAMES && op != Op.GAME_GET && op != Op.USER_CREATE) {
 				// Every other operation is a player's: its user key and password must match.
 				if(Empty(m["userKey"])) return Fail(E.USER_KEY_REQUIRED);
 				if(Empty(m["userPass"])) return Fail(E.USER_PASSWORD_REQUIRED);
@@ -95,14 +96,14 @@ namespace PlatformStandIn {
 				if(u.password != (string) m["userPass"]) return Fail(E.USER_LOGIN_FAILED);
 			}
 			switch(op) {
-			case 38:
+			case Op.USER_CREATE:
 				if(Empty(m["deviceUUID"])) return Fail(E.USER_DEVICE_UUID_REQUIRED);
 				u = new User { key = Guid.NewGuid().ToString(), password = Guid.NewGuid().ToString(), nick = "Guest" + (users.Count + 1), device = (string) m["deviceUUID"] };
 				users.Add(u);
 				return new { u.key, u.password, u.nick, u.country, u.region };
-			case 36:
+			case Op.USER_GET:
 				return new { u.key, createTime = u.created, u.nick, u.country, u.region };
-			case 37:
+			case Op.USER_UPDATE:
 				string nick = (string) m["nick"];
 				if(string.IsNullOrEmpty(nick)) return Fail(E.USER_NICK_REQUIRED);
 				if(users.Any(x => x != u && x.nick == nick)) return Fail(E.USER_NICK_REPEATED);
@@ -110,39 +111,39 @@ namespace PlatformStandIn {
 				u.country = (string) m["country"] ?? "";
 				u.region = (string) m["region"] ?? "";
 				return new { };
-			case 3:
+			case Op.LEADERBOARD_GET_NAMES:
 				return new { leaderboards = leaderboards.Select((l, i) => new { key = l.Key, name = l.Value, position = i }) };
-			case 4:
+			case Op.SCORE_CREATE:
 				if(Empty(m["leaderboardKey"])) return Fail(E.LEADERBOARD_KEY_REQUIRED);
 				if(!leaderboards.ContainsKey((string) m["leaderboardKey"])) return Fail(E.LEADERBOARD_NOT_FOUND);
 				if(Empty(m["value"])) return Fail(E.SCORE_VALUE_REQUIRED);
 				Score s = new Score { key = Guid.NewGuid().ToString(), leaderboard = (string) m["leaderboardKey"], player = u.key, value = (long) m["value"] };
 				scores.Add(s);
 				return new { s.key };
-			case 5:
+			case Op.SCORE_GET_RANKING:
 				return Ranking(m, u);
-			case 28:
+			case Op.ACHIEVEMENT_GET_ALL:
 				return new {
 					achievements = goals.Select(g => new { goalKey = g.key, goalName = g.name, goalDescription = g.description, goalPosition = g.position, goalScore = g.score,
 						achieved = achieved.Any(a => a.player == u.key && a.goal == g.key) }),
 					myAchievements = achieved.Count(a => a.player == u.key), total = goals.Count
 				};
-			case 29:
+			case Op.ACHIEVEMENT_CREATE:
 				string goal = (string) m["goalKey"];
 				if(string.IsNullOrEmpty(goal)) return Fail(E.GOAL_KEY_REQUIRED);
 				if(!goals.Any(g => g.key == goal)) return Fail(E.GOAL_NOT_FOUND);
 				if(achieved.Any(a => a.player == u.key && a.goal == goal)) return Fail(E.GOAL_ALREADY_ACHIEVED);
 				achieved.Add(new Achieved { player = u.key, goal = goal });
 				return new { key = goal };
-			case 32:
+			case Op.GAME_GET:
 				return new { key = gameKey, currentVersion, minimalVersion, getterAndroid };
-			case 101:
+			case Op.BOT_CREATE:
 				if(Empty(m["type"])) return Fail(E.BOT_TYPE_REQUIRED);
 				if(Empty(m["skill"])) return Fail(E.BOT_SKILL_REQUIRED);
 				if(Empty(m["match"])) return Fail(E.BOT_MATCH_REQUIRED);
 				bots.Add(new Bot { type = (string) m["type"], skill = (long) m["skill"], match = (string) m["match"], player = u.key });
 				return new { };
-			case 102:
+			case Op.BOT_GET:
 				if(Empty(m["type"])) return Fail(E.BOT_TYPE_REQUIRED);
 				long skill = (long) m["skill"], gap = (long) m["gapSize"];
 				if(gap < 0) return Fail(E.BOT_GAP_SIZE_INVALID);
@@ -151,11 +152,11 @@ namespace PlatformStandIn {
 					.OrderBy(x => Math.Abs(x.skill - skill)).FirstOrDefault();
 				if(b == null) return Fail(E.BOT_NOT_FOUND);
 				return new { userKey = b.player, userNick = users.Find(x => x.key == b.player).nick, b.match, b.skill };
-			case 201:
+			case Op.AD_GET:
 				if(Empty(m["type"])) return Fail(E.ADVERTISE_TYPE_INVALID);
 				if(ad == null || ad.type != (string) m["type"]) return Fail(E.ADVERTISE_NOT_FOUND);
 				return new { ad.key, gameKey, ad.urlAndroid, ad.urlIos, image = Convert.ToBase64String(ad.image) };
-			case 301:
+			case Op.AD_HIT_CREATE_CLICK:
 				if(Empty(m["adKey"])) return Fail(E.ADVERTISE_KEY_REQUIRED);
 				if(ad == null || ad.key != (string) m["adKey"]) return Fail(E.ADVERTISE_NOT_FOUND);
 				ad.clicks++;
