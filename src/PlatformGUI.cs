@@ -842,7 +842,7 @@ public class PlatformGUI : MonoBehaviour {
 			gettedLeaderboards = true;
 			// Until the leaderboard names have arrived, typeButton has no key to look up. The
 			// names are fetched first, and this pass ends without drawing the list; their handler
-			// asks for the list again.
+			// lets it be drawn, and the change check below asks for it.
 			if(typeButton != string.Empty)
 			{
 				AskLeaderboard(regionButton, timeLapseButton, typeButton);
@@ -895,8 +895,9 @@ public class PlatformGUI : MonoBehaviour {
 		
 		// A filter change picked in a pop-up is detected here, and the new ranking is asked from its
 		// first page. AskLeaderboard stores the new values as last*, so the request fires only once
-		// per change.
-		if(!regionButton.Equals(lastRegionButton) || !timeLapseButton.Equals(lastTimeLapseButton) || !typeButton.Equals(lastTypeButton))
+		// per change. It waits for the user data: asked while no user exists yet, the ranking would
+		// create a second user beside the one RetrieveUserData creates.
+		if(getted_User && (!regionButton.Equals(lastRegionButton) || !timeLapseButton.Equals(lastTimeLapseButton) || !typeButton.Equals(lastTypeButton)))
 		{
 			leaderboardStartUUID = null;
 			leaderboardReverse = false;
@@ -1380,8 +1381,8 @@ public class PlatformGUI : MonoBehaviour {
 				// localize to the same text, the later one's key is kept.
 				leaderNamesKeyDict[LangText.GetText(leaderboards[i].name)] = leaderboards[i].key;
 			}
-			// The first leaderboard is the one shown, and the list is asked for; with no
-			// leaderboard at all, typeButton stays empty.
+			// The first leaderboard is the one shown, and the list is asked for once the user data
+			// is in; with no leaderboard at all, typeButton stays empty.
 			if(ListBoxType.Length > 0)
 			{
 				typeButton = ListBoxType[0];

@@ -119,8 +119,8 @@ public class PlatformTests : PlatformScene {
 	}
 
 	[Fact]
-	public void WithoutTheServerTheScreenShowsConnectionFailed() {
-		server.Dispose();
+	public void WithoutTheServerTheScreenShowsConnectionFailedAndOnceBackThePlatformButtonMakesOneUser() {
+		Offline();
 		PlatformGUI gui = NewPlatformGUI();
 		Until(() => PopUp() == "Could not connect to the server.");
 		// A click on the ad without an account is answered with the connection error too.
@@ -128,6 +128,19 @@ public class PlatformTests : PlatformScene {
 		Until(() => Debug.logs.Exists(l => l.StartsWith("clickBanner failed")) || Engine.errors.Count > 0);
 		NoErrors();
 		Assert.False(gui.getted_User);
+		// The server back, the platform button makes one user, keeps its account on the card and shows its ranking.
+		WWW.hostMap["platform.example"] = server.address;
+		Responses.ScoreGetRankingResponse noRanking = gui.GASresponse;
+		Press("Accept");
+		Press("button_bellavo");
+		Until(() => gui.getted_User && gui.GASresponse != noRanking);
+		Wait(30);
+		AccountManager card = new GameObject("Card").AddComponent<AccountManager>();
+		Frames(1);
+		NoErrors();
+		Assert.Single(server.users);
+		Assert.Equal(server.users[0].nick, gui.nick);
+		Assert.Equal(server.users[0].key, card.getUser().key);
 	}
 
 	[Fact]
