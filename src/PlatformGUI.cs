@@ -610,16 +610,16 @@ public class PlatformGUI : MonoBehaviour {
 			{
 				switch(response.errors[i])
 				{
-				case 305:
+				case Errors.USER_NICK_REQUIRED:
 					errorNick = true;
 					break;
-				case 304:
+				case Errors.USER_NICK_REPEATED:
 					errorNick = true;
 					break;
-				case 315:
+				case Errors.USER_COUNTRY_INVALID:
 					errorCountry = true;
 					break;
-				case 316:
+				case Errors.USER_REGION_INVALID:
 					errorCountry = true;
 					break;
 				}
@@ -1055,7 +1055,7 @@ public class PlatformGUI : MonoBehaviour {
 			StartCoroutine(EndLoading());
 			askAchievements = false;
 			achieveResponse = new AchievementGetAllResponse();
-			StartCoroutine(UserError(new int[] { 1600 }));
+			StartCoroutine(UserError(new int[] { Errors.CONNECTION_FAILED }));
 		}
 	}
 	
@@ -1401,7 +1401,7 @@ public class PlatformGUI : MonoBehaviour {
 				Debug.Log(response_error.ToString());
 				// Errors 1500 and 1600 suppress the pop-up for this request. Any other code still
 				// shows it (or logs it when debug is off).
-				if(response_error == 1500 ||response_error == 1600)
+				if(response_error == Errors.SERVER_FAILED ||response_error == Errors.CONNECTION_FAILED)
 				{
 					NOmostrarPop = false;
 				}
