@@ -292,7 +292,7 @@ public class PlatformGUI : MonoBehaviour {
 	/// Returns true when the current version is older than minVersion, which means the installed
 	/// build is outdated. An empty or null current version counts as "0".
 	/// </summary>
-	private bool lastVersion(string minVersion, string currentVersion)
+	private bool isOutdated(string minVersion, string currentVersion)
 	{
 		if(currentVersion == string.Empty || currentVersion == null)
 			currentVersion = "0";
@@ -451,10 +451,10 @@ public class PlatformGUI : MonoBehaviour {
 				IgnoreEvents();
 				GUILayout.EndArea();
 				
-				float heigthHeader = workArea.height * 0.09f;
+				float heightHeader = workArea.height * 0.09f;
 				GUILayout.BeginArea(new Rect(headerRect.x, headerRect.y - workArea.height * 0.1f, headerRect.width, workArea.height * 0.1f), GUI.skin.FindStyle("Header"));
 				GUILayout.BeginHorizontal();
-				GUILayout.Label(avatar, GUI.skin.FindStyle("Avatar"), GUILayout.Height(heigthHeader), GUILayout.Width(heigthHeader));
+				GUILayout.Label(avatar, GUI.skin.FindStyle("Avatar"), GUILayout.Height(heightHeader), GUILayout.Width(heightHeader));
 				GUILayout.FlexibleSpace();
 				GUILayout.BeginVertical();
 				GUILayout.FlexibleSpace();
@@ -463,7 +463,7 @@ public class PlatformGUI : MonoBehaviour {
 				GUILayout.EndVertical();
 				GUILayout.FlexibleSpace();
 				
-				if(GUILayout.Button(string.Empty, GUI.skin.FindStyle("SettingsButton"), GUILayout.Width(heigthHeader), GUILayout.Height(heigthHeader)))
+				if(GUILayout.Button(string.Empty, GUI.skin.FindStyle("SettingsButton"), GUILayout.Width(heightHeader), GUILayout.Height(heightHeader)))
 				{
 					Initialize();
 					extended = false;
@@ -1340,7 +1340,7 @@ public class PlatformGUI : MonoBehaviour {
 		Debug.Log("CONFIGURACION: " + response.configuration);
 		if(response.done()) 
 		{
-			if(response.minimalVersion != null && response.minimalVersion != string.Empty && lastVersion(response.minimalVersion, "0.2"))
+			if(response.minimalVersion != null && response.minimalVersion != string.Empty && isOutdated(response.minimalVersion, "0.2"))
 			{
 				StartCoroutine(pirateVersionPopUp(response.getterAndroid));
 			}
@@ -1395,7 +1395,7 @@ public class PlatformGUI : MonoBehaviour {
 		}
 		else
 		{
-			bool NOmostrarPop = true;
+			bool mostrarPop = true;
 			foreach(int response_error in response.errors) 
 			{ 
 				Debug.Log(response_error.ToString());
@@ -1403,10 +1403,10 @@ public class PlatformGUI : MonoBehaviour {
 				// shows it (or logs it when debug is off).
 				if(response_error == Errors.SERVER_FAILED ||response_error == Errors.CONNECTION_FAILED)
 				{
-					NOmostrarPop = false;
+					mostrarPop = false;
 				}
 			}
-			if(NOmostrarPop)
+			if(mostrarPop)
 			{
 				if(debug)
 				{
