@@ -219,8 +219,7 @@ public class PlatformGUI : MonoBehaviour {
 		ListBoxCountry = GetCountries();
 		ListBoxRegion = GetRegions("Spain");
 		
-		int size = 2;
-		ListSettings = new string[size];
+		ListSettings = new string[2];
 	}
 	
 	void Start()
@@ -318,7 +317,6 @@ public class PlatformGUI : MonoBehaviour {
 				
 			}
 			
-			currentArray = new string[minArray.Length];
 			currentArray = temp;
 		}
 		else if(currentArray.Length > minArray.Length)
@@ -337,7 +335,6 @@ public class PlatformGUI : MonoBehaviour {
 				
 			}
 			
-			minArray = new string[currentArray.Length];
 			minArray = temp;
 		}
 		
@@ -997,7 +994,7 @@ public class PlatformGUI : MonoBehaviour {
 		
 		GUILayout.EndVertical();
 		
-		GUI.DrawTexture(new Rect(relPosRect.x, relPosRect.y, relPosRect.width, relPosRect.height), pixelEmpty);
+		GUI.DrawTexture(relPosRect, pixelEmpty);
 		// The filled bar sits inside the empty one, inset by MARGIN on each side, so its width and
 		// height shrink by 2 * MARGIN.
 		GUI.DrawTexture(new Rect(relPosRect.x + MARGIN, relPosRect.y + MARGIN, relPosRect.width * (float)GASresponse.bestPlayerScoreRelativePosition / 100f - MARGIN*2, relPosRect.height - MARGIN*2), pixelFull);
@@ -1502,7 +1499,7 @@ public class PlatformGUI : MonoBehaviour {
 	{
 		if(gettedAd)
 		{
-			currentGUIMethod = new GUIMethod(showBanner);
+			currentGUIMethod = showBanner;
 		}
 		else
 		{
@@ -1568,7 +1565,7 @@ public class PlatformGUI : MonoBehaviour {
 		// Portrait when taller than wide. The resolution tier is taken from the shorter side:
 		// 1024+, 600+, 480+, 320+ and 240+ px. Below 240 the previous value is kept, which is MINI
 		// by default.
-		if(((float)Screen.height / (float)Screen.width) > 1)
+		if(((float)Screen.height / Screen.width) > 1)
 		{
 			landScape = false;
 			buttonRect = new Rect(Screen.width * 0.33f, 0, Screen.width * 0.34f, Screen.width * 0.17f);
@@ -1694,8 +1691,7 @@ public class PlatformGUI : MonoBehaviour {
 	/// </summary>
 	private Vector4 GetListRect(UnityEngine.Rect rect)
 	{
-		Vector4 exit_v = new Vector4((rect.x / Screen.width * 100), (rect.y * 100 / Screen.height), ((rect.x + rect.width) * 100 / Screen.width), ((rect.y + rect.height) * 100 / Screen.height));
-		return exit_v;
+		return new Vector4((rect.x / Screen.width * 100), (rect.y * 100 / Screen.height), ((rect.x + rect.width) * 100 / Screen.width), ((rect.y + rect.height) * 100 / Screen.height));
 	}
 		
 	private void GoToMainMenu()
@@ -2472,7 +2468,7 @@ public class PlatformGUI : MonoBehaviour {
         yield return new WaitForSeconds(0.5f);
         // Flips every 0.5 s and restarts itself by name, so StopCoroutine("ChangeButtonNew") can
         // end the loop.
-        buttonNew = buttonNew ? false : true;
+        buttonNew = !buttonNew;
         StartCoroutine("ChangeButtonNew");
     }
     /////////////////////////// ONGUI ///////////////////////////
@@ -2497,7 +2493,7 @@ public class PlatformGUI : MonoBehaviour {
 			{
 				MainScreen();
 				// The toggle button switches the panel open or closed. Escape always closes it.
-				expand = expand ? false : true;
+				expand = !expand;
 			}
 			if (Input.GetKeyDown(KeyCode.Escape))
 			{
