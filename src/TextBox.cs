@@ -63,9 +63,7 @@ public class TextBox : MonoBehaviour
 		yMin = Screen.height * yMin / 100;
 		yMax = Screen.height * yMax/ 100;
 
-		Vector4 boxOutCoord = new Vector4(xMin, yMin, xMax, yMax);
-
-		return boxOutCoord;
+		return new Vector4(xMin, yMin, xMax, yMax);
 	}
 
 
@@ -371,7 +369,7 @@ public class TextBox : MonoBehaviour
         }
     }
 
-	private static void buttons(string[] buttonArray, GUIStyle skin, bool listBox = false, int posIni = 0, int len = 8)
+	private static void buttons(string[] buttonArray, GUIStyle style, bool listBox = false, int posIni = 0, int len = 8)
 	{
         GUIContent content = new GUIContent("asd");
         // Row height is measured from a sample string, so every row is assumed to be one line
@@ -381,21 +379,21 @@ public class TextBox : MonoBehaviour
         // for the skipped rows so the scroll length stays right. For example, a scroll of 100 at a
         // row height of 40 starts at row 2. Dialog buttons are not scrolled.
         posIni = (listBox) ? (int)(scrollPosition.y / itemHeight) : posIni;
-        int len2 = posIni + len;
+        int posEnd = posIni + len;
 
-        if (len2 > buttonArray.Length)
+        if (posEnd > buttonArray.Length)
         {
-            len2 = buttonArray.Length;
+            posEnd = buttonArray.Length;
         }
         if (posIni > 0)
         {
-            GUILayout.Button(string.Empty, skin, GUILayout.Height(itemHeight * posIni));
+            GUILayout.Button(string.Empty, style, GUILayout.Height(itemHeight * posIni));
         }
-        for (int i = posIni; i < len2; i++)
+        for (int i = posIni; i < posEnd; i++)
         {
             // List rows take their height from the style. Dialog buttons are 10% of the screen
             // height.
-            if ((listBox) ? GUILayout.Button(buttonArray[i], skin) : GUILayout.Button(buttonArray[i], skin, GUILayout.Height(Screen.height * 0.1f)))
+            if ((listBox) ? GUILayout.Button(buttonArray[i], style) : GUILayout.Button(buttonArray[i], style, GUILayout.Height(Screen.height * 0.1f)))
             {
                 returnButton(buttonArray[i]);
                 if (layout.ContainsKey("checkboxValues"))
@@ -406,19 +404,19 @@ public class TextBox : MonoBehaviour
                 waiting = false;
             }
         }
-        if (len2 != buttonArray.Length)
+        if (posEnd != buttonArray.Length)
         {
-            GUILayout.Button(string.Empty, skin, GUILayout.Height(itemHeight * (buttonArray.Length - len2)));
+            GUILayout.Button(string.Empty, style, GUILayout.Height(itemHeight * (buttonArray.Length - posEnd)));
         }
 	}
 
-	private static void buttonsMenu(string[] buttonArray, GUIStyle skin, Rect box)
+	private static void buttonsMenu(string[] buttonArray, GUIStyle style, Rect box)
 	{
 		int length = buttonArray.Length;
 
 		for (int i = 0; i < length; i++)
 		{
-			if (GUILayout.Button(buttonArray[i], skin, GUILayout.Width(box.width * 0.7f), GUILayout.Height(Screen.height * 0.05f)))
+			if (GUILayout.Button(buttonArray[i], style, GUILayout.Width(box.width * 0.7f), GUILayout.Height(Screen.height * 0.05f)))
 			{
 				returnButton(buttonArray[i]);					
                 if (layout.ContainsKey("checkboxValues"))
