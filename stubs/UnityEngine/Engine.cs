@@ -76,10 +76,9 @@ namespace UnityEngine {
 			GUIInput.BeginPass();
 			foreach(Component c in Live()) if(c.started && Runs(c)) Call(c, "OnGUI");
 			Input.EndFrame();
-			foreach(Object obj in toDestroy.ToArray()) {
-				toDestroy.Remove(obj);
-				DestroyNow(obj);
-			}
+			Object[] queued = toDestroy.ToArray();
+			toDestroy.Clear();
+			foreach(Object obj in queued) DestroyNow(obj);
 			if(pendingScene != null) {
 				foreach(GameObject go in objects.ToArray()) if(go.transform.parent == null && !go.keep && !go.prefab) DestroyNow(go);
 			}
